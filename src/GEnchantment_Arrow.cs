@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class GEnchantment_Arrow : GActor
+{
+    public GUnit target;
+    float spd = 10;
+    int team;
+
+    /// <summary>
+    /// team is the side the target will be moved to when the arrow reaches it.
+    /// </summary>
+    public void Setup(GUnit followTarget, int team)
+    {
+        target = followTarget;
+        this.team = team;
+    }
+
+    public override void Update()
+    {
+        base.Update();
+
+        // If the target is gone or dead, the arrow is destroyed and the target's team stays as it
+        // was.
+        if (target == null || target.IsDead())
+        {
+            RemoveMe();
+            return;
+        }
+
+        float len = spd * Time.deltaTime;
+        Vector3 self = transform.position;
+        Vector3 t = target.transform.position;
+        // z is zeroed so depth does not count toward the arrival distance.
+        self.z = 0;
+        t.z = 0;
+        // It arrives when the remaining distance is shorter than one frame's travel (spd *
+        // deltaTime, e.g. 10 * 0.02 = 0.2). This stops it from stepping past the target.
+        if (Vector3.Distance(self, t) < len)
+        {
+            target.gd.team = team;
+            transform.position = target.transform.position;
+            RemoveMe();
+            GSpritesData.CreateEff(11, target.transform.parent, target.transform.localPosition);
+        }
+        else
+        {
+            Vector3 dir = t - self;
+            dir.Normalize();
+            transform.position = self + dir * len;
+        }
+    }
+
+    void RemoveMe()
+    {
+        enabled = false;
+        GameObject.Destroy(gameObject);
+    }
+}

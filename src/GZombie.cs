@@ -1,0 +1,126 @@
+using UnityEngine;
+using DragonBones;
+using DG.Tweening;
+using WB01.GD;
+
+public class GZombie : GUnit
+{
+    #region anims
+    string anim_Atk1 = "Zombie-Attack1";
+    string anim_Atk2 = "Zombie-Attack2";
+    string anim_Death1 = "Zombie-Death1";
+    string anim_Death2 = "Zombie-Death2";
+    string anim_Deathinto_Crawl = "Zombie-Deathinto-Crawl";
+    string anim_Crawl = "Zombie-Crawl";
+    string anim_Crawl_Death = "Zombie-Crawl-death";
+    string anim_Crawl_Stand = "Zombie-Idle";
+    string anim_Crawl_Atk1 = "Zombie-Crawler-Attack1";
+    string anim_Crawl_Atk2 = "Zombie-Crawler-Attack2";
+    string anim_Rise_Up_Crawl = "Zombie-Rise-Up";
+    string anim_Fall = "Zombie-Generic-Fall";
+    string anim_Fall_Flip = "Zombie-Generic-Fall-Flip";
+    string anim_Kai_Stand = "Zombie-Kai-Stand";
+    string anim_Kai_Summon = "Zombie-Kai-Summon";
+    string anim_Kai_Walk2 = "Zombie-Kai-Walk2";
+    string anim_Pounce = "Zombie-Pounce";
+    string anim_Pounce_Walk = "Zombie-Pounce-Walk";
+    string anim_Rise_Up_Stand = "Zombie-Rise-Up-Stand";
+    string anim_Spearton_Atk1 = "Zombie-Spearton-Attack1";
+    string anim_Spearton_Stand = "Zombie-Spearton-Stand";
+    string anim_Stand = "Zombie-Stand";
+    string anim_Walk = "Zombie-Walk";
+    string anim_Walk2 = "Zombie-Walk2";
+    #endregion
+
+
+    public override void InitData(GD_Unit gd)
+    {
+        base.InitData(gd);
+
+        // Half of zombies start as walkers and half as crawlers. Crawlers have their speed cut to
+        // half of the base spd.
+        if (UnityEngine.Random.Range(0, 100) < 50)
+        {
+            aiData.animStand = anim_Stand;
+            aiData.animRun = anim_Walk;
+            aiData.animWalk = anim_Walk;
+            aiData.animDeath = UnityEngine.Random.Range(0, 100) < 50 ? anim_Death1 : anim_Death2;
+            aiData.animStrikeFly = anim_Fall;
+            aiData.animStandUp = anim_Stand;
+        }
+        else
+        {
+            aiData.animStand = anim_Crawl_Stand;
+            aiData.animRun = anim_Crawl;
+            aiData.animWalk = anim_Crawl;
+            aiData.animDeath = anim_Crawl_Death;
+            aiData.animStrikeFly = anim_Fall;
+            aiData.animStandUp = anim_Crawl_Stand;
+           gd.spdPlus = -gd.sd.spd * 0.5f;
+        }
+
+        aiData.animDeath_ArrowL = "Zombie-Headshot";
+        aiData.animDeath_ArrowR = "Zombie-Headshot-Forward";
+        aiData.animDeath_SpearL = "Zombie-Headshot_Spearton";
+        aiData.animDeath_SpearR = "Zombie-Headshot-Forward_Spearton";
+        aiData.canBlock = false;
+        aiData.isCloser = true;
+        aiData.isZombie = true;
+        SetSlot("武器", -1);
+        SetSlot("副手", -1);
+    }
+
+
+    /// <summary>
+    /// After being knocked flying, a zombie switches for good to the crawler animations with half
+    /// speed; nothing shown switches it back.
+    /// </summary>
+    public override void AI_Enter_击飞()
+    {
+        base.AI_Enter_击飞();
+        aiData.animStand = anim_Crawl_Stand;
+        aiData.animRun = anim_Crawl;
+        aiData.animWalk = anim_Crawl;
+        aiData.animDeath = anim_Crawl_Death;
+        aiData.animStrikeFly = anim_Fall;
+        aiData.animStandUp = anim_Crawl_Stand;
+        gd.spdPlus = -gd.sd.spd * 0.5f;
+    }
+
+    public override void AI_Enter_攻击()
+    {
+        string anim = string.Empty;
+        // The attack set is picked by comparing animStand, so walker or crawler state depends on
+        // animStand keeping the walker value.
+        if(aiData.animStand == anim_Stand)
+        {
+            anim = UnityEngine.Random.Range(0, 100) < 50 ? anim_Atk1 : anim_Atk2;
+        }
+        else
+        {
+            anim = UnityEngine.Random.Range(0, 100) < 50 ? anim_Crawl_Atk1 : anim_Crawl_Atk2;
+        }
+        LookUnit(aiData.atkTarget.gameObject);
+        PlayAnim(anim, gd.atkSpd, -1, 0.2f);
+    }
+
+    protected override void HandlerEvent(string type, EventObject eventObject)
+    {
+        base.HandlerEvent(type, eventObject);
+        switch (eventObject.name)
+        {
+            case "Hit":
+                // The hit lands on the animation's "Hit" event, not when the attack starts. Each
+                // condition is checked again because the target may have died or moved away during
+                // the swing.
+                if (aiData.atkTarget != null && gameObject.activeSelf && CanAttack(null, 1.0f, false) && !aiData.atkTarget.IsDead())
+                {
+                    // Damage is atk minus the target's def with no lower bound, so it can be zero
+                    // or negative.
+                    int dmg = gd.atk - aiData.atkTarget.gd.def;
+                    aiData.atkTarget.Behurt(this, dmg, transform.localPosition, IsFlipX(), true);
+                }
+                break;
+        }
+    }
+}

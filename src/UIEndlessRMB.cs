@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIEndlessRMB : UIBase
+{
+	public override void CloseUI()
+	{
+		base.CloseUI();
+	}
+}
