@@ -71,7 +71,8 @@ public partial class GBattle : MonoBehaviour
     {
         防守,
         待命,
-        进攻
+        进攻,
+        无意义
     }
 
     public float enemyDiffRate = 0.85f;

@@ -49,7 +49,7 @@ public class GSparta : GUnit
     /// Sets animation names, picks one of three cheering animations at random, and sets equipment
     /// slot art from the matching skill levels.
     /// </summary>
-    public override void InitData(GD.GD_Unit gd)
+    public override void InitData(WB01.GD.GD_Unit gd)
     {
         base.InitData(gd);
         aiData.animBlock = anim_Block;

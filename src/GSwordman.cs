@@ -36,7 +36,7 @@ public class GSwordman : GUnit
     {
     }
 
-    public override void InitData(GD.GD_Unit gd)
+    public override void InitData(WB01.GD.GD_Unit gd)
     {
         base.InitData(gd);
         aiData.animBlock = anim_Block;

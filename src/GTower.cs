@@ -25,7 +25,7 @@ public class GTower : GUnit
     int goldPre10 = 20;
     float dt = 10;
     
-    public override void InitData(GD.GD_Unit gd)
+    public override void InitData(WB01.GD.GD_Unit gd)
     {
         // Sets data directly without base.InitData, so only the fields set here are prepared.
         this.gd = gd;

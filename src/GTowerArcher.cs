@@ -259,6 +259,6 @@ public class GTowerArcher : GUnit
         endPos.x += moveDis;
         dis = Mathf.Abs(startPos.x - endPos.x);
         GArrow arr = Instantiate(arrow, startPos, Quaternion.identity, transform.parent);
-        arr.Setup(false, gd.atk, gd.team, aiData.atkTarget.transform.localPosition.y, startPos, endPos, gd.sd.dmgRateForStatus, hitYOffset: 0.1f);
+        arr.Setup(false, gd.atk, gd.team, aiData.atkTarget.transform.localPosition.y, startPos, endPos, gd.sd.dmgRateForStatus, maxH: 0.1f);
     }
 }

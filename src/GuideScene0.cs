@@ -299,7 +299,7 @@ public class GuideScene0 : Guide {
             view.PauseGame();
             ui.lockScreen.SetActive(false);
         }, null, () => {
-            if (GBattle.aiMode[0] == GBattle.AIMode.防御) {
+            if (GBattle.aiMode[0] == GBattle.AIMode.防守) {
                 view.ShowDialog(Lng.GetText("用城堡弓兵阻击敌军，保存实力。"));
                 view.HideArrow();
                 view.ResumeGame();

@@ -230,7 +230,7 @@ public class SDKInterface
     }
 
     //广告商店点击自动研究（打开一个界面或者显示提示）   广告场景：战役  插屏广告
-    public static void ADShop_ADPage(Action onSucc)
+    public static void ADShop_ADPage(Action onSucc = null)
     {
         SDKInterface.SendAD(1005, onSucc, null);
     }

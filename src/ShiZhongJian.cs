@@ -152,7 +152,7 @@ public class ShiZhongJian : UIBase
         battle.onExitBattle = OnBattleExit;
 
 
-        MainData.AddGatherData("石中剑" + MainData.role.shizhongjian.curSceneId + "关");
+        MainData.AddGatherData("石中剑" + MainData.role.shizhongjian.curSceneId + "关", 1, 0);
         if (EnterCallfunc != null)
         {
             EnterCallfunc();

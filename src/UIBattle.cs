@@ -36,9 +36,9 @@ public class FBox : MonoBehaviour
     public void GetReward()
     {
         gameObject.SetActive(false);
-        // In the 闯关 mode the box always gives one item 1 and sets its temporary count to 1 rather
+        // In the 引导 (guide) mode the box always gives one item 1 and sets its temporary count to 1 rather
         // than adding.
-        if (GBattle.instance.mode == MainData.GMode.闯关)
+        if (GBattle.instance.mode == MainData.GMode.引导)
         {
             MainData.role.tmpItems[1] = 1;
             viewReciveItem.Show(1);

@@ -19,7 +19,7 @@ public class UIPopDialog : UIBase
     [HideInInspector]
     public float backScale = 1;
 
-    public static void PopOKOnly(string title, string context, Action onOK)
+    public static void PopOKOnly(string title, string context, Action onOK = null)
     {
         UIPopDialog ui = UIManager.instance.GetViewTop<UIPopDialog>();
         ui.title.text = title;

@@ -501,7 +501,7 @@ public class UIStory : UIBase
 
                  UIWinView.Instance.rewardRMB = rewardRMB;
                  UIWinView.Instance.gettime = battle.passTime;
-                 UIWinView.Instance.Show(this);
+                 UIWinView.Instance.Show(this, null, null, null);
              }, selIdx, 1);
         }
         else

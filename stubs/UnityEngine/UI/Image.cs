@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.UI's Image: keeps its sprite and fill amount (0..1); nothing is drawn.
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        [SerializeField] Sprite m_Sprite;
+        [SerializeField] float m_FillAmount = 1;
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Each test plays in a fresh data folder on a scene built by GameStart, through the console player.</summary>
+    public abstract class Play : IDisposable
+    {
+        protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+        protected Play()
+        {
+            Directory.CreateDirectory(dataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        }
+
+        protected static void Start() => GameStart.Build();
+
+        protected static string Do(params string[] lines)
+        {
+            var all = "";
+            foreach (var l in lines) all += ConsolePlayer.Do(l);
+            return all;
+        }
+
+        /// <summary>Start screen, then the main menu.</summary>
+        protected static string ToMenu()
+        {
+            Start();
+            return Do("call UIStart.StartGame", "wait 3");
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(dataDir, true); } catch (IOException) { }
+        }
+    }
+}
