@@ -6,7 +6,6 @@ using System.Reflection;
 using DragonBones;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 public static class GameStart
 {
@@ -66,7 +65,9 @@ public static class GameStart
         spit.hasPoison = true;
         guangqiu = Prefab<GuangQiu>("guangqiu");
 
-        Root("Main Camera").gameObject.AddComponent<Camera>().tag = "MainCamera";
+        var cam = Root("Main Camera").gameObject;
+        cam.AddComponent<Camera>().tag = "MainCamera";
+        cam.AddComponent<MapPinch>();
 
         var canvas = Root("Canvas");
         var uiLayer = Go("UILayer", canvas).transform;
@@ -98,12 +99,16 @@ public static class GameStart
         var gb = Battle(Root("World"));
 
         // Resources.FindObjectsOfTypeAll 找的界面: hidden on the top layer until shown.
-        Hidden<ArmsSelectUI>(topLayer).gameObject.AddComponent<ToggleGroup>();
+        var arms = Hidden<ArmsSelectUI>(topLayer);
+        arms.gameObject.AddComponent<ToggleGroup>();
+        Asset(arms, "m_cell", "star");
+        arms.m_cell.AddComponent<ArmIconToggle>();
         Hidden<HuiJi_Detail>(topLayer);
         Hidden<UITownLevelUI>(topLayer);
         Hidden<UIaddSpeedCns>(topLayer);
         var win = Hidden<UIWinView>(topLayer);
         win.starGo = Blanks("star", win.transform, 3);
+        Asset(win, "cell");
         Boxes(Hidden<UIAwardBox>(topLayer), 4);
 
         uim.views = new List<UIBase>();
@@ -117,21 +122,28 @@ public static class GameStart
         EngineLoop.FillScene(leaveNull);
         foreach (var r in roots.Skip(1)) r.gameObject.SetActive(true);
         ConsolePlayer.layers = new List<Transform> { uiLayer, topLayer };
+        // The first frame's UIManager.Start opens the start screen, whose own Start lays it out in the second.
+        EngineLoop.Frame();
         EngineLoop.Frame();
     }
 
+    static Dictionary<FieldInfo, object> firstStatics;
+
     /// <summary>
-    /// The game keeps state in statics (MainData.role, UILogin.loaded, the screens' instances): a new scene starts from
-    /// them as a new process would.
+    /// The game keeps state in statics (MainData.role, UILogin.loaded, GBattle.aiMode...): each new scene starts from
+    /// the values they had at the first one, as a new process would.
     /// </summary>
     static void FreshStatics()
     {
-        foreach (var t in typeof(GameStart).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && t != typeof(GameStart)))
+        object Copy(object v) => v is Array a ? a.Clone() : v;
+        if (firstStatics == null)
         {
-            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            t.TypeInitializer?.Invoke(null, null);
+            var types = typeof(GameStart).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && t != typeof(GameStart)).ToList();
+            types.ForEach(t => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle));
+            firstStatics = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => Copy(f.GetValue(null)));
         }
+        foreach (var kv in firstStatics) kv.Key.SetValue(null, Copy(kv.Value));
     }
 
     /// <summary>
@@ -175,8 +187,53 @@ public static class GameStart
     static GameObject Model(职业 job)
     {
         var m = Go("model_" + job, prefabs);
-        Go("armature", m.transform).AddComponent<UnityArmatureComponent>().armatureName = job.ToString();
+        SkinUpdate(m, (int)job);
         return m;
+    }
+
+    static void SkinUpdate(GameObject m, int slot)
+    {
+        var s = m.AddComponent<ModelSkinUpdate>();
+        s.Index = slot;
+        (s.model1, s.model2) = Models(m, slot);
+        var o = outfits[slot - 1];
+        (s.位置1, s.部位1) = o[0];
+        if (o.Length > 1) (s.位置2, s.部位2) = o[1];
+        if (o.Length > 2) (s.位置3, s.部位3) = o[2];
+    }
+
+    static readonly string[] skins = { "Miner", "Swordwrath", "Archidon", "Spearton", "Magikill", "Giant" };
+
+    /// <summary>
+    /// A slot's unit preview: its armature, and the Windsoul one that a skin name starting with "2" shows.
+    /// </summary>
+    static (GameObject, GameObject) Models(GameObject m, int slot)
+    {
+        var ms = new[] { "model1", "model2" }.Select(n => Go(n, m.transform)).ToArray();
+        foreach (var g in ms) g.AddComponent<UnityArmatureComponent>().armatureName = skins[slot - 1];
+        ms[1].SetActive(false);
+        return (ms[0], ms[1]);
+    }
+
+    /// <summary>
+    /// The previews of the barracks and the upgrade screen (by slot 1-6): the skills whose levels dress each, on which slot.
+    /// </summary>
+    static readonly (技能, string)[][] outfits =
+    {
+        new[] { (技能.矿工_包, "布袋") }, new[] { (技能.剑士_剑, "武器"), (技能.剑士_头盔, "头盔") },
+        new[] { (技能.弓手_弓, "武器"), (技能.弓手_弓, "箭袋") }, new[] { (技能.矛兵_头盔, "头盔"), (技能.矛兵_盾, "盾"), (技能.矛兵_矛, "武器") },
+        new[] { (技能.法师_召唤, "头盔"), (技能.法师_杖, "武器") }, new[] { (技能.巨人_武器, "武器") },
+    };
+
+    static void Avatar(GameObject u, int slot)
+    {
+        var a = u.AddComponent<UIUpgrade_Avatar>();
+        a.index = slot;
+        (a.model1, a.model2) = Models(u, slot);
+        var o = outfits[slot - 1];
+        (a.位置1, a.部位1) = o[0];
+        if (o.Length > 1) (a.位置2, a.部位2) = o[1];
+        if (o.Length > 2) (a.位置3, a.部位3) = o[2];
     }
 
     /// <summary>
@@ -193,6 +250,7 @@ public static class GameStart
                 x.gb = gb;
                 x.gameObject.AddComponent<UILogin_Anim>().cards = Blanks("card", t, 3);
                 x.btlist = Blanks("tab", t, 7).ToList();
+                Blank("redPoint", x.btlist[4].transform).AddComponent<UIRedPoint>();
                 x.viewDebug = Blank("viewDebug", t, false);
                 x.viewDebug.AddComponent<UILogin_ViewDebug>();
                 Blank("topRight", t).AddComponent<UILoginTopRight>();
@@ -219,6 +277,7 @@ public static class GameStart
                 break;
             case UIStory x:
                 x.gb = gb;
+                Asset(x, "cell");
                 x.mapRoot = Map("mapRoot", t);
                 x.mapRoot1 = Map("mapRoot1", t);
                 x.mapRoot2 = Map("mapRoot2", t);
@@ -255,14 +314,17 @@ public static class GameStart
             case BarracksUI x:
                 x.unlockTxs = Blanks("unlock", t, 6).Select(g => g.AddComponent<TextEx>()).ToArray();
                 x.buttons = Blanks("unit", t, 6);
+                for (int i = 0; i < 6; i++) SkinUpdate(x.buttons[i], i + 1);
                 Blank("topRight", t).AddComponent<BarrTopRight>();
                 break;
             case UIShop x:
-                x.cells = Blanks("cell", t, 9).Select(g => { g.AddComponent<Toggle>(); return g.AddComponent<UIShop_Cell>(); }).ToArray();
+                var shopGroup = x.gameObject.AddComponent<ToggleGroup>();
+                x.cells = Blanks("cell", t, 12).Select(g => { g.AddComponent<Toggle>().group = shopGroup; return g.AddComponent<UIShop_Cell>(); }).ToArray();
                 break;
             case UIUpgrade x:
                 x.skls = Blanks("skl", t, 15).Select(g => g.AddComponent<Toggle>()).ToList();
                 x.units = Blanks("unit", t, 9).ToList();
+                for (int i = 1; i <= 6; i++) Avatar(x.units[i], i);
                 break;
             case UISignBoard x:
                 x.cellRoot = Blank("cellRoot", t).transform;
@@ -272,6 +334,36 @@ public static class GameStart
                     Blank("icon", cell.transform).AddComponent<Image>();
                     Blank("num", cell.transform).AddComponent<Text>();
                 }
+                Hide(x, "table2");
+                break;
+            case UILuckyWheel x:
+                Hide(x, "onPlaying");
+                break;
+            case UIOfflineReward x:
+                x.view = Blank("view", t);
+                x.rmbNum = Blank("rmbNum", x.view.transform).AddComponent<Text>();
+                break;
+            case UIGuoKu x:
+                Asset(x, "cell_Daoju");
+                break;
+            case UITown x:
+                Asset(x, "cell_Town", "cell_zhanliping");
+                // Each tab's list inside its scroll; a row's timer bar and speed-up button inside its timeGo.
+                x.scroll_Town = Blank("scroll_Town", t);
+                x.mroot_Town = Blank("mroot_Town", x.scroll_Town.transform).transform;
+                x.scroll_zhanliping = Blank("scroll_zhanliping", t);
+                x.mroot_zhanliping = Blank("mroot_zhanliping", x.scroll_zhanliping.transform).transform;
+                var row = x.cell_Town.AddComponent<UITownCell>();
+                row.timeGo = Blank("timeGo", row.transform);
+                row.AddspeedBt = Blank("AddspeedBt", row.timeGo.transform);
+                row.imgSlider = Blank("imgSlider", row.timeGo.transform).AddComponent<Image>();
+                row.timeTx = Blank("timeTx", row.timeGo.transform).AddComponent<Text>();
+                break;
+            case UIMatchLevelBox x:
+                Asset(x, "item");
+                break;
+            case UIWeekReward x:
+                Asset(x, "item");
                 break;
             case UIBigADReward x:
                 x.targetTrans = Blanks("slot", t, 6).Select(g => g.transform).ToList();
@@ -289,6 +381,14 @@ public static class GameStart
             var g = Blank(f.Name, v.transform, false);
             f.SetValue(v, f.FieldType == typeof(GameObject) ? g : (object)g.AddComponent(f.FieldType));
         }
+    }
+
+    /// <summary>
+    /// Prefab assets that a screen copies: blanks kept with the prefabs, out of the screen.
+    /// </summary>
+    static void Asset(Component v, params string[] fields)
+    {
+        foreach (var n in fields) v.GetType().GetField(n).SetValue(v, Blank(n, prefabs));
     }
 
     static Transform Map(string name, Transform parent)
@@ -348,4 +448,12 @@ public static class GameStart
     static Sprite[] Sprites(string name, int n) => Enumerable.Range(0, n).Select(i => Resources.Load<Sprite>(name + i)).ToArray();
 
     static Texture[] Textures(string name, int n) => Enumerable.Range(0, n).Select(i => Resources.Load<Texture>(name + i)).ToArray();
+}
+
+/// <summary>
+/// The barracks cell prefab's toggle listener, which Unity keeps with each copy: set again on each copy as it wakes.
+/// </summary>
+public class ArmIconToggle : MonoBehaviour
+{
+    void Awake() => GetComponent<Toggle>().onValueChanged.AddListener(GetComponent<UIArmIcon>().ChangeValue);
 }

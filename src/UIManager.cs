@@ -156,7 +156,7 @@ public class UIManager : MonoBehaviour
             var curTime = GameUtil.SystemTime();
             var passTime = (float) (curTime - MainData.role.cd_ConstructLvTime);
             var CurrLevel = MainData.role.ConstructionLvDic[MainData.role.lvConstructId];
-            var sd = MainData.allSeeds.ConstructionUnitDic[MainData.role.lvConstructId][CurrLevel];
+            var sd = MainData.allSeeds.ConstructionUnitDic[MainData.role.lvConstructId][CurrLevel - 1];
             int durTime = sd.needTime * 60 - (int)passTime;
             if (durTime > 0)
             {

@@ -29,6 +29,8 @@ namespace UnityEngine
                 Console.Write(Do(line));
                 Console.Out.Flush();
             }
+            // The player leaves the game: it loses focus, as when the phone switches away from it.
+            foreach (var mb in EngineLoop.components.OfType<MonoBehaviour>().Where(m => m.isActiveAndEnabled).ToArray()) mb.Call("OnApplicationFocus", false);
         }
 
         public static string Do(string line)
