@@ -47,6 +47,11 @@ public class GRoadblock : GUnit
         // 建筑不思考
     }
 
+    public override void UpdateAIModeChange()
+    {
+        // 中立(team -1)的路障没有 AI 模式可跟
+    }
+
     public override void OpenUserInterface()
     {
         // 建筑不能被操纵

@@ -161,7 +161,7 @@ public class GUnit : GActor
         
         Vector3 dir = _moveDest - prevPosZero;
         dir.Normalize();
-        if (GBattle.instance.GetItemDuration(1) > 0 && gd.sd.name.Contains("矿工") && gd.team == 0)
+        if (GBattle.instance.GetItemDuration(1) > 0 && this is GMiner && gd.team == 0)
         {
             dir *= _moveSpd * 1.5f * Time.deltaTime;
         }

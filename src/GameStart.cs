@@ -20,18 +20,19 @@ public static class GameStart
     };
 
     /// <summary>
-    /// 职业 → 预制体上的单位类; the armature is named after the job.
+    /// 职业 → 预制体上的单位类, and the art of its armature: the name its skins' displays start with (SD_Unit.skinName
+    /// without the Windsoul "2").
     /// </summary>
-    static readonly (职业 job, Type type)[] jobs =
+    static readonly (职业 job, Type type, string art)[] jobs =
     {
-        (职业.矿工, typeof(GMiner_100)), (职业.剑士, typeof(GSwordman_100)), (职业.弓手, typeof(GArcher_100)),
-        (职业.矛兵, typeof(GSparta_100)), (职业.法师, typeof(GWizard_100)), (职业.巨人, typeof(GGaint_100)),
-        (职业.矿, typeof(GMine)), (职业.召唤, typeof(GSummon_man)),
-        (职业.普通僵尸, typeof(GZombie)), (职业.重甲僵尸, typeof(GZombie)), (职业.僵尸狗, typeof(GZombie_Dog)),
-        (职业.巨人僵尸, typeof(GZombie_Gaint)), (职业.狂暴巨人僵尸, typeof(GZombie_Gaint2)), (职业.剧毒僵尸, typeof(GZombie_Poison)),
-        (职业.灵风矿工, typeof(GMiner_100)), (职业.灵风剑士, typeof(GSwordman_100)), (职业.灵风弓手, typeof(GArcher_100)),
-        (职业.灵风枪兵, typeof(GSparta_100)), (职业.灵风法师, typeof(GWizard_100)), (职业.灵风巨人, typeof(GGaint_100)),
-        (职业.基地弓手, typeof(GTowerArcher)),
+        (职业.矿工, typeof(GMiner_100), "Miner"), (职业.剑士, typeof(GSwordman_100), "Swordwrath"), (职业.弓手, typeof(GArcher_100), "Archidon"),
+        (职业.矛兵, typeof(GSparta_100), "Spearton"), (职业.法师, typeof(GWizard_100), "Magikill"), (职业.巨人, typeof(GGaint_100), "Giant"),
+        (职业.矿, typeof(GMine), "Mine"), (职业.召唤, typeof(GSummon_man), "Summon"),
+        (职业.普通僵尸, typeof(GZombie), "Zombie"), (职业.重甲僵尸, typeof(GZombie), "ZombieArmor"), (职业.僵尸狗, typeof(GZombie_Dog), "ZombieDog"),
+        (职业.巨人僵尸, typeof(GZombie_Gaint), "ZombieGiant"), (职业.狂暴巨人僵尸, typeof(GZombie_Gaint2), "ZombieKai"), (职业.剧毒僵尸, typeof(GZombie_Poison), "ZombiePoison"),
+        (职业.灵风矿工, typeof(GMiner_100), "Miner"), (职业.灵风剑士, typeof(GSwordman_100), "Swordwrath"), (职业.灵风弓手, typeof(GArcher_100), "Archidon"),
+        (职业.灵风枪兵, typeof(GSparta_100), "Spearton"), (职业.灵风法师, typeof(GWizard_100), "Magikill"), (职业.灵风巨人, typeof(GGaint_100), "Giant"),
+        (职业.基地弓手, typeof(GTowerArcher), "Archidon"),
     };
 
     static Transform prefabs;
@@ -85,7 +86,7 @@ public static class GameStart
         Go("SDKReciver", singles).AddComponent<SDKReciver>();
         var dict = Go("GActorDict", singles).AddComponent<GActorDict>();
         dict.Ids = jobs.Select(j => (int)j.job).ToList();
-        dict.Units = jobs.Select(j => Unit(j.job, j.type, prefabs).gameObject).ToList();
+        dict.Units = jobs.Select(j => Unit(j.art, j.job, j.type, prefabs).gameObject).ToList();
         var art = Go("GSpritesData", singles).AddComponent<GSpritesData>();
         art.units = Enumerable.Range(1, 6).Select(i => Model((职业)i)).ToArray();
         art.itemIcons = Sprites("item", 20);
@@ -103,7 +104,9 @@ public static class GameStart
         arms.gameObject.AddComponent<ToggleGroup>();
         Asset(arms, "m_cell", "star");
         arms.m_cell.AddComponent<ArmIconToggle>();
-        Hidden<HuiJi_Detail>(topLayer);
+        var badge = Hidden<HuiJi_Detail>(topLayer);
+        badge.BtnAward = Blank("BtnAward", badge.transform);
+        badge.AwardGo = Blank("AwardGo", badge.BtnAward.transform);
         Hidden<UITownLevelUI>(topLayer);
         Hidden<UIaddSpeedCns>(topLayer);
         var win = Hidden<UIWinView>(topLayer);
@@ -155,10 +158,10 @@ public static class GameStart
         var t = gb.transform;
         gb.actorsRoot = Go("actors", t).transform;
         gb.titleRoot = Go("titles", t).transform;
-        gb.TowerL = (GUnit)Unit(职业.基地, typeof(GTower), gb.actorsRoot, "TowerL");
-        gb.TowerR = (GUnit)Unit(职业.基地, typeof(GTower), gb.actorsRoot, "TowerR");
-        gb.roadBlock = (GRoadblock)Unit(职业.路障, typeof(GRoadblock), gb.actorsRoot);
-        gb.tArcherSeed = (GTowerArcher)Unit(职业.基地弓手, typeof(GTowerArcher), prefabs, "tArcherSeed");
+        gb.TowerL = (GUnit)Unit("Statue", 职业.基地, typeof(GTower), gb.actorsRoot, "TowerL");
+        gb.TowerR = (GUnit)Unit("Statue", 职业.基地, typeof(GTower), gb.actorsRoot, "TowerR");
+        gb.roadBlock = (GRoadblock)Unit("Roadblock", 职业.路障, typeof(GRoadblock), gb.actorsRoot);
+        gb.tArcherSeed = (GTowerArcher)Unit("Archidon", 职业.基地弓手, typeof(GTowerArcher), prefabs, "tArcherSeed");
         gb.arrow = arrow;
         gb.rds = new[] { "floor", "near", "far" }.Select(n => Go(n, t).AddComponent<Renderer>()).ToArray();
         gb.floor = Textures("floor", 4);
@@ -167,11 +170,11 @@ public static class GameStart
         return gb;
     }
 
-    static GActor Unit(职业 job, Type type, Transform parent, string name = null)
+    static GActor Unit(string art, 职业 job, Type type, Transform parent, string name = null)
     {
         var a = (GActor)Go(name ?? job.ToString(), parent).AddComponent(type);
         a.anim = Go("armature", a.transform).AddComponent<UnityArmatureComponent>();
-        a.anim.armatureName = job.ToString();
+        a.anim.armatureName = art;
         switch (a)
         {
             case GArcher x: x.arrow = arrow; break;
@@ -254,6 +257,7 @@ public static class GameStart
                 x.viewDebug = Blank("viewDebug", t, false);
                 x.viewDebug.AddComponent<UILogin_ViewDebug>();
                 Blank("topRight", t).AddComponent<UILoginTopRight>();
+                Blank("matchWeekTime", t).AddComponent<TimeMatchWeek>();
                 x.flyBox = Blank("flyBox", t, false).AddComponent<UnityArmatureComponent>();
                 x.flyBox.animationName = "fly";
                 x.flyBox._playTimes = 1;
@@ -264,6 +268,7 @@ public static class GameStart
                 Blank("num", x.btnSeed.transform).AddComponent<Text>();
                 Blank("price", x.btnSeed.transform).AddComponent<Text>();
                 x.btnCreateUnit = Blank("btnCreateUnit", t).AddComponent<UIBattle_BtnAddHuman>();
+                x.btnCreateUnit.gameObject.AddComponent<BuildButtonClicks>();
                 x.animShow = Blank("btnItemList", t).AddComponent<DG.Tweening.DOTweenAnimation>();
                 Blank("btnShowItems", t).AddComponent<Button>();
                 x.userInterface = Blank("userInterface", t).AddComponent<UIBattle_UserInterface>();
@@ -272,8 +277,20 @@ public static class GameStart
                 x.viewReciveItem = Blank("viewReciveItem", t, false).AddComponent<UIBattle_ViewReciveItem>();
                 x.viewReciveItem.owner = x;
                 x.FBox = Blank("FBox", t, false);
-                x.FBox.AddComponent<FBox>().viewReciveItem = x.viewReciveItem;
+                var box = x.FBox.AddComponent<FBox>();
+                box.viewReciveItem = x.viewReciveItem;
+                // The chest flies in once as it shows; the guide waits for the flight's end.
+                box.anim = Blank("anim", x.FBox.transform).AddComponent<UnityArmatureComponent>();
+                box.anim.animationName = "fly";
+                box.anim._playTimes = 1;
                 Hide(x, "startDesc");
+                // The guide scenes point at the order buttons, and find their view under the battle screen.
+                // The order buttons set our stance: GBattle.AIMode 进攻, 待命, 防守.
+                foreach (var (n, mode) in new[] { ("BtnAttack", 2), ("BtnIdle", 1), ("BtnDef", 0) })
+                    Blank(n, t).AddComponent<Button>().gameObject.AddComponent<StanceButton>().mode = mode;
+                var guide = Blank("viewGuide", t).AddComponent<UIBattle_ViewGuide>();
+                Hide(guide, "arrow", "table", "guideMoveScreen");
+                guide.txtDialog = Blank("txtDialog", guide.table.transform).AddComponent<Text>();
                 break;
             case UIStory x:
                 x.gb = gb;
@@ -285,12 +302,21 @@ public static class GameStart
                 x.loadView = Blank("loadView", t, false).AddComponent<UIStory_LoadView>();
                 x.loadView.titles = Blanks("title", x.loadView.transform, 3).Select(g => g.AddComponent<Text>()).ToArray();
                 x.loadView.times = Blanks("time", x.loadView.transform, 3).Select(g => g.AddComponent<Text>()).ToArray();
+                Hide(x, "diffView");
+                var anim = x.gameObject.AddComponent<UIStory_Anim>();
+                anim.diffView = x.diffView;
+                anim.cards = Blanks("saveCard", x.loadView.transform, 3);
                 for (int i = 0; i < 3; i++)
                 {
-                    var card = Blank("saveCard" + i, x.loadView.transform).AddComponent<UIStory_SaveCard>();
+                    var card = anim.cards[i].AddComponent<UIStory_SaveCard>();
                     card.slotIdx = i;
                     card.bgs = Sprites("saveBG", 3);
+                    card.btnNewGame = Blank("btnNewGame", card.transform);
+                    card.loadGameView = Blank("loadGameView", card.transform);
+                    Blank("btnDelete", card.loadGameView.transform);
                 }
+                Blank("btnSaves", t);
+                x.gameObject.AddComponent<StorySaveClicks>();
                 break;
             case UIEndless x:
                 x.gb = gb;
@@ -310,6 +336,8 @@ public static class GameStart
                 x.selectRoleView.AddComponent<UIMatch_SelectRoleView>();
                 x.vsView = Blank("vsView", t, false).AddComponent<UIMatch_VsView>();
                 x.vsView.uimatch = x.gameObject;
+                x.uimap = Blank("uimap", t).AddComponent<UIMatchMap>();
+                Blank("mapView", t).AddComponent<UIMatch_MapView>().map = x.uimap;
                 break;
             case BarracksUI x:
                 x.unlockTxs = Blanks("unlock", t, 6).Select(g => g.AddComponent<TextEx>()).ToArray();
@@ -456,4 +484,56 @@ public static class GameStart
 public class ArmIconToggle : MonoBehaviour
 {
     void Awake() => GetComponent<Toggle>().onValueChanged.AddListener(GetComponent<UIArmIcon>().ChangeValue);
+}
+
+/// <summary>
+/// The build button prefab's listeners (build, cancel), kept with each copy as Unity does: set again on each copy as it wakes.
+/// </summary>
+public class BuildButtonClicks : MonoBehaviour
+{
+    void Awake()
+    {
+        var b = GetComponent<UIBattle_BtnAddHuman>();
+        b.btn.onClick.AddListener(b.UnitBuilding);
+        b.btnCancel.onClick.AddListener(b.CancelBuild);
+    }
+}
+
+/// <summary>
+/// The story screen prefab's listeners, kept with each copy as Unity does: its saves button drops in the three save
+/// cards, a card's buttons pick its slot for a new story (popping the difficulty choice) or delete its save. Set again
+/// on each copy as it wakes.
+/// </summary>
+public class StorySaveClicks : MonoBehaviour
+{
+    void Awake()
+    {
+        var load = GetComponent<UIStory>().loadView;
+        var anim = GetComponent<UIStory_Anim>();
+        var cards = load.GetComponentsInChildren<UIStory_SaveCard>(true);
+        transform.Find("btnSaves").gameObject.AddComponent<Button>().onClick.AddListener(() =>
+        {
+            load.gameObject.SetActive(true);
+            load.UpdateView();
+            foreach (var c in cards) c.UpdateView();
+            anim.Anim_CardDrop();
+        });
+        foreach (var c in cards)
+        {
+            var pick = c.btnNewGame.AddComponent<Button>().onClick;
+            pick.AddListener(c.NewGame);
+            pick.AddListener(anim.Anim_PopDiffView);
+            c.loadGameView.transform.Find("btnDelete").gameObject.AddComponent<Button>().onClick.AddListener(c.DeleteSaveData);
+        }
+    }
+}
+
+/// <summary>
+/// An order button's listener (GBattle.ChangeAIMode with its stance), kept with each copy as Unity does: set again on each copy as it wakes.
+/// </summary>
+public class StanceButton : MonoBehaviour
+{
+    public int mode;
+
+    void Awake() => GetComponent<Button>().onClick.AddListener(() => GBattle.instance.ChangeAIMode(mode));
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 战斗引导的基类：UIBattle_ViewGuide 在故事第1、2关挂上它的子类
+/// 战斗引导的基类：UIBattle_ViewGuide 在引导战斗和故事第1、2关挂上它的子类
 /// </summary>
 public class Guide : MonoBehaviour
 {

@@ -119,7 +119,9 @@ public class GuideScene1 : Guide {
         }
     }
 
+    // 战斗结束或关闭后引导停下
     void Update() {
+        if (GBattle.IsBattleEnd()) return;
         sm.Update();
     }
 

@@ -134,7 +134,9 @@ public class GuideScene2 : Guide {
         }
     }
 
+    // 战斗结束或关闭后引导停下
     void Update() {
+        if (GBattle.IsBattleEnd()) return;
         sm.Update();
     }
 

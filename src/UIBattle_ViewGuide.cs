@@ -16,11 +16,16 @@ public class UIBattle_ViewGuide : MonoBehaviour
     Transform arrowTarget;
 
     /// <summary>
-    /// Adds a scene guide only in story mode on scenes 1 or 2; otherwise the component disables
-    /// itself and Update never runs.
+    /// Adds the guide battle's guide in mode 引导, a scene guide in story mode on scenes 1 or 2;
+    /// otherwise the component disables itself and Update never runs.
     /// </summary>
     void Start()
     {
+        if (GBattle.instance.mode == MainData.GMode.引导)
+        {
+            curGuide = this.gameObject.AddComponent<GuideScene0>();
+            return;
+        }
         if (!NeedGuide())
         {
             this.enabled = false;

@@ -466,8 +466,8 @@ public class UILogin : UIBase
             UIMatch_WinView.rewardRMB = 30;
             MainData.role.bigRewardRate = 1f;
             UIBigADReward.isGuide = true;
-            winView.UpdateTime(passTime);
             winView.gameObject.SetActive(true);
+            winView.UpdateTime(passTime);
 
             MainData.role.dataGather["FirstGuide"] = 1;
 

@@ -102,6 +102,7 @@ public class UIMatch : UIBase
         m.startGold = 0;
 
         m.players16 = new List<int>();
+        for (int i = 0; i < 16; i++) m.players16.Add(i);
         m.players8 = null;
         m.players4 = null;
         m.players2 = null;

@@ -265,7 +265,7 @@ public class UIStory : UIBase
 
     public void NewStory(int diff)
     {
-        // Fresh campaign: units 1 and 2, no job upgrades, no skill points, level 1.
+        // Fresh campaign: units 1 and 2, no job upgrades, no skill points, level 1 (also the one selected).
         MainData.role.story = new GD_Story();
         MainData.role.story.units = new List<int>();
         MainData.role.story.units.Add(1);
@@ -273,6 +273,7 @@ public class UIStory : UIBase
         MainData.role.story.JobLvUp = new Dictionary<int, int>();
         MainData.role.story.sklP = 0;
         MainData.role.story.curSceneId = 1;
+        selIdx = 0;
         MainData.role.story.diff = diff;
         // saveSlot must already be set, normally by ShowDiff, before this writes the slot.
         MainData.role.storySaves[saveSlot] = MainData.role.story;

@@ -70,11 +70,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SkillLevelAndTownLevelsReachTheBattle()
+        public void SkillLevelReachesTheBattle()
         {
-            Player(p => { p.rmb = 100; p.story = Story(11); });
-            var dbg = TrialBattle("call UIUpgrade.ChangeSkl 14", "call UIUpgrade.SklLvUp"); System.Console.Error.WriteLine("DBG" + dbg);
-            Assert.Contains("基地生命值7500", dbg);
+            var r = Player(p => { p.rmb = 100; p.story = Story(11); });
+            Assert.Contains("基地生命值7500", TrialBattle("call UIUpgrade.ChangeSkl 14", "call UIUpgrade.SklLvUp"));
+            Assert.Equal(70, r.rmb);
+        }
+
+        [Fact]
+        public void TownLevelsReachTheBattle()
+        {
             Player(p => { p.story = Story(11); foreach (var k in p.ConstructionLvDic.Keys.ToList()) p.ConstructionLvDic[k] = 2; });
             Assert.Contains("基地生命值5500", TrialBattle());
             Assert.Contains("lMoney \"350\"", Do("show UIBattle(Clone)/lMoney"));

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +28,7 @@ namespace Game.Tests
                 s["matchHistory"] = new JArray(wins, 0, 0);
                 s["match_LevelId"] = level;
                 s["cd_Entermatch"] = 0;
+                s["match"] = null;
                 foreach (var a in achievements) s["achievements"][a.ToString()] = 1;
             });
             return Do("call UILogin.SelectMode 2", "wait 3", "set nicName Bob", "call UIMatch.SetDiff 1", "wait 1", "show TOPLayer");
@@ -71,6 +70,8 @@ namespace Game.Tests
 
             UnityEngine.Object.FindObjectsOfType<ZhanliPin_Item>()[5].ShowHuijiView();
             Assert.DoesNotContain("AwardGo", Do("show HuiJi_Detail"));
+            ToHeads(3, 2);
+            Assert.Equal(2, (int)Saved["BadgesAwardDic"]["6"]);
         }
 
         [Fact]
@@ -117,7 +118,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NewDayGivesAFreeSpinAndTheTenthSpinsMilestonePaysOnce()
+        public void NewDayGivesAFreeSpinAndTenSpinsPayAMilestone()
         {
             MenuWith(s => { s["dataGather"]["LuckyWheel_Sum"] = 9; s["dataGather"]["LuckyWheel_day"] = 20000101; s["dataGather"]["LuckyWheel_Count"] = 3; });
             Do("call UILogin.ShowUILuckyWheel", "wait 1", "call UILuckyWheel.LuckyWheelStart", "wait 5", "call UIPopDialog.BtnOK");

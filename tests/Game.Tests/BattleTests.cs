@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using WB01.GD;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BattleTests : Play
+    {
+        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
+
+        /// <summary>A new story's first battle (the save as given), past its intro, its start card and its guide.</summary>
+        static void ToBattle(Action<GD_Role> setup = null)
+        {
+            ToMenu();
+            if (setup != null)
+            {
+                setup(MainData.role);
+                MainData.SaveGame();
+                ToMenu();
+            }
+            Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "call UIStory.EnterBattle", "wait 1",
+                "call UIStory_StoryView.Next", "wait 1.2", "call UIStory_StoryView.Next", "wait 1.2", "call UIStory_StoryView.Next", "wait 1.5",
+                "call UIBattle.HideStartDesc", "call UIBattle_ViewGuide.BtnPassGuide");
+        }
+
+        /// <summary>Game time until the battle ends (at most max seconds), then the closing camera and the mode's screen.</summary>
+        static void WaitEnd(float max)
+        {
+            for (float t = 0; t < max && !GBattle.IsBattleEnd(); t += 2) Do("wait 2");
+            Do("wait 4");
+        }
+
+        static T Ours<T>() where T : GUnit => (T)GBattle.instance.units.First(u => u.gd.team == 0 && u is T);
+
+        static string Hud(string part) => Do("show UIBattle(Clone)/" + part);
+
+        [Fact]
+        public void LeftAloneTheEnemyBuildsAttacksAndOurStatueFalls()
+        {
+            ToBattle();
+            Assert.Contains("popText \"Destroy the enemy statue to win!\"", Do("wait 3.5", "show viewDialog"));
+            WaitEnd(150);
+            Assert.Equal(GBattle.AIMode.进攻, GBattle.aiMode[1]);
+            Assert.Contains("failView", Do("show UIStory(Clone)"));
+            Assert.Equal(1, MainData.role.story.curSceneId);
+        }
+
+        [Fact]
+        public void AGiantBoughtWithDiamondsTakesTheEnemyStatue()
+        {
+            ToBattle(p => p.rmb = 100);
+            Assert.Contains("nameTx \"Giant Bones\"", Do("click Item_9", "show ProductBuyUI(Clone)"));
+            Assert.Contains("num \"1\"", Do("call ProductBuyUI.buy", "show Item_9"));
+            Assert.Equal(20, MainData.role.rmb);
+            Do("click Item_9");
+            Assert.Contains("lPeople \"4/40\"", Hud("lPeople"));
+            Assert.Contains("num \"0\"", Do("show Item_9"));
+            Do("click BtnAttack");
+            WaitEnd(90);
+            Assert.Equal(2, MainData.role.story.curSceneId);
+            Assert.Contains("\"curSceneId\":2,", Save);
+        }
+
+        [Fact]
+        public void BuildingSpendsGoldQueuesWaitsForRoomAndCancelRefunds()
+        {
+            ToBattle();
+            Do("click BtnCreateUnit_1/btn", "click BtnCreateUnit_1/btn", "click BtnCreateUnit_0/btn", "click BtnCreateUnit_1/btn");
+            Assert.Contains("lMoney \"50\"", Hud("lMoney"));
+            Assert.Contains("tCount \"2\"", Hud("BtnCreateUnit_1"));
+            Do("click BtnCreateUnit_1/btnCancel");
+            Assert.Contains("lMoney \"150\"", Hud("lMoney"));
+            Assert.Contains("tCount \"1\"", Hud("BtnCreateUnit_1"));
+            Assert.Contains("lPeople \"1/40\"", Do("wait 4.2", "show UIBattle(Clone)/lPeople"));
+            Assert.Contains("lPeople \"2/40\"", Do("wait 3", "show UIBattle(Clone)/lPeople"));
+            // A full field: the button takes no order, and a queued one waits at the head for room.
+            var team = GBattle.instance.gd.teamDict[0];
+            team.curPeople = 40;
+            Do("click BtnCreateUnit_0/btn");
+            Assert.DoesNotContain("tCount", Hud("BtnCreateUnit_0"));
+            team.curPeople = 39;
+            Do("click BtnCreateUnit_0/btn");
+            team.curPeople = 40;
+            Assert.Contains("tCount \"1\"", Do("wait 4", "show UIBattle(Clone)/BtnCreateUnit_0"));
+            team.curPeople = 39;
+            Assert.Contains("lPeople \"40/40\"", Do("wait 0.2", "show UIBattle(Clone)/lPeople"));
+        }
+
+        [Fact]
+        public void ASwordStrikeLandsOnItsHitEventLessTheStatuesDefence()
+        {
+            ToBattle();
+            Do("click BtnCreateUnit_1/btn", "wait 4.2");
+            var u = Ours<GSwordman>();
+            u.transform.localPosition = new Vector3(18.5f, 1.5f, 1.5f);
+            var statue = GBattle.instance.TowerR.gd;
+            Do("tap 剑士(Clone)#2", "call UIBattle_UserInterface.BtnAtk_OnClick", "wait 0.3");
+            Assert.Equal(statue.hpMax, statue.hp);
+            Do("wait 0.3");
+            // (atk 20 - def 3), twice under the player's hand, struck by both the swordsman's hit handlers.
+            Assert.Equal(statue.hpMax - 68, statue.hp);
+        }
+
+        [Fact]
+        public void HeadshotsAddBackHitsDoubleAndABlockTakesAThird()
+        {
+            ToBattle();
+            Do("wait 3.5");
+            var e = GBattle.instance.units.First(u => u.gd.team == 1 && u is GSwordman);
+            var front = !e.IsFlipX();
+            int Hurt(float height, bool atkerFlipX)
+            {
+                int hp = e.gd.hp;
+                e.Behurt(null, 10, e.transform.localPosition + Vector3.up * height * e.transform.localScale.y, atkerFlipX);
+                return hp - e.gd.hp;
+            }
+            Assert.Equal(10, Hurt(0.5f, front));
+            Assert.Equal(32, Hurt(1.6f, front));
+            Assert.Contains("\"Headshot\"", Do("show GBattle(Clone)"));
+            Assert.Equal(20, Hurt(0.5f, !front));
+            e.aiData.isBlocking = true;
+            Assert.Equal(3, Hurt(0.5f, front));
+        }
+
+        [Fact]
+        public void ATappedUnitTakesOrdersThenGoesBackToItsStance()
+        {
+            ToBattle(p => p.items[7] = 1);
+            Do("click BtnCreateUnit_1/btn", "wait 7");
+            var u = Ours<GSwordman>();
+            Assert.Contains("btnJump", Do("tap 剑士(Clone)#2", "show userInterface"));
+            Assert.Same(u, GBattle.instance.userControlUnit);
+            float x = u.transform.localPosition.x;
+            Do("call UIBattle_UserInterface.BtnJump_OnClick", "wait 1.5");
+            Assert.True(u.transform.localPosition.x - x > 2);
+            x = u.transform.localPosition.x;
+            Do("call ImageTouchReciver.Drag 1 0", "wait 1", "call ImageTouchReciver.OnMouseUp");
+            Assert.True(u.transform.localPosition.x - x > 2);
+            Do("call UIBattle_UserInterface.BtnBlock_Touch True");
+            Assert.True(u.IsBlocking());
+            Do("call UIBattle_UserInterface.BtnBlock_Touch False", "call UIBattle_UserInterface.CloseUserInterface");
+            Assert.Contains("error: no active object", Do("show userInterface"));
+            Assert.Null(GBattle.instance.userControlUnit);
+            // An archer shoots where the player drags back from.
+            Do("click Item_7", "wait 5", "tap 弓手(Clone)#1");
+            Assert.Contains("btnShootArrow", Do("show userInterface"));
+            var pad = UnityEngine.Object.FindObjectOfType<UIBattle_TouchShootArrow>();
+            Input.mousePosition = Vector3.zero;
+            pad.OnMouseDown();
+            Input.mousePosition = new Vector3(-300, -90);
+            pad.OnMouseDrag();
+            pad.OnMouseUp();
+            Do("wait 0.3");
+            Assert.Contains(GBattle.instance.arrows, a => a.team == 0 && a.transform.localPosition.x > ((GUnit)GBattle.instance.userControlUnit).transform.localPosition.x);
+        }
+    }
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using WB01.GD;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TrialTests : Play
+    {
+        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
+
+        /// <summary>A player coming back to a save past story level 10, set up as given.</summary>
+        static GD_Role Player(Action<GD_Role> setup = null)
+        {
+            ToMenu();
+            MainData.role.story = new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = 11, diff = 1 };
+            MainData.role.storySaves[0] = MainData.role.story;
+            setup?.Invoke(MainData.role);
+            MainData.SaveGame();
+            ToMenu();
+            return MainData.role;
+        }
+
+        static string Trial() => Do("call UILogin.MainSelect 6", "wait 1", "show ShiZhongJian(Clone)");
+
+        static string Enter() => Do("call ShiZhongJian.StartBattle", "wait 1", "call UIUpgrade.BtnReady", "wait 1");
+
+        /// <summary>The win view after a trial ended by the pause menu at the given time survived; its OK leads back to the menu.</summary>
+        static string EndAt(float seconds)
+        {
+            GBattle.instance.passTime = seconds;
+            var win = Do("call UIBattle.ShowViewPause", "call UIBattle_ViewPause.ExitSaveGame", "wait 3",
+                "call UIAwardBox.GetAward 0", "call UIAwardBox.Next", "wait 3", "show UIWinView");
+            Do("call UIWinView.BtnOKClicked", "wait 1");
+            return win;
+        }
+
+        [Fact]
+        public void EntryIsShutUntilLevel10ThenTwoTriesADay()
+        {
+            ToMenu();
+            var shut = Trial();
+            Assert.Contains("Unlocks after level 10", shut);
+            Assert.DoesNotContain("startbtn", shut);
+            var r = Player();
+            Assert.Contains("btx \"You can take 1 trial today\"", Trial());
+            Enter();
+            EndAt(10);
+            var second = Trial();
+            Assert.Contains("videoImg", second);
+            Assert.Contains("Watch an ad", second);
+            Assert.Contains("[SDK] 1038", Enter());
+            EndAt(10);
+            var third = Trial();
+            Assert.Contains("Come back tomorrow", third);
+            Assert.DoesNotContain("startbtn", third);
+            Assert.Equal(2, r.dataGather["limitSZJ"]);
+        }
+
+        [Fact]
+        public void StartOpensTrialUpgradeThenBattleWithTimer()
+        {
+            Player();
+            Trial();
+            var up = Do("call ShiZhongJian.StartBattle", "wait 1", "show UIUpgrade(Clone)");
+            Assert.Contains("Statue Income / Lv0", up);
+            Assert.Contains("\"shizhongjian\":{\"sklP\":0,\"JobLvUp\":{},\"startGold\":300,\"curSceneId\":1", Save);
+            Assert.Contains("Sword in the Stone Trial", Do("call UIUpgrade.BtnReady", "wait 1"));
+            Assert.Contains("timeTx \"00:00:1", Do("wait 12", "show UIBattle(Clone)/timeTx"));
+        }
+
+        [Fact]
+        public void TrialEndPaysByTimeKeepsBestAndReturnsToMenu()
+        {
+            var r = Player(p => p.rmb = 100);
+            Trial();
+            Enter();
+            // Nothing is built, so the statue falls after a minute and a half; the chests' countdown then opens the win view.
+            var win = Do("wait 125", "show UIWinView");
+            Assert.InRange(r.TimeShizhongJian, 60, 105);
+            Assert.Contains("txtTime \"Battle time: " + GameUtil.FormatTimeHHMMSS(r.TimeShizhongJian), win);
+            Assert.Contains("txtRMB \"20\"", win);
+            Assert.Contains("UILogin(Clone)", Do("call UIWinView.BtnOKClicked", "wait 1", "show"));
+            Assert.Equal(120, r.rmb);
+            Assert.Contains("\"TimeShizhongJian\":" + r.TimeShizhongJian + ",", Save);
+        }
+
+        [Fact]
+        public void RewardIsTwentyAFullMinuteWithFloorAndCapBestTimeOnlyRises()
+        {
+            var r = Player();
+            foreach (var (secs, pay, best) in new[] { (150f, 40, 150), (30f, 20, 150), (1000f, 300, 1000) })
+            {
+                r.dataGather["limitSZJDay"] = 0;
+                int rmb = r.rmb;
+                Trial();
+                Enter();
+                Assert.Contains("txtRMB \"" + pay + "\"", EndAt(secs));
+                Assert.Equal((rmb + pay, best), (r.rmb, r.TimeShizhongJian));
+            }
+        }
+
+        [Theory]
+        [InlineData(299, "320", false, false)]
+        [InlineData(600, "370", true, false)]
+        [InlineData(900, "370", true, true)]
+        public void BlessingRaisesGoldDefenceAndAttackInLaterBattles(int time, string gold, bool def, bool atk)
+        {
+            Player(p => p.TimeShizhongJian = time);
+            Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "call UIStory.CreateBattle 2", "wait 1", "call UIBattle.HideStartDesc");
+            Assert.Contains("lMoney \"" + gold + "\"", Do("wait 10.5", "show UIBattle(Clone)/lMoney"));
+            var log = Do("call UIBattle_BtnAddHuman.UnitBuilding", "wait 4");
+            Assert.Equal(def, log.Contains("获得祝福后防御3"));
+            Assert.Equal(atk, log.Contains("获得祝福后攻击8"));
+        }
+
+        [Fact]
+        public void NextDayResetsBlessingAndTries()
+        {
+            int yesterday = GameUtil.SystemDay() - 1;
+            var r = Player(p =>
+            {
+                p.TimeShizhongJian = 900;
+                p.dataGather["TimeShizhongJian"] = p.dataGather["limitSZJDay"] = yesterday;
+                p.dataGather["limitSZJ"] = 2;
+            });
+            var screen = Trial();
+            Assert.Equal(0, r.TimeShizhongJian);
+            Assert.DoesNotContain("Blessing received", screen);
+            Assert.Contains("You can take 1 trial today", screen);
+        }
+    }
+}
