@@ -5,8 +5,8 @@ using WB01;
 using WB01.GD;
 
 /// <summary>
-/// Archer stationed beside its own team's tower. It fires only in attack mode and leads moving
-/// targets when it shoots.
+/// Archer stationed beside its own team's tower. It fires in any mode but standby (defence turns
+/// it on) and leads moving targets when it shoots.
 /// </summary>
 public class GTowerArcher : GUnit
 {
@@ -86,9 +86,9 @@ public class GTowerArcher : GUnit
 
     protected override GUnit AI_远程搜索目标()
     {
-        // Outside attack mode no target is returned, so the archer stays idle while the team
-        // defends or waits.
-        if (aiData.aiMode == GBattle.AIMode.进攻) return base.AI_远程搜索目标();
+        // In standby (also when switched off) no target is returned, so the archer stays idle;
+        // in defence and attack it searches.
+        if (aiData.aiMode != GBattle.AIMode.待命) return base.AI_远程搜索目标();
         return null;
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -42,7 +43,7 @@ namespace Game.Tests
         {
             ToBattle();
             Assert.Contains("popText \"Destroy the enemy statue to win!\"", Do("wait 3.5", "show viewDialog"));
-            WaitEnd(150);
+            WaitEnd(240);
             Assert.Equal(GBattle.AIMode.进攻, GBattle.aiMode[1]);
             Assert.Contains("failView", Do("show UIStory(Clone)"));
             Assert.Equal(1, MainData.role.story.curSceneId);
@@ -59,9 +60,26 @@ namespace Game.Tests
             Assert.Contains("lPeople \"4/40\"", Hud("lPeople"));
             Assert.Contains("num \"0\"", Do("show Item_9"));
             Do("click BtnAttack");
-            WaitEnd(90);
+            WaitEnd(120);
             Assert.Equal(2, MainData.role.story.curSceneId);
             Assert.Contains("\"curSceneId\":2,", Save);
+        }
+
+        [Fact]
+        public void OutnumberedNearItsStatueTheEnemyFallsBackToDefence()
+        {
+            ToMenu();
+            MainData.role.story = MainData.role.storySaves[0] = new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = 3, diff = 1 };
+            MainData.role.items[7] = 1;
+            MainData.SaveGame();
+            ToMenu();
+            Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "call UIStory.EnterBattle", "wait 1",
+                "call UIUpgrade.BtnReady", "wait 1", "call UIBattle.HideStartDesc", "wait 20");
+            // Level 3: attacks only at full strength (14), falls back below half of ours.
+            Assert.Equal(GBattle.AIMode.待命, GBattle.aiMode[1]);
+            Do("click Item_7", "click BtnAttack");
+            for (int t = 0; t < 30 && GBattle.aiMode[1] == GBattle.AIMode.待命; t++) Do("wait 1");
+            Assert.Equal(GBattle.AIMode.防守, GBattle.aiMode[1]);
         }
 
         [Fact]
@@ -154,7 +172,19 @@ namespace Game.Tests
             pad.OnMouseDrag();
             pad.OnMouseUp();
             Do("wait 0.3");
-            Assert.Contains(GBattle.instance.arrows, a => a.team == 0 && a.transform.localPosition.x > ((GUnit)GBattle.instance.userControlUnit).transform.localPosition.x);
+            Assert.Contains(GBattle.instance.arrows, a => a.team == 0 && a.transform.localPosition.x > GBattle.instance.userControlUnit.transform.localPosition.x);
+        }
+
+        [Fact]
+        public void InDefenceTheStatuesArchersShootTheEnemyAtIt()
+        {
+            ToBattle();
+            GBattle.instance.gd.teamDict[0].gold = 400;
+            Do("click BtnCreateUnit_1/btn", "click BtnCreateUnit_1/btn", "click BtnCreateUnit_1/btn", "click BtnCreateUnit_1/btn", "click BtnDef");
+            // Four garrisoned behind the statue man two archers (lanes 1.63 and 2.97); only they fight
+            // in defence, and the one in the lane of the swordsmen at the statue (1.6) kills them.
+            for (int t = 0; t < 120 && MainData.role.battleKillNum == 0; t += 2) Do("wait 2");
+            Assert.True(MainData.role.battleKillNum > 0);
         }
     }
 }
