@@ -37,7 +37,6 @@ namespace DG.Tweening
             running.Add(this);
         }
 
-        internal bool active => running.Contains(this);
         internal void Kill() => running.Remove(this);
 
         static void Tick()

@@ -30,7 +30,6 @@ namespace DragonBones
 
     public class Animation
     {
-        public float timeScale = 1;
         readonly Armature armature;
         readonly List<AnimationState> states = new List<AnimationState>();
         readonly List<EventObject> pending = new List<EventObject>();
@@ -58,7 +57,7 @@ namespace DragonBones
 
         internal void Advance(float dt)
         {
-            foreach (var s in states.ToArray()) s.Advance(dt * timeScale);
+            foreach (var s in states.ToArray()) s.Advance(dt);
             var events = pending.ToArray();
             pending.Clear();
             foreach (var e in events) armature.Dispatch(e);

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41 }
 
-    public enum RuntimePlatform { LinuxPlayer = 13, IPhonePlayer = 8, Android = 11 }
+    public enum RuntimePlatform { LinuxPlayer = 13, IPhonePlayer = 8 }
 
     public static class Application
     {

@@ -39,9 +39,9 @@ namespace UnityEngine
 
     public class ScriptableObject : Object { }
 
-    public sealed class AudioClip : Object { internal AudioClip() { } }
+    public sealed class AudioClip : Object { }
 
-    public sealed class Font : Object { internal Font() { } }
+    public sealed class Font : Object { }
 
     public class TextAsset : Object
     {

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal virtual void Activated() { }
         internal virtual void Deactivated() { }
 
-        public Component GetComponent(Type type) => _go.GetComponent(type);
         public T GetComponent<T>() => _go.GetComponent<T>();
         public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);

@@ -102,7 +102,7 @@ namespace UnityEngine
                         : s is Toggle tg ? "toggle " + (tg.isOn ? "on" : "off")
                         : s is Slider sl ? string.Format(Inv, "slider {0} ({1}..{2})", sl.value, sl.minValue, sl.maxValue)
                         : s is InputField f ? "input \"" + f.text + "\"" : null;
-                    if (state != null) sb.Append(" [").Append(state).Append(s.IsActive() && s.IsInteractable() ? "" : ", disabled").Append(']');
+                    if (state != null) sb.Append(" [").Append(state).Append(s.IsActive() ? "" : ", disabled").Append(']');
                 }
             }
             sb.Append('\n');
@@ -148,7 +148,7 @@ namespace UnityEngine
             var go = Find(path, "Button or Toggle", g => Get<Button>(g) != null || Get<Toggle>(g) != null);
             if (go == null) return;
             Selectable s = Get<Button>(go) ?? (Selectable)Get<Toggle>(go);
-            if (!s.IsActive() || !s.IsInteractable()) Console.WriteLine("error: " + path + " is disabled");
+            if (!s.IsActive()) Console.WriteLine("error: " + path + " is disabled");
             else if (s is Button b)
             {
                 if (b.onClick.Count == 0) Console.WriteLine("note: no listener on " + path + " (the scene's wiring isn't written: use call)");
@@ -164,8 +164,8 @@ namespace UnityEngine
             var go = Find(a[0], "InputField, Slider or Toggle", g => Get<InputField>(g) != null || Get<Slider>(g) != null || Get<Toggle>(g) != null);
             if (go == null) return;
             Selectable s = Get<InputField>(go) ?? Get<Slider>(go) ?? (Selectable)Get<Toggle>(go);
-            if (!s.IsActive() || !s.IsInteractable()) Console.WriteLine("error: " + a[0] + " is disabled");
-            else if (s is InputField f) { f.text = value; f.onEndEdit.Invoke(f.text); }
+            if (!s.IsActive()) Console.WriteLine("error: " + a[0] + " is disabled");
+            else if (s is InputField f) f.text = value;
             else if (s is Slider sl) sl.value = float.Parse(value, Inv);
             else ((Toggle)s).isOn = bool.Parse(value);
         }
@@ -175,7 +175,7 @@ namespace UnityEngine
             var go = Find(path, "object", g => true);
             if (go == null) return;
             var comps = go.GetComponents<Component>().OfType<MonoBehaviour>().ToList();
-            foreach (var msg in new[] { "OnMouseDown", "OnMouseUpAsButton", "OnMouseUp" })
+            foreach (var msg in new[] { "OnMouseDown", "OnMouseUp" })
                 foreach (var c in comps)
                     for (var ty = c.GetType(); ty != null && ty != typeof(MonoBehaviour); ty = ty.BaseType)
                     {

@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(Text(message));
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + Text(message));
         public static void LogError(object message) => Console.WriteLine("Error: " + Text(message));
         static string Text(object m) => m == null ? "Null" : m.ToString();
     }

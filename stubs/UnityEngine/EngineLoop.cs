@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: runs frames (Start, FixedUpdate, Update, coroutines, Invoke, OnTick, LateUpdate, end-of-frame, destroys), resets, fills the unwritten scene.
+// Stand-in for Unity's player loop: runs frames (Start, FixedUpdate, Update, coroutines, Invoke, OnTick, LateUpdate, destroys), resets, fills the unwritten scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +15,7 @@ namespace UnityEngine
         static readonly HashSet<string> leaveNull = new HashSet<string>();
         const int maxPlaceholderDepth = 6;
 
-        internal class Invocation { public MonoBehaviour owner; public string method; public double at; public float repeat; }
+        internal class Invocation { public MonoBehaviour owner; public string method; public double at; }
 
         public static event Action OnTick;
         public static event Action OnReset;
@@ -34,19 +34,18 @@ namespace UnityEngine
                 Message(mbs, "FixedUpdate");
             }
             Message(mbs, "Update");
-            StepCoroutines(false);
+            StepCoroutines();
             foreach (var inv in invokes.ToArray())
             {
                 if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
                 if (Time.timeD + 1e-6 < inv.at) continue;
-                if (inv.repeat > 0) inv.at += inv.repeat; else invokes.Remove(inv);
+                invokes.Remove(inv);
                 if (!inv.owner.Call(inv.method)) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
             }
             if (OnTick != null)
                 foreach (Action tick in OnTick.GetInvocationList())
                     try { tick(); } catch (Exception e) { Report(e); }
             Message(mbs, "LateUpdate");
-            StepCoroutines(true);
             for (var due = Due(); due.Length > 0; due = Due())
                 foreach (var d in due) { destroyQueue.Remove(d); DestroyNow(d.obj); }
             components.RemoveAll(c => c.destroyed);
@@ -61,12 +60,12 @@ namespace UnityEngine
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) mb.Call(name);
         }
 
-        static void StepCoroutines(bool endOfFrame)
+        static void StepCoroutines()
         {
             foreach (var c in coroutines.ToArray())
             {
                 if (c.owner.destroyed) c.Stop();
-                else if (c.Ready(endOfFrame)) c.Step(endOfFrame);
+                else if (c.Ready()) c.Step();
             }
             coroutines.RemoveAll(c => c.done);
         }

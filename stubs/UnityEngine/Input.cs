@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: a pointer position that the console player (or a test) sets.
+// Stand-in for UnityEngine.Input: a pointer position that a test sets (the console player's tap leaves it as it is).
 namespace UnityEngine
 {
     public static class Input

@@ -23,21 +23,13 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal bool Has(string name) => Find(GetType(), name) != null;
-
         internal bool Call(string name, object arg = null)
         {
             var m = Find(GetType(), name);
             if (m == null) return false;
             var ps = m.GetParameters();
-            try { return Returned(m.Invoke(this, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) })); }
+            try { m.Invoke(this, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) }); }
             catch (TargetInvocationException e) { EngineLoop.Report(e.InnerException); }
-            return true;
-        }
-
-        bool Returned(object result)
-        {
-            if (result is IEnumerator e && _go.activeInHierarchy) StartCoroutine(e);
             return true;
         }
 
@@ -76,21 +68,14 @@ namespace UnityEngine
             var c = new Coroutine(this, routine, methodName);
             routines.Add(c);
             EngineLoop.coroutines.Add(c);
-            c.Step(false);
+            c.Step();
             return c;
         }
 
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in routines.Where(c => c.root == routine).ToArray()) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
         public void StopCoroutine(string methodName) { foreach (var c in routines.Where(c => c.method == methodName).ToArray()) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in routines.ToArray()) c.Stop(); }
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, at = Time.timeD + time, repeat = repeatRate });
-        public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.owner == (object)this);
-        public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking() => EngineLoop.invokes.Any(i => i.owner == (object)this);
-        public bool IsInvoking(string methodName) => EngineLoop.invokes.Any(i => i.owner == (object)this && i.method == methodName);
+        public void Invoke(string methodName, float time) =>
+            EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, at = Time.timeD + time });
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => _name; set => _name = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         static bool Dead(Object o) => o is null || o.destroyed;
@@ -26,8 +25,6 @@ namespace UnityEngine
         public override int GetHashCode() => id;
 
         public static void Destroy(Object obj, float t = 0f) { if (obj != null) EngineLoop.destroyQueue.Add((obj, Time.timeD + t)); }
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
@@ -35,27 +32,12 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) =>
             EngineLoop.All(type).Where(o => o is GameObject g ? g.activeInHierarchy : ((Component)o).gameObject.activeInHierarchy && (!(o is Behaviour b) || b.enabled)).ToArray();
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, false, (position, rotation));
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, (position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, false, (position, rotation));
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, (position, rotation));
 
-        static Object Clone(Object original, Transform parent, bool worldStays, (Vector3 pos, Quaternion rot)? at)
+        static Object Clone(Object original, Transform parent, (Vector3 pos, Quaternion rot)? at)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (!(original is GameObject) && !(original is Component))
-            {
-                var asset = (Object)original.MemberwiseClone();
-                asset.destroyed = false;
-                asset.name = original.name + "(Clone)";
-                return asset;
-            }
             var srcGo = original is Component oc ? oc.gameObject : (GameObject)original;
             var map = new Dictionary<Object, Object>();
             var copy = CopyTree(srcGo, map);
@@ -65,11 +47,6 @@ namespace UnityEngine
             var t = copy.transform;
             if (parent != null) t.AttachTo(parent);
             if (at != null) { t.position = at.Value.pos; t.rotation = at.Value.rot; }
-            else if (worldStays && parent != null)
-            {
-                t.position = srcGo.transform.position; t.rotation = srcGo.transform.rotation;
-                t.localScale = Vector3.Scale(srcGo.transform.lossyScale, Inv(parent.lossyScale));
-            }
             if (copy.activeInHierarchy) copy.Activate();
             return map[original];
         }

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static int frameCount;
         public static float deltaTime => frameSeconds * timeScale;
         public static float unscaledDeltaTime => frameSeconds;
-        public static float time => (float)timeD;
 
         internal static void Reset()
         {

@@ -17,7 +17,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             bool was = gameObject.activeInHierarchy;

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
     {
         readonly List<A> calls = new List<A>();
         public void AddListener(A call) { calls.Add(call); }
-        public void RemoveListener(A call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         internal int Count { get { return calls.Count; } }
         protected A[] Calls { get { return calls.ToArray(); } }
     }

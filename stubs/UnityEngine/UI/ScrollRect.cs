@@ -8,7 +8,7 @@ namespace UnityEngine.UI
         [SerializeField] RectTransform m_Content;
         [SerializeField] RectTransform m_Viewport;
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
+        public RectTransform viewport { get { return m_Viewport; } }
         public Vector2 velocity { get; set; }
     }
 }

@@ -34,7 +34,7 @@ namespace UnityEngine.UI
             if (m_IsOn == value) return;
             m_IsOn = value;
             if (m_Group != null && m_Group.IsActive() && IsActive()
-                && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+                && (m_IsOn || !m_Group.AnyTogglesOn()))
             {
                 m_IsOn = true;
                 m_Group.NotifyToggleOn(this);
@@ -55,7 +55,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         internal readonly List<Toggle> toggles = new List<Toggle>();
 
         internal void NotifyToggleOn(Toggle on)
