@@ -17,6 +17,7 @@ namespace Game.Tests
             Directory.CreateDirectory(dataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
             Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
+            UnityEngine.Random.InitState(7);
         }
 
         protected static void Start() => GameStart.Build();
