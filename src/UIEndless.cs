@@ -245,12 +245,12 @@ public class UIEndless : UIBase
                  UIWinView.Instance.gettime = battle.passTime;
                  UIWinView.Instance.Show(null, null, this, null);
              },
-             MainData.role.endless.curSceneId - 1,
+             battle.gd.sd.id,
              3);
             }
             else
             {
-                UIAwardBox.Instance.ShowNoUI(MainData.role.endless.curSceneId - 1, 3);
+                UIAwardBox.Instance.ShowNoUI(battle.gd.sd.id, 3);
 
                 winView.SetGo();
                 winView.gameObject.SetActive(true);

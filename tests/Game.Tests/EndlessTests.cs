@@ -44,6 +44,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANightPastTwentyGivesTheChestOfTheSceneItPlayed()
+        {
+            ToMenu();
+            MainData.role.endless = new GD_Endless { curSceneId = 21, passDay = 20, JobLvUp = new Dictionary<int, int>(), units = new List<GD_Unit>() };
+            Enter();
+            var screen = Do("call UIEndless.NextDay", "wait 1", "call UIBattle_ViewEndless.CloseUI", "call GBattle.BattleEnd 0", "wait 3", "show TOPLayer");
+            Assert.Contains("Tap a chest", screen);
+            Assert.DoesNotContain("Exception", screen);
+            Assert.Equal(22, MainData.role.endless.curSceneId);
+        }
+
+        [Fact]
         public void LostNightShowsNightsAndKillsThenWipesTheRun()
         {
             ToMenu();
