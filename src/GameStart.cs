@@ -32,7 +32,7 @@ public static class GameStart
         (职业.巨人僵尸, typeof(GZombie_Gaint), "ZombieGiant"), (职业.狂暴巨人僵尸, typeof(GZombie_Gaint2), "ZombieKai"), (职业.剧毒僵尸, typeof(GZombie_Poison), "ZombiePoison"),
         (职业.灵风矿工, typeof(GMiner_100), "Miner"), (职业.灵风剑士, typeof(GSwordman_100), "Swordwrath"), (职业.灵风弓手, typeof(GArcher_100), "Archidon"),
         (职业.灵风枪兵, typeof(GSparta_100), "Spearton"), (职业.灵风法师, typeof(GWizard_100), "Magikill"), (职业.灵风巨人, typeof(GGaint_100), "Giant"),
-        (职业.基地弓手, typeof(GTowerArcher), "Archidon"),
+        (职业.基地弓手, typeof(GTowerArcher), "Archidon"), (职业.牧师, typeof(GPastor), "Pastor"),
     };
 
     static Transform prefabs;

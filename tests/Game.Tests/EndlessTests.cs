@@ -56,6 +56,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePriestOfNightFiveHealsOurWounded()
+        {
+            ToMenu();
+            MainData.role.endless = new GD_Endless { curSceneId = 5, passDay = 4, JobLvUp = new Dictionary<int, int>(), units = new List<GD_Unit>() };
+            Enter();
+            var log = Do("call UIEndless.NextDay", "wait 1", "call UIBattle_ViewEndless.CloseUI", "call GBattle.BuildUnit 2 0", "wait 4");
+            Assert.DoesNotContain("Exception", log);
+            var sword = GBattle.instance.units.OfType<GSwordman>().Single();
+            sword.gd.hp = 50;
+            Do("wait 6");
+            Assert.True(sword.gd.hp > 50);
+        }
+
+        [Fact]
         public void LostNightShowsNightsAndKillsThenWipesTheRun()
         {
             ToMenu();
