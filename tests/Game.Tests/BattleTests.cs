@@ -10,18 +10,11 @@ namespace Game.Tests
 {
     public class BattleTests : Play
     {
-        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
-
         /// <summary>A new story's first battle (the save as given), past its intro, its start card and its guide.</summary>
         static void ToBattle(Action<GD_Role> setup = null)
         {
-            ToMenu();
-            if (setup != null)
-            {
-                setup(MainData.role);
-                MainData.SaveGame();
-                ToMenu();
-            }
+            if (setup != null) Player(setup);
+            else ToMenu();
             Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "call UIStory.EnterBattle", "wait 1",
                 "call UIStory_StoryView.Next", "wait 1.2", "call UIStory_StoryView.Next", "wait 1.2", "call UIStory_StoryView.Next", "wait 1.5",
                 "call UIBattle.HideStartDesc", "call UIBattle_ViewGuide.BtnPassGuide");

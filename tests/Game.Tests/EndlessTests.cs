@@ -8,8 +8,6 @@ namespace Game.Tests
 {
     public class EndlessTests : Play
     {
-        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
-
         /// <summary>From the menu to the world map, then into the abyss.</summary>
         static string Enter() => Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.ToEndless", "wait 2", "show");
 

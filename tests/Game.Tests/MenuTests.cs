@@ -6,8 +6,6 @@ namespace Game.Tests
 {
     public class MenuTests : Play
     {
-        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
-
         [Fact]
         public void StartScreenLeadsToMenuWithNewRole()
         {
@@ -65,10 +63,7 @@ namespace Game.Tests
         [Fact]
         public void OfflineRewardPaysForTimeAway()
         {
-            ToMenu();
-            MainData.role.prevTimeTick = (float)(GameUtil.SystemTime() - 1200);
-            MainData.SaveGame();
-            ToMenu();
+            Player(r => r.prevTimeTick = (float)(GameUtil.SystemTime() - 1200));
             Assert.Contains("rmbNum \"x1", Do("show UIOfflineReward(Clone)"));
             Do("call UIOfflineReward.GetReward");
             Assert.InRange(MainData.role.rmb, 10, 20);

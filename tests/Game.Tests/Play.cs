@@ -29,6 +29,18 @@ namespace Game.Tests
             return all;
         }
 
+        protected string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
+
+        /// <summary>A player coming back to a save set up as given.</summary>
+        protected static WB01.GD.GD_Role Player(Action<WB01.GD.GD_Role> setup)
+        {
+            ToMenu();
+            setup(MainData.role);
+            MainData.SaveGame();
+            ToMenu();
+            return MainData.role;
+        }
+
         /// <summary>Start screen, then the main menu.</summary>
         protected static string ToMenu()
         {

@@ -9,18 +9,6 @@ namespace Game.Tests
 {
     public class ProgressionTests : Play
     {
-        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
-
-        /// <summary>A player coming back to a save set up as given.</summary>
-        static GD_Role Player(Action<GD_Role> setup)
-        {
-            ToMenu();
-            setup(MainData.role);
-            MainData.SaveGame();
-            ToMenu();
-            return MainData.role;
-        }
-
         static GD_Story Story(int scene) => new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = scene, diff = 1 };
 
         /// <summary>The sword trial (after story level 10): its upgrade screen, then into its battle.</summary>

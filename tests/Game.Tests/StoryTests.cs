@@ -10,20 +10,13 @@ namespace Game.Tests
 {
     public class StoryTests : Play
     {
-        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
-
         static GD_Story Story(int scene) => new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = scene, diff = 1 };
 
         /// <summary>Menu, world map, the first chapter's level map; the save as given.</summary>
         static string ToMap(Action<GD_Role> setup = null)
         {
-            ToMenu();
-            if (setup != null)
-            {
-                setup(MainData.role);
-                MainData.SaveGame();
-                ToMenu();
-            }
+            if (setup != null) Player(setup);
+            else ToMenu();
             return Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "show");
         }
 

@@ -7,18 +7,12 @@ namespace Game.Tests
 {
     public class TournamentTests : Play
     {
-        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
-
         /// <summary>A player past story level 10 coming back to the menu.</summary>
-        static GD_Role Player(Action<GD_Role> setup)
+        static new GD_Role Player(Action<GD_Role> setup) => Play.Player(r =>
         {
-            ToMenu();
-            MainData.role.story = new GD_Story { curSceneId = 11 };
-            setup(MainData.role);
-            MainData.SaveGame();
-            ToMenu();
-            return MainData.role;
-        }
+            r.story = new GD_Story { curSceneId = 11 };
+            setup(r);
+        });
 
         /// <summary>From the menu: enter, name, difficulty, head (1-6), then matchmaking into the upgrade screen.</summary>
         static string Enter(int diff = 1, int head = 1) => Do("call UILogin.SelectMode 2", "wait 1", "set nicName Hero", "call UIMatch.SetDiff " + diff,

@@ -8,19 +8,13 @@ namespace Game.Tests
 {
     public class TrialTests : Play
     {
-        string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
-
         /// <summary>A player coming back to a save past story level 10, set up as given.</summary>
-        static GD_Role Player(Action<GD_Role> setup = null)
+        static new GD_Role Player(Action<GD_Role> setup = null) => Play.Player(r =>
         {
-            ToMenu();
-            MainData.role.story = new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = 11, diff = 1 };
-            MainData.role.storySaves[0] = MainData.role.story;
-            setup?.Invoke(MainData.role);
-            MainData.SaveGame();
-            ToMenu();
-            return MainData.role;
-        }
+            r.story = new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = 11, diff = 1 };
+            r.storySaves[0] = r.story;
+            setup?.Invoke(r);
+        });
 
         static string Trial() => Do("call UILogin.MainSelect 6", "wait 1", "show ShiZhongJian(Clone)");
 
