@@ -50,39 +50,6 @@ public class GMiner : GUnit
         aiData.aiMode = GBattle.AIMode.无意义;
     }
 
-    public override void AI_思考()
-    {
-        if (IsControlByUser()) return;
-        aiData.nextState = AIState.站立;
-        if (OnGuide)
-        {
-            onMining = false;
-            moveDest = GBattle.instance.TowerL.transform.localPosition + Vector3.down;
-        }
-        else
-        {
-            if (onMine != null && onMine.mineCount <= 0)
-            {
-                onMine.RemoveMiner(this);
-                onMine = null;
-            }
-            AI_Mine();
-        }
-        if (moveDest.x != transform.localPosition.x || moveDest.y != transform.localPosition.y)
-        {
-            aiData.nextState = AIState.移动;
-        }
-        if (onMining)
-        {
-            aiData.nextState = AIState.技能;
-        }
-        if (sm.curState != aiData.nextState)
-        {
-            sm.ChangeState(aiData.nextState);
-        }
-        PutMine();
-    }
-
     // 选矿、走向矿或背满回家；到了矿旁就 onMining
     public void AI_Mine()
     {
