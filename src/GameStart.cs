@@ -314,6 +314,7 @@ public static class GameStart
                     card.btnNewGame = Blank("btnNewGame", card.transform);
                     card.loadGameView = Blank("loadGameView", card.transform);
                     Blank("btnDelete", card.loadGameView.transform);
+                    Blank("btnContinue", card.loadGameView.transform);
                 }
                 Blank("btnSaves", t);
                 x.gameObject.AddComponent<StorySaveClicks>();
@@ -524,6 +525,7 @@ public class StorySaveClicks : MonoBehaviour
             pick.AddListener(c.NewGame);
             pick.AddListener(anim.Anim_PopDiffView);
             c.loadGameView.transform.Find("btnDelete").gameObject.AddComponent<Button>().onClick.AddListener(c.DeleteSaveData);
+            c.loadGameView.transform.Find("btnContinue").gameObject.AddComponent<Button>().onClick.AddListener(c.StartGame);
         }
     }
 }

@@ -224,7 +224,7 @@ public class UIStory : UIBase
         //没有当前存档
         int curlv = -1;
         // Finds the slot with the furthest level; MaxIndex is left unchanged when every slot is
-        // null.
+        // null. The live story's slot, once a card or NewStory has made one live, comes first.
         for (int i = 0; i < MainData.role.storySaves.Count; i++)
         {
             var save = MainData.role.storySaves[i];
@@ -237,6 +237,10 @@ public class UIStory : UIBase
                 }
             }
         }
+        if (MainData.role.storySaves.Contains(MainData.role.story))
+        {
+            MaxIndex = MainData.role.storySaves.IndexOf(MainData.role.story);
+        }
         // No save at all starts a new campaign on difficulty 1.
         if(curlv == -1)
         {
@@ -248,7 +252,7 @@ public class UIStory : UIBase
         }
         else
         {
-            Continue(1);
+            Continue(MainData.role.storySaves[MaxIndex].diff);
         }
     }
 

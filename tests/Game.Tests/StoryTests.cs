@@ -118,6 +118,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SaveCardContinuesItsOwnSlotAtItsDifficultyAndTheMapPlaysIt()
+        {
+            ToMap(p => { p.storySaves[0] = Story(2); p.storySaves[0].diff = 2; p.story = p.storySaves[1] = Story(5); p.storySaves[1].diff = 3; });
+            Do("click btnSaves", "click saveCard0/loadGameView/btnContinue", "wait 1", "call UIUpgrade.BtnReady", "wait 1", "call UIBattle.HideStartDesc");
+            Assert.Same(MainData.role.storySaves[0], MainData.role.story);
+            Assert.Contains("Level 2:", Do("show UIBattle(Clone)/startDescText"));
+            End(true);
+            Do("call UIAwardBox.Next", "wait 4", "call UIWinView.BtnOKClicked", "wait 1");
+            Assert.Contains("title0 \"Level 3(Hard)\"", Do("click btnSaves", "show loadView"));
+            Do("call UIStory.EnterBattle", "wait 1", "call UIUpgrade.BtnReady", "wait 1");
+            Assert.Same(MainData.role.storySaves[0], MainData.role.story);
+            Assert.Equal(2, MainData.role.story.diff);
+            Assert.Contains("Level 3:", Do("show UIBattle(Clone)/startDescText"));
+        }
+
+        [Fact]
         public void UnitPanelOnlyAtItsLevel()
         {
             Assert.Contains("nameTx \"Spearman\"", WinLevel(4));
