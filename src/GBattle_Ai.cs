@@ -103,7 +103,7 @@ public partial class GBattle
                 }
                 else if (AIAtk == 进攻策略.满战斗人口进攻)
                 {
-                    if (ePeoplef >= gdTeam.maxPeople)
+                    if (gdTeam.curPeople >= gdTeam.maxPeople)
                     {
                         SetAIMode(AIMode.进攻, 1);
                     }

@@ -8,7 +8,7 @@ using WB01;
 
 /// <summary>
 /// Home base: cannot be pushed, pays its team gold every 10 seconds, grows with its health upgrade,
-/// and while item 5 is active takes no damage and regains 1% of max hp per second.
+/// and while item 5 is active our base takes no damage and regains 1% of max hp per second.
 /// </summary>
 public class GTower : GUnit
 {
@@ -146,8 +146,8 @@ public class GTower : GUnit
             return;
         }
 
-        // Item 5 makes the base take no damage at all.
-        if (GBattle.instance.GetItemDuration(5) > 0)
+        // Item 5 makes our base take no damage at all.
+        if (gd.team == 0 && GBattle.instance.GetItemDuration(5) > 0)
         {
             return;
         }
@@ -162,7 +162,7 @@ public class GTower : GUnit
             return;
         }
 
-        if (GBattle.instance.GetItemDuration(5) > 0)
+        if (gd.team == 0 && GBattle.instance.GetItemDuration(5) > 0)
         {
             // Heals 1% of max hp per second; fractions build up in hhh and only whole points are
             // added, so 0.4 per frame adds 1 on the third frame and keeps 0.2.

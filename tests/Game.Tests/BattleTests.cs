@@ -58,16 +58,47 @@ namespace Game.Tests
             Assert.Contains("\"curSceneId\":2,", Save);
         }
 
+        /// <summary>A saved story's third level (no guide), past its upgrade screen and its start card.</summary>
+        static void ToLevelThree(Action<GD_Role> setup = null)
+        {
+            Player(p => { p.story = p.storySaves[0] = new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = 3, diff = 1 }; setup?.Invoke(p); });
+            Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "call UIStory.EnterBattle", "wait 1",
+                "call UIUpgrade.BtnReady", "wait 1", "call UIBattle.HideStartDesc");
+        }
+
+        [Fact]
+        public void OnAFullArmyTheEnemyOfLevelThreeAttacksAndOurStatueFalls()
+        {
+            ToLevelThree();
+            var team = GBattle.instance.gd.teamDict[1];
+            for (int t = 0; t < 200 && GBattle.aiMode[1] == GBattle.AIMode.待命; t++) Do("wait 1");
+            Assert.Equal(GBattle.AIMode.进攻, GBattle.aiMode[1]);
+            Assert.Equal(team.maxPeople, team.curPeople);
+            WaitEnd(300);
+            Assert.Contains("failView", Do("show UIStory(Clone)"));
+        }
+
+        [Fact]
+        public void FortifyStatueShieldsAndHealsOnlyOurStatue()
+        {
+            ToBattle(p => p.items[5] = 1);
+            Do("click Item_5");
+            var ours = GBattle.instance.TowerL.gd;
+            var theirs = GBattle.instance.TowerR.gd;
+            GBattle.instance.TowerL.Behurt(null, 100, Vector3.zero, false, false);
+            GBattle.instance.TowerR.Behurt(null, 100, Vector3.zero, false, false);
+            Assert.True(ours.hp >= ours.hpMax);
+            int hp = theirs.hp;
+            Assert.True(hp < theirs.hpMax);
+            Do("wait 3");
+            Assert.Equal(hp, theirs.hp);
+        }
+
         [Fact]
         public void OutnumberedNearItsStatueTheEnemyFallsBackToDefence()
         {
-            ToMenu();
-            MainData.role.story = MainData.role.storySaves[0] = new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = 3, diff = 1 };
-            MainData.role.items[7] = 1;
-            MainData.SaveGame();
-            ToMenu();
-            Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "call UIStory.EnterBattle", "wait 1",
-                "call UIUpgrade.BtnReady", "wait 1", "call UIBattle.HideStartDesc", "wait 20");
+            ToLevelThree(p => p.items[7] = 1);
+            Do("wait 20");
             // Level 3: attacks only at full strength (14), falls back below half of ours.
             Assert.Equal(GBattle.AIMode.待命, GBattle.aiMode[1]);
             Do("click Item_7", "click BtnAttack");
