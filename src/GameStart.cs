@@ -374,6 +374,8 @@ public static class GameStart
                 break;
             case UIGuoKu x:
                 Asset(x, "cell_Daoju");
+                x.cell_Daoju.AddComponent<DaoJu_Item>();
+                x.cell_Daoju.AddComponent<RowClicks>();
                 break;
             case UITown x:
                 Asset(x, "cell_Town", "cell_zhanliping");
@@ -387,6 +389,9 @@ public static class GameStart
                 row.AddspeedBt = Blank("AddspeedBt", row.timeGo.transform);
                 row.imgSlider = Blank("imgSlider", row.timeGo.transform).AddComponent<Image>();
                 row.timeTx = Blank("timeTx", row.timeGo.transform).AddComponent<Text>();
+                x.cell_Town.AddComponent<RowClicks>();
+                x.cell_zhanliping.AddComponent<ZhanliPin_Item>();
+                x.cell_zhanliping.AddComponent<RowClicks>();
                 break;
             case UIMatchLevelBox x:
                 Asset(x, "item");
@@ -497,6 +502,24 @@ public class BuildButtonClicks : MonoBehaviour
         var b = GetComponent<UIBattle_BtnAddHuman>();
         b.btn.onClick.AddListener(b.UnitBuilding);
         b.btnCancel.onClick.AddListener(b.CancelBuild);
+    }
+}
+
+/// <summary>
+/// A list row's buttons, each wired to its own row's handler (a town building's upgrade and speed-up, a treasury item's
+/// detail, a badge's detail), kept with each copy as Unity does: set again on each copy as it wakes.
+/// </summary>
+public class RowClicks : MonoBehaviour
+{
+    void Awake()
+    {
+        foreach (var c in GetComponents<UITownCell>())
+        {
+            c.btnLevel.AddComponent<Button>().onClick.AddListener(c.ToLevelUp);
+            c.AddspeedBt.AddComponent<Button>().onClick.AddListener(c.ShowAddSpeedUI);
+        }
+        foreach (var d in GetComponents<DaoJu_Item>()) d.btnImg.gameObject.AddComponent<Button>().onClick.AddListener(d.ShowDetail);
+        foreach (var z in GetComponents<ZhanliPin_Item>()) gameObject.AddComponent<Button>().onClick.AddListener(z.ShowHuijiView);
     }
 }
 

@@ -105,14 +105,14 @@ namespace Game.Tests
         public void TownUpgradeTakesStoneAndFinishesOnItsTimer()
         {
             var r = Player(p => p.StoneMaterials = 150);
-            Do("call UILogin.ShowTownUi", "wait 1", "call UITownCell.ToLevelUp", "call UITownLevelUI.HandleAction", "wait 1.1");
-            Assert.Matches("timeTx \"0[01]:[0-9]{2}\"", Do("show cell_Town(Clone)#1"));
+            Do("call UILogin.ShowTownUi", "wait 1", "click cell_Town(Clone)/btnLevel#2", "call UITownLevelUI.HandleAction", "wait 1.1");
+            Assert.Matches("timeTx \"0[01]:[0-9]{2}\"", Do("show cell_Town(Clone)#2"));
             Assert.Equal(50, r.StoneMaterials);
-            Assert.Contains("Not enough diamonds", Do("call UITownCell.ShowAddSpeedUI", "call UIaddSpeedCns.Bt0action", "show UIPopDialog(Clone)"));
-            Assert.Equal(1, r.ConstructionLvDic[1]);
+            Assert.Contains("Not enough diamonds", Do("click AddspeedBt", "call UIaddSpeedCns.Bt0action", "show UIPopDialog(Clone)"));
+            Assert.Equal(1, r.ConstructionLvDic[2]);
             r.cd_ConstructLvTime -= 60;
-            Assert.Contains("Level 2", Do("wait 1.1", "show cell_Town(Clone)#1"));
-            Assert.Contains("\"ConstructionLvDic\":{\"1\":2,", Save);
+            Assert.Contains("Level 2", Do("wait 1.1", "show cell_Town(Clone)#2"));
+            Assert.Contains("\"ConstructionLvDic\":{\"1\":1,\"2\":2,", Save);
         }
 
         [Fact]
