@@ -307,7 +307,10 @@ public class ArmsSelectUI : MonoBehaviour
             UIPopDialog.PopOKOnly(Lng.GetText("提示"), Lng.GetText("等级已满!"), null);
             return;
         }
-        if (MainData.role.crystals >= crycost)
+        int havefengyu = 0;
+        MainData.role.items.TryGetValue(12, out havefengyu);
+        // Both materials are checked before either is taken.
+        if (MainData.role.crystals >= crycost && havefengyu >= fengyucost)
         {
             MainData.role.crystals -= crycost;
         }
@@ -317,10 +320,6 @@ public class ArmsSelectUI : MonoBehaviour
             return;
         }
 
-        int havefengyu = 0;
-        MainData.role.items.TryGetValue(12, out havefengyu);
-
-        // Fragments are checked only after the crystals have been taken.
         if (havefengyu >= fengyucost)
         {
             int s = havefengyu - fengyucost;
@@ -340,7 +339,10 @@ public class ArmsSelectUI : MonoBehaviour
 
     public void Unlock()
     {
-        if (MainData.role.crystals >= crycost)
+        int havefengyu = 0;
+        MainData.role.items.TryGetValue(12, out havefengyu);
+        // Both materials are checked before either is taken.
+        if (MainData.role.crystals >= crycost && havefengyu >= fengyucost)
         {
             MainData.role.crystals -= crycost;
         }
@@ -349,9 +351,6 @@ public class ArmsSelectUI : MonoBehaviour
             UIPopDialog.PopOKOnly(Lng.GetText("提示"), Lng.GetText("材料不足，赶快进行游戏收集材料吧"), null);
             return;
         }
-
-        int havefengyu = 0;
-        MainData.role.items.TryGetValue(12, out havefengyu);
 
         if (havefengyu >= fengyucost)
         {

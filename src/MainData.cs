@@ -272,7 +272,7 @@ public class MainData
     }
 
     /// <summary>
-    /// Resets the daily ad-video count when at least one day has passed since adIntTick.
+    /// Resets the daily ad-video and static-ad counts when at least one day has passed since adIntTick.
     /// </summary>
     public static void UpdateADTick()
     {
@@ -293,6 +293,7 @@ public class MainData
         {
             role.adIntTick = now;
             role.ADVideoCount = 0;//胜利之声每日看广告次数
+            role.ADStaticCount = 0;
             SaveGame();
         }
     }

@@ -41,24 +41,31 @@ public class UIUpgrade_Cell : MonoBehaviour
     {
         Debug.Log("oooooooooooooo");
         //如果有技能升级点数则可以按
-        if (MainData.role.story.sklP >= 1)
+        // Each mode checks and spends its own points; modes not listed spend the story's point
+        // without raising any level.
+        int sklP = mode == MainData.GMode.锦标赛 ? MainData.role.match.sklP : mode == MainData.GMode.无尽 ? MainData.role.endless.sklP : MainData.role.story.sklP;
+        if (sklP >= 1)
         {
-            MainData.role.story.sklP -= 1;
             int lv = 0;
-            // Modes not listed spend the point without raising any level.
             switch (mode)
             {
+                default:
+                    MainData.role.story.sklP -= 1;
+                    break;
                 case MainData.GMode.故事:
+                    MainData.role.story.sklP -= 1;
                     lv = MainData.role.story.GetSkillLv((技能)sklId);
                     MainData.role.story.SetSKillLv((技能)sklId, lv + 1);
                     GAchievement.UpdateUpgrade(MainData.role.story.JobLvUp);
                     break;
                 case MainData.GMode.锦标赛:
+                    MainData.role.match.sklP -= 1;
                     lv = MainData.role.match.GetSkillLv((技能)sklId);
                     MainData.role.match.SetSKillLv((技能)sklId, lv + 1);
                     GAchievement.UpdateUpgrade(MainData.role.match.JobLvUp);
                     break;
                 case MainData.GMode.无尽:
+                    MainData.role.endless.sklP -= 1;
                     lv = MainData.role.endless.GetSkillLv((技能)sklId);
                     MainData.role.endless.SetSkillLv((技能)sklId, lv + 1);
                     GAchievement.UpdateUpgrade(MainData.role.endless.JobLvUp);

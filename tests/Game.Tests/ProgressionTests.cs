@@ -52,6 +52,9 @@ namespace Game.Tests
             Do("call UILogin.SelectMode 2", "wait 2", "call UIMatch.StartBattle", "wait 1.5", "call UIUpgrade.ChangeSkl 3", "call UIUpgrade.SklLvUp");
             Assert.Contains("(29)", Do("show UIUpgrade(Clone)/startTx"));
             Assert.Equal(1, MainData.role.match.GetSkillLv(技能.剑士_头盔));
+            int points = MainData.role.match.sklP;
+            Do("click btnSeed(Clone)#2");
+            Assert.Equal((1, points - 1), (MainData.role.match.GetSkillLv(技能.剑士_剑), MainData.role.match.sklP));
             var screen = Do("wait 29", "show");
             Assert.Contains("UIBattle(Clone)", screen);
             Assert.DoesNotContain("UIUpgrade", screen);
@@ -87,6 +90,16 @@ namespace Game.Tests
             Do("call BarracksUI.CloseUI", "wait 1");
             TrialBattle();
             Assert.Contains("cost \"120\"", Do("show UIBattle(Clone)/BtnCreateUnit_1"));
+        }
+
+        [Fact]
+        public void UnlockShortOfFragmentsKeepsTheCrystals()
+        {
+            var r = Player(p => p.crystals = 750);
+            Do("call UILogin.ShowBarracks", "wait 1", "call BarracksUI.ShowArmsSelectUI 2", "wait 0.5", "click m_cell(Clone)#2");
+            Assert.Contains("Not enough materials", Do("call ArmsSelectUI.Unlock", "show UIPopDialog(Clone)"));
+            Assert.Equal(750, r.crystals);
+            Assert.DoesNotContain(102, r.unlockUnits);
         }
 
         [Fact]

@@ -78,7 +78,8 @@ namespace Game.Tests
             Do("call UIADShop.ADStatic", "call UIPopDialog.BtnOK");
             Assert.Equal(1850 + 50, MainData.role.rmb);
             MainData.role.adIntTick = GameUtil.SystemDay() - 1;
-            Do("call UIADShop.CloseUI", "call UIShop.ShowADShop", "wait 0.1", "call UIADShop.ADVideo");
+            Assert.Contains("sCount \"" + Lng.GetText("今日剩余次数") + "：10\"", Do("call UIADShop.CloseUI", "call UIShop.ShowADShop", "wait 0.1", "show UIADShop(Clone)"));
+            Do("call UIADShop.ADVideo");
             Assert.Equal(1900 + 100, MainData.role.rmb);
         }
 
