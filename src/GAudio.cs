@@ -65,17 +65,18 @@ public static class GAudio
 
     public static void PlaySound(AudioClip clip)
     {
-        if (SoundON)
-        {
-            lastSound = clip.name;
-        }
+        PlaySoundByName(clip.name, Vector3.zero, 1);
     }
 
+    /// <summary>
+    /// With sound switched off nothing plays; a sound played is kept and logged as "[Sound] name".
+    /// </summary>
     public static void PlaySoundByName(string name, Vector3 worldPos, float volume)
     {
         if (SoundON)
         {
             lastSound = name;
+            Debug.Log("[Sound] " + name);
         }
     }
 }

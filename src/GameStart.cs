@@ -123,6 +123,9 @@ public static class GameStart
         }
 
         EngineLoop.FillScene(leaveNull);
+        // The prefabs' click sound, on every button and toggle of the scene, with a blank clip.
+        foreach (Selectable b in Resources.FindObjectsOfTypeAll(typeof(Selectable)))
+            b.gameObject.AddComponent<UIButtonOnClickSound>().audioClip = Resources.Load<AudioClip>("Sound/click");
         foreach (var r in roots.Skip(1)) r.gameObject.SetActive(true);
         ConsolePlayer.layers = new List<Transform> { uiLayer, topLayer };
         // The first frame's UIManager.Start opens the start screen, whose own Start lays it out in the second.
@@ -312,11 +315,12 @@ public static class GameStart
                     card.slotIdx = i;
                     card.bgs = Sprites("saveBG", 3);
                     card.btnNewGame = Blank("btnNewGame", card.transform);
+                    card.btnNewGame.AddComponent<Button>();
                     card.loadGameView = Blank("loadGameView", card.transform);
-                    Blank("btnDelete", card.loadGameView.transform);
-                    Blank("btnContinue", card.loadGameView.transform);
+                    Blank("btnDelete", card.loadGameView.transform).AddComponent<Button>();
+                    Blank("btnContinue", card.loadGameView.transform).AddComponent<Button>();
                 }
-                Blank("btnSaves", t);
+                Blank("btnSaves", t).AddComponent<Button>();
                 x.gameObject.AddComponent<StorySaveClicks>();
                 break;
             case UIEndless x:
@@ -374,7 +378,8 @@ public static class GameStart
                 break;
             case UIGuoKu x:
                 Asset(x, "cell_Daoju");
-                x.cell_Daoju.AddComponent<DaoJu_Item>();
+                x.cell_Daoju.AddComponent<DaoJu_Item>().btnImg = Blank("btnImg", x.cell_Daoju.transform).AddComponent<Image>();
+                x.cell_Daoju.transform.Find("btnImg").gameObject.AddComponent<Button>();
                 x.cell_Daoju.AddComponent<RowClicks>();
                 break;
             case UITown x:
@@ -387,10 +392,14 @@ public static class GameStart
                 var row = x.cell_Town.AddComponent<UITownCell>();
                 row.timeGo = Blank("timeGo", row.transform);
                 row.AddspeedBt = Blank("AddspeedBt", row.timeGo.transform);
+                row.AddspeedBt.AddComponent<Button>();
+                row.btnLevel = Blank("btnLevel", row.transform);
+                row.btnLevel.AddComponent<Button>();
                 row.imgSlider = Blank("imgSlider", row.timeGo.transform).AddComponent<Image>();
                 row.timeTx = Blank("timeTx", row.timeGo.transform).AddComponent<Text>();
                 x.cell_Town.AddComponent<RowClicks>();
                 x.cell_zhanliping.AddComponent<ZhanliPin_Item>();
+                x.cell_zhanliping.AddComponent<Button>();
                 x.cell_zhanliping.AddComponent<RowClicks>();
                 break;
             case UIMatchLevelBox x:
@@ -515,11 +524,11 @@ public class RowClicks : MonoBehaviour
     {
         foreach (var c in GetComponents<UITownCell>())
         {
-            c.btnLevel.AddComponent<Button>().onClick.AddListener(c.ToLevelUp);
-            c.AddspeedBt.AddComponent<Button>().onClick.AddListener(c.ShowAddSpeedUI);
+            c.btnLevel.GetComponent<Button>().onClick.AddListener(c.ToLevelUp);
+            c.AddspeedBt.GetComponent<Button>().onClick.AddListener(c.ShowAddSpeedUI);
         }
-        foreach (var d in GetComponents<DaoJu_Item>()) d.btnImg.gameObject.AddComponent<Button>().onClick.AddListener(d.ShowDetail);
-        foreach (var z in GetComponents<ZhanliPin_Item>()) gameObject.AddComponent<Button>().onClick.AddListener(z.ShowHuijiView);
+        foreach (var d in GetComponents<DaoJu_Item>()) d.btnImg.GetComponent<Button>().onClick.AddListener(d.ShowDetail);
+        foreach (var z in GetComponents<ZhanliPin_Item>()) GetComponent<Button>().onClick.AddListener(z.ShowHuijiView);
     }
 }
 
@@ -535,7 +544,7 @@ public class StorySaveClicks : MonoBehaviour
         var load = GetComponent<UIStory>().loadView;
         var anim = GetComponent<UIStory_Anim>();
         var cards = load.GetComponentsInChildren<UIStory_SaveCard>(true);
-        transform.Find("btnSaves").gameObject.AddComponent<Button>().onClick.AddListener(() =>
+        transform.Find("btnSaves").GetComponent<Button>().onClick.AddListener(() =>
         {
             load.gameObject.SetActive(true);
             load.UpdateView();
@@ -544,11 +553,11 @@ public class StorySaveClicks : MonoBehaviour
         });
         foreach (var c in cards)
         {
-            var pick = c.btnNewGame.AddComponent<Button>().onClick;
+            var pick = c.btnNewGame.GetComponent<Button>().onClick;
             pick.AddListener(c.NewGame);
             pick.AddListener(anim.Anim_PopDiffView);
-            c.loadGameView.transform.Find("btnDelete").gameObject.AddComponent<Button>().onClick.AddListener(c.DeleteSaveData);
-            c.loadGameView.transform.Find("btnContinue").gameObject.AddComponent<Button>().onClick.AddListener(c.StartGame);
+            c.loadGameView.transform.Find("btnDelete").GetComponent<Button>().onClick.AddListener(c.DeleteSaveData);
+            c.loadGameView.transform.Find("btnContinue").GetComponent<Button>().onClick.AddListener(c.StartGame);
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for DragonBones' Animation and AnimationState (no bones move): each state's length and frame events come from
-// Resources/DragonBones/AnimTimings.json; a state fires START, FRAME_EVENT at each event's time, LOOP_COMPLETE at each loop's end
-// and COMPLETE after its last loop (playTimes 0, or -1 for the data's default, loop forever). Fading-out states stand still.
+// Resources/DragonBones/AnimTimings.json; a state fires START, FRAME_EVENT at each event's time, SOUND_EVENT at each sound's time,
+// LOOP_COMPLETE at each loop's end and COMPLETE after its last loop (playTimes 0, or -1 for the data's default, loop forever). Fading-out states stand still.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -14,6 +14,7 @@ namespace DragonBones
     {
         public float length = 1;
         public Dictionary<string, float> events = new Dictionary<string, float>();
+        public Dictionary<string, float> sounds = new Dictionary<string, float>();
 
         static Dictionary<string, Dictionary<string, AnimTiming>> table;
 
@@ -136,6 +137,11 @@ namespace DragonBones
                 {
                     float at = k * len + e.Value;
                     if (at >= prev && at < time) animation.Queue(EventObject.FRAME_EVENT, this, e.Key);
+                }
+                foreach (var e in timing.sounds)
+                {
+                    float at = k * len + e.Value;
+                    if (at >= prev && at < time) animation.Queue(EventObject.SOUND_EVENT, this, e.Key);
                 }
                 float end = (k + 1) * len;
                 if (end <= prev || end > time) continue;

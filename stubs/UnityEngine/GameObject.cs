@@ -67,7 +67,9 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = components.FirstOrDefault(type.IsInstanceOfType);
-            if (c == null && isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
+            // A placeholder grows what is asked of it, but no second Selectable (a button is not also a toggle).
+            if (c == null && isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface
+                && !(typeof(UI.Selectable).IsAssignableFrom(type) && components.Any(x => x is UI.Selectable)))
                 c = Add(type, true, EngineLoop.PlaceholderDepth(this));
             return c;
         }

@@ -95,6 +95,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClicksAndAttacksSoundOnlyWithTheSoundSwitchOn()
+        {
+            ToBattle(p => p.effectVoice = 0);
+            GAudio.lastSound = null;
+            Do("click BtnCreateUnit_1/btn", "click BtnCreateUnit_1/btn", "click BtnAttack", "wait 40");
+            Assert.Null(GAudio.lastSound);
+            Do("call UIBattle.ShowViewPause", "set togSOUND true", "call UIBattle_ViewPause.OnChangeEffectVoice", "call UIBattle_ViewPause.BackGame", "wait 5");
+            Assert.Equal("attack", GAudio.lastSound);
+            Do("click BtnIdle");
+            Assert.Equal("click", GAudio.lastSound);
+        }
+
+        [Fact]
         public void OutnumberedNearItsStatueTheEnemyFallsBackToDefence()
         {
             ToLevelThree(p => p.items[7] = 1);
