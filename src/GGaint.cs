@@ -36,8 +36,8 @@ public class GGaint : GUnit
     public override void EquipSkill()
     {
         base.EquipSkill();
-        // 体型每级+20%生命，武器每级+20%攻击
-        gd.hpMaxPlus = (int) (gd.hpMax * GetUnitLv(技能.巨人_体型) * 0.2f);
+        // 体型每级+10%生命，武器每级+20%攻击
+        gd.hpMaxPlus = (int) (gd.hpMax * GetUnitLv(技能.巨人_体型) * 0.1f);
         gd.atkPlus = (int) (gd.atk * GetUnitLv(技能.巨人_武器) * 0.2f);
     }
 
@@ -81,7 +81,7 @@ public class GGaint : GUnit
     /// <summary>
     /// 砸中目标，以及目标这一行里巨人面前攻击距离内的其他敌人；建筑只受伤不被击退
     /// </summary>
-    protected virtual void Smash(GUnit target)
+    void Smash(GUnit target)
     {
         float dir = target.transform.localPosition.x >= transform.localPosition.x ? 1 : -1;
         float reach = atkRange * transform.localScale.x;

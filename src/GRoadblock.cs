@@ -36,10 +36,6 @@ public class GRoadblock : GUnit
         {
             title.gameObject.SetActive(true);
         }
-        if (gd.team == 1)
-        {
-            PlaceBefore(GBattle.instance.TowerR, -1);
-        }
     }
 
     public override void AI_思考()

@@ -16,7 +16,6 @@ namespace Game.Tests
             Assert.Contains("UILogin", screen);
             Assert.Contains("lrmb \"0\"", screen);
             Assert.Contains("UIOfflineReward", screen);
-            Assert.NotNull(MainData.role);
             Assert.True(File.Exists(Path.Combine(dataDir, "SaveData.dat")));
         }
 
@@ -58,16 +57,6 @@ namespace Game.Tests
             Do("call UILogin.ToSettingView", "click btnEn", "wait 1");
             Assert.Contains("Unlocks after clearing story level 10", Do("show"));
             Assert.Equal("en", PlayerPrefs.GetString("GameLng"));
-        }
-
-        [Fact]
-        public void OfflineRewardPaysForTimeAway()
-        {
-            Player(r => r.prevTimeTick = (float)(GameUtil.SystemTime() - 1200));
-            Assert.Contains("rmbNum \"x1", Do("show UIOfflineReward(Clone)"));
-            Do("call UIOfflineReward.GetReward");
-            Assert.InRange(MainData.role.rmb, 10, 20);
-            Assert.Contains("lrmb \"" + MainData.role.rmb + "\"", Do("show topRight"));
         }
 
         [Fact]

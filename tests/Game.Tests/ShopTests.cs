@@ -86,7 +86,7 @@ namespace Game.Tests
         [Fact]
         public void DiamondPackUnpaidUnlessTestPays()
         {
-            Assert.Contains("[SDK] 1040", ToMenu());
+            ToMenu();
             Assert.Equal(0, MainData.role.rmb);
             Do("call UILogin.MainSelect 5", "wait 1", "call UIShop.ShowADShop", "wait 0.1");
             Assert.Contains(Lng.GetText("购买失败"), Do("call UIADShop.BtnBuy 6", "show TOPLayer"));

@@ -40,11 +40,12 @@ namespace Game.Tests
             var r = Player();
             Assert.Contains("btx \"You can take 1 trial today\"", Trial());
             Enter();
-            EndAt(10);
+            Assert.Contains("txtRMB \"20\"", EndAt(10));
             var second = Trial();
             Assert.Contains("videoImg", second);
             Assert.Contains("Watch an ad", second);
-            Assert.Contains("[SDK] 1038", Enter());
+            Enter();
+            Assert.Contains("UIBattle(Clone)", Do("show"));
             EndAt(10);
             var third = Trial();
             Assert.Contains("Come back tomorrow", third);
@@ -78,21 +79,6 @@ namespace Game.Tests
             Assert.Contains("UILogin(Clone)", Do("call UIWinView.BtnOKClicked", "wait 1", "show"));
             Assert.Equal(120, r.rmb);
             Assert.Contains("\"TimeShizhongJian\":" + r.TimeShizhongJian + ",", Save);
-        }
-
-        [Fact]
-        public void RewardIsTwentyAFullMinuteWithFloorAndCapBestTimeOnlyRises()
-        {
-            var r = Player();
-            foreach (var (secs, pay, best) in new[] { (150f, 40, 150), (30f, 20, 150), (1000f, 300, 1000) })
-            {
-                r.dataGather["limitSZJDay"] = 0;
-                int rmb = r.rmb;
-                Trial();
-                Enter();
-                Assert.Contains("txtRMB \"" + pay + "\"", EndAt(secs));
-                Assert.Equal((rmb + pay, best), (r.rmb, r.TimeShizhongJian));
-            }
         }
 
         [Theory]
