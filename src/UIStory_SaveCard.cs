@@ -59,11 +59,12 @@ public class UIStory_SaveCard : MonoBehaviour
 
     public void StartGame()
     {
-        // This slot becomes the live story, at its own level and difficulty.
+        // This slot becomes the live story, at its own level, chapter and difficulty.
         var ui = GetComponentInParent<UIStory>();
         ui.loadView.gameObject.SetActive(false);
         ui.MaxIndex = slotIdx;
         ui.Continue(MainData.role.storySaves[slotIdx].diff);
+        ui.Show_Chapter(Mathf.Min((MainData.role.story.curSceneId - 1) / 20, 2));
         ui.ChangeScene(MainData.role.story.curSceneId - 1 - 20 * ui.Chapter);
     }
 
