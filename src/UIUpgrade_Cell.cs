@@ -49,9 +49,6 @@ public class UIUpgrade_Cell : MonoBehaviour
             int lv = 0;
             switch (mode)
             {
-                default:
-                    MainData.role.story.sklP -= 1;
-                    break;
                 case MainData.GMode.故事:
                     MainData.role.story.sklP -= 1;
                     lv = MainData.role.story.GetSkillLv((技能)sklId);
@@ -69,6 +66,9 @@ public class UIUpgrade_Cell : MonoBehaviour
                     lv = MainData.role.endless.GetSkillLv((技能)sklId);
                     MainData.role.endless.SetSkillLv((技能)sklId, lv + 1);
                     GAchievement.UpdateUpgrade(MainData.role.endless.JobLvUp);
+                    break;
+                default:
+                    MainData.role.story.sklP -= 1;
                     break;
             }
             UpdateView();
