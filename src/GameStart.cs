@@ -378,8 +378,9 @@ public static class GameStart
                 break;
             case UIGuoKu x:
                 Asset(x, "cell_Daoju");
-                x.cell_Daoju.AddComponent<DaoJu_Item>().btnImg = Blank("btnImg", x.cell_Daoju.transform).AddComponent<Image>();
-                x.cell_Daoju.transform.Find("btnImg").gameObject.AddComponent<Button>();
+                var itemBtn = Blank("btnImg", x.cell_Daoju.transform);
+                itemBtn.AddComponent<Button>();
+                x.cell_Daoju.AddComponent<DaoJu_Item>().btnImg = itemBtn.AddComponent<Image>();
                 x.cell_Daoju.AddComponent<RowClicks>();
                 break;
             case UITown x:

@@ -237,9 +237,10 @@ public class UIStory : UIBase
                 }
             }
         }
-        if (MainData.role.storySaves.Contains(MainData.role.story))
+        int live = MainData.role.storySaves.IndexOf(MainData.role.story);
+        if (live >= 0)
         {
-            MaxIndex = MainData.role.storySaves.IndexOf(MainData.role.story);
+            MaxIndex = live;
         }
         // No save at all starts a new campaign on difficulty 1.
         if(curlv == -1)
