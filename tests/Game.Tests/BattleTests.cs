@@ -61,7 +61,7 @@ namespace Game.Tests
         /// <summary>A saved story's third level (no guide), past its upgrade screen and its start card.</summary>
         static void ToLevelThree(Action<GD_Role> setup = null)
         {
-            Player(p => { p.story = p.storySaves[0] = new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = 3, diff = 1 }; setup?.Invoke(p); });
+            Player(p => { p.story = p.storySaves[0] = Story(3); setup?.Invoke(p); });
             Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "call UIStory.EnterBattle", "wait 1",
                 "call UIUpgrade.BtnReady", "wait 1", "call UIBattle.HideStartDesc");
         }

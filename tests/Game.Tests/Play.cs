@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -28,6 +29,9 @@ namespace Game.Tests
             foreach (var l in lines) all += ConsolePlayer.Do(l);
             return all;
         }
+
+        /// <summary>A saved story at the given level: units 1 and 2, no upgrades, on Easy.</summary>
+        protected static WB01.GD.GD_Story Story(int scene) => new WB01.GD.GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = scene, diff = 1 };
 
         protected string Save => File.ReadAllText(Path.Combine(dataDir, "SaveData.dat"));
 

@@ -9,8 +9,6 @@ namespace Game.Tests
 {
     public class ProgressionTests : Play
     {
-        static GD_Story Story(int scene) => new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = scene, diff = 1 };
-
         /// <summary>The sword trial (after story level 10): its upgrade screen, then into its battle.</summary>
         static string TrialBattle(params string[] upgrades) =>
             Do(new[] { "call UILogin.SelectMode 3", "wait 1", "call ShiZhongJian.StartBattle", "wait 1" }.Concat(upgrades)

@@ -10,8 +10,6 @@ namespace Game.Tests
 {
     public class StoryTests : Play
     {
-        static GD_Story Story(int scene) => new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = scene, diff = 1 };
-
         /// <summary>Menu, world map, the first chapter's level map; the save as given.</summary>
         static string ToMap(Action<GD_Role> setup = null)
         {

@@ -11,7 +11,7 @@ namespace Game.Tests
         /// <summary>A player coming back to a save past story level 10, set up as given.</summary>
         static new GD_Role Player(Action<GD_Role> setup = null) => Play.Player(r =>
         {
-            r.story = new GD_Story { units = new List<int> { 1, 2 }, JobLvUp = new Dictionary<int, int>(), curSceneId = 11, diff = 1 };
+            r.story = Story(11);
             r.storySaves[0] = r.story;
             setup?.Invoke(r);
         });
