@@ -421,12 +421,13 @@ public class UIAwardBox : MonoBehaviour
         {
             SD_AwardBox cell = quanZhongList[i];
             
-            if (random<= cell.quanzhong)
+            if (random< cell.quanzhong)
             {
                 
                 cellSd = cell;
                 break;
             }
+            random -= cell.quanzhong;
         }
 
        

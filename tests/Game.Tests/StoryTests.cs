@@ -163,6 +163,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FirstChestIsDrawnByWeightFromEveryChest()
+        {
+            WinLevel(3);
+            var firsts = Enumerable.Range(0, 10).Select(_ => { Do("call UIAwardBox.ShowNoUI 3 1"); return UIAwardBox.Instance.allawardList[0]; }).ToList();
+            Assert.Contains(firsts, a => !new[] { "10001,10", "10002,50", "10003,100" }.Contains(a));
+        }
+
+        [Fact]
         public void FullMeterOpensBigRewardWheelThatMultipliesTheReward()
         {
             WinLevel(3, p => p.bigRewardRate = 0.8f);
