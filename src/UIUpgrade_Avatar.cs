@@ -135,9 +135,10 @@ public class UIUpgrade_Avatar : MonoBehaviour
                 anim = model1.GetComponent<UnityArmatureComponent>();
             }
         }
-        // Resets all equipment slots to the job's base look before picking the leveled part;
-        // missing slots are not logged here.
-        InitSlotByList(jobName, partList2, false);
+        // Resets the equipment slots to the job's base look before picking the leveled part,
+        // all but the other parts, which keep their own leveled look; missing slots are not
+        // logged here.
+        InitSlotByList(jobName, Array.FindAll(partList2, p => p == slotName || (p != 部位1 && p != 部位2 && p != 部位3)), false);
 
         // Skill level 0 maps to skin suffix 01; levels 3 and above all use 04, e.g. lv 7 gives
         // "_04".

@@ -32,6 +32,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UpgradePreviewWearsEachLeveledPart()
+        {
+            Player(p => { p.story = p.storySaves[0] = Story(3); p.story.JobLvUp[(int)技能.剑士_剑] = 2; p.story.JobLvUp[(int)技能.剑士_头盔] = 1; });
+            Do("call UILogin.SelectMode 1", "wait 2", "call UIWordMap.Chapter 0", "wait 1", "call UIStory.ShowUpgrade", "wait 1");
+            var armature = UnityEngine.Object.FindObjectsOfType<UIUpgrade_Avatar>().First(a => a.index == 2).model1.GetComponent<DragonBones.UnityArmatureComponent>().armature;
+            string Worn(string part) { var s = armature.GetSlot(part); return s._displayDatas[s.displayIndex].name; }
+            Assert.Equal(("Swordwrath_武器_03", "Swordwrath_头盔_02"), (Worn("武器"), Worn("头盔")));
+        }
+
+        [Fact]
         public void EndlessSpendsPointsGetsOnePerAdAndResetCostsDiamonds()
         {
             var r = Player(p => { p.rmb = 100; p.endless = new GD_Endless { sklP = 1, JobLvUp = new Dictionary<int, int>(), curSceneId = 2, units = new List<GD_Unit>() }; });
