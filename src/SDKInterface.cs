@@ -167,8 +167,7 @@ public class SDKInterface
                 break;
         }
 
-        // Turns off the error popup for just the next failure; OnFail turns it back on only on
-        // that path.
+        // Turns off the error popup until the next answer; OnSucc and OnFail turn it back on.
         showErrMsg = false;
         SDKInterface.SendAD(cmd, onSucc, null);
     }
@@ -328,11 +327,12 @@ public class SDKInterface
         Action temp = _onSucc;
         Action<string> temp2 = AddseedCs;
         AddseedCs = null;
+        _onSucc = null;
+        showErrMsg = true;
         if (temp2 != null)
         {
             temp2(val);
         }
-        _onSucc = null;
         //如果定义了这个接口，则调用之
         if (temp != null)
         {
@@ -347,6 +347,8 @@ public class SDKInterface
         isLocked = false;
         Action func = _onFail;
         _onFail = null;
+        _onSucc = null;
+        AddseedCs = null;
         if (showErrMsg)
         {
             UIPopDialog.PopOKOnly(Lng.GetText("提示"), val, () =>
