@@ -177,6 +177,7 @@ public class UITownCell : MonoBehaviour
     public void SetData(int getid)
     {
         timeGo.SetActive(false);
+        AddspeedBt.SetActive(false);
         id = getid;
         CurrLevel = MainData.role.ConstructionLvDic[id];
         currsd = MainData.allSeeds.ConstructionUnitDic[id][CurrLevel-1];
@@ -252,6 +253,7 @@ public class UITownCell : MonoBehaviour
                 }else
                 {
                     MainData.role.cd_ConstructLvTime -= 3600;
+                    MainData.SaveGame();
                 }
             });
         });
