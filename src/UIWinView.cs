@@ -216,6 +216,7 @@ public class UIWinView : MonoBehaviour
 
     public void WinBigReward()
     {
+        UIBigADReward.baseReward = rewardRMB;
         var big = UIManager.instance.GetViewTop<UIBigADReward>();
         big.gameObject.SetActive(true);
         btnBigReward.SetActive(false);
