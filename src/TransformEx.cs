@@ -30,9 +30,9 @@ public static class TransformEx{
             {
                 continue;
             }
-            // The recursive call drops passActiveFalse, so below the first level inactive objects
-            // can still match.
-            ret = FindEx(tChild, name);
+            // The recursive call passes passActiveFalse on, so inactive objects are skipped at
+            // every level.
+            ret = FindEx(tChild, name, passActiveFalse);
             if (ret != null)
             {
                 return ret;

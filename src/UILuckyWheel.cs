@@ -58,8 +58,8 @@ public class UILuckyWheel : UIBase
         txtLeft.text = Lng.GetText("今日剩余{0}次").Replace("{0}", wc.ToString());
         txtSum.text = Lng.GetText("已开启{0}次").Replace("{0}", sum.ToString());
         // The progress bar fills linearly to the last milestone. For example, 30 spins on a
-        // 400-wide bar gives a width of 200. Past 60 spins the bar grows beyond its full width.
-        imgSlider.rectTransform.sizeDelta = new Vector2((sum / 60f) * wd, imgSlider.rectTransform.sizeDelta.y);
+        // 400-wide bar gives a width of 200. Past 60 spins the bar stays full.
+        imgSlider.rectTransform.sizeDelta = new Vector2((Mathf.Min(sum, 60) / 60f) * wd, imgSlider.rectTransform.sizeDelta.y);
 
         int[] rews = new int[4];
         // Milestone thresholds. Cell i's claimed flag is LuckyWheel_r(i+1). These values must

@@ -141,7 +141,7 @@ public class UIManager : MonoBehaviour
     {
         //流逝时间UI上的改变
         StopCoroutine("Update_cd_ConstructionTime");
-        StartCoroutine(Update_cd_ConstructionTime());
+        StartCoroutine("Update_cd_ConstructionTime");
     }
 
     IEnumerator Update_cd_ConstructionTime()
