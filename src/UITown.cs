@@ -224,13 +224,15 @@ public class UITownCell : MonoBehaviour
     }
     public void ShowAddSpeedUI()
     {
-        // The gem path finishes the upgrade at once: it raises the upgrading building's level and
-        // clears the timer.
+        // The gem path finishes the upgrade at once: it takes the gems, raises the upgrading
+        // building's level and clears the timer; with no upgrade running it takes nothing.
         UIaddSpeedCns.Instance.Show(() =>
         {
-            MainData.role.rmb -= addspeedNeedRmb;
             if(MainData.role.cd_ConstructLvTime >0)
+            {
+                MainData.role.rmb -= addspeedNeedRmb;
                 MainData.role.ConstructionLvDic[MainData.role.lvConstructId]++; 
+            }
             MainData.role.cd_ConstructLvTime = 0;
             MainData.SaveGame();
             SetData(id);

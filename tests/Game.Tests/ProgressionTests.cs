@@ -134,6 +134,9 @@ namespace Game.Tests
             r.cd_ConstructLvTime -= 60;
             Assert.Contains("Level 2", Do("wait 1.1", "show cell_Town(Clone)#2"));
             Assert.Contains("\"ConstructionLvDic\":{\"1\":1,\"2\":2,", Save);
+            r.rmb = 10;
+            Do("call UIPopDialog.BtnCANCEL", "call UIaddSpeedCns.Bt0action");
+            Assert.Equal((10, 2), (r.rmb, r.ConstructionLvDic[2]));
         }
 
         [Fact]
