@@ -50,8 +50,8 @@ public class UIMatch : UIBase
         }
         else
         {
-            // Resuming a match always resets the difficulty to normal.
-            MainData.role.match.diff = 1;
+            // Resuming a match keeps its own difficulty; one saved without a difficulty plays on normal.
+            MainData.role.match.diff = Mathf.Max(MainData.role.match.diff, 1);
         }
         
         GAudio.PlayBGM(5);

@@ -116,7 +116,10 @@ public class UIMatchMap : MonoBehaviour
                         vtype = 2;
                     }
                 }
-                clist[i].SetNull();
+                if (pid == 0)
+                    clist[i].SetOur();
+                else
+                    clist[i].SetEnemy(pid);
             }
         }
     }

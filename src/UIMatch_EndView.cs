@@ -109,6 +109,11 @@ public class UIMatch_EndView : MonoBehaviour
       Array.Sort(toprankings,(s2, s1) => s1.winpoint.CompareTo(s2.winpoint));
       
       var onrankingList = false;
+      // The rows of an earlier showing are removed first, so the list holds this showing's ten.
+      for (var i = 0; i < root.childCount; i++)
+      {
+         if (root.GetChild(i).gameObject != ranklistPrefb) Object.Destroy(root.GetChild(i).gameObject);
+      }
       // Assumes at least 10 entries, meaning at least 9 rivals; the id −1 entry is the player.
       for (var i = 0; i < 10; i++)
       {

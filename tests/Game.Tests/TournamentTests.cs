@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using WB01.GD;
 using Xunit;
 
@@ -67,6 +68,7 @@ namespace Game.Tests
             Assert.Contains("shengdian \"Points:1090<color=red>(-15)</color>\"", end);
             Assert.Contains("shenglv \"Win rate:0%\"", end);
             Assert.Equal((1, 0, 1), (r.match_LevelId, r.matchWin[0], r.matchWin[1]));
+            Assert.Equal(10, Regex.Matches(Do("call UIMatch.DeleteDataOK", "show endView/root"), @"ranklistPrefb\(Clone\)").Count);
         }
 
         [Fact]
@@ -137,7 +139,9 @@ namespace Game.Tests
         public void BracketMapSeatsThePlayerAmongSixteen()
         {
             Player(p => { });
-            var map = Do("call UILogin.SelectMode 2", "wait 1", "call UIMatchMap.UpdateView", "call UIMatch_MapView.UpdateView", "show uimap");
+            var map = Do("call UILogin.SelectMode 2", "wait 1", "call UIMatchMap.UpdateView", "show uimap");
+            Assert.Contains("16In8R8\n    nicname \"Monarch\"", map);
+            map = Do("call UIMatch_MapView.UpdateView", "show uimap");
             Assert.DoesNotContain("error", map);
             Assert.Contains("16In8L1\n    nicname \"你\"", map);
             Assert.Contains("16In8R8\n    nicname \"Monarch\"", map);
