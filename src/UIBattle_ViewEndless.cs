@@ -12,6 +12,7 @@ public class UIBattle_ViewEndless : MonoBehaviour
     public GameObject cellSeed;
 
     Dictionary<单位, int> jobDict;
+    List<GameObject> clones = new List<GameObject>();
 
     /// <summary>
     /// Counts carried endless units by type, one cell per type. The first type reuses cellSeed and
@@ -19,7 +20,9 @@ public class UIBattle_ViewEndless : MonoBehaviour
     /// </summary>
     public void UpdateView()
     {
-        // Cells cloned by an earlier call are not removed, so calling this again adds more clones.
+        // Cells cloned by an earlier call are removed first, so calling this again adds no more.
+        foreach (var old in clones) Destroy(old);
+        clones.Clear();
         jobDict = new Dictionary<单位, int>();
         for (int i = 0; i < MainData.role.endless.units.Count; i++)
         {
@@ -44,6 +47,7 @@ public class UIBattle_ViewEndless : MonoBehaviour
             else
             {
                 var cell = Instantiate(cellSeed, cellSeed.transform.parent);
+                clones.Add(cell);
                 SetCell(cell, (kv.Key), kv.Value);
             }
             index++;

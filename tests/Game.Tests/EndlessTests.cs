@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using WB01.GD;
 using Xunit;
 
@@ -39,6 +40,16 @@ namespace Game.Tests
             Assert.Contains("cellSeed \"X2\"", log);
             Assert.Contains("路障", log);
             Assert.DoesNotContain("Exception", log);
+        }
+
+        [Fact]
+        public void NightViewShownAgainListsEachTypeOnce()
+        {
+            ToMenu();
+            MainData.role.endless = new GD_Endless { curSceneId = 3, passDay = 2, JobLvUp = new Dictionary<int, int>(), units = new List<GD_Unit> { new GD_Unit { sdId = 1, hp = 50 }, new GD_Unit { sdId = 2, hp = 50 } } };
+            Enter();
+            var view = Do("call UIEndless.NextDay", "wait 1", "call UIBattle.ShowEndless", "show viewEndless");
+            Assert.Single(Regex.Matches(view, @"cellSeed\(Clone\)"));
         }
 
         [Fact]
