@@ -387,7 +387,7 @@ public class GuideScene0 : Guide {
         });
 
         // 使用医疗兵
-        var btnItem7 = ui.transform.FindEx("Item_7").gameObject;
+        var btnItem6 = ui.transform.FindEx("Item_6").gameObject;
         sm.Register(GuideScene0State.使用医疗兵, () => {
             MainData.role.AddTmpItemNum(6, 1);
             view.PauseGame();
@@ -400,7 +400,7 @@ public class GuideScene0 : Guide {
             } else {
                 if (btnList.transform.localScale.x == 1) {
                     view.ShowDialog(Lng.GetText("牧师只能通过信仰之心召唤，他能治疗受伤的单位。"));
-                    view.LockTargetShowArrow(btnItem9);
+                    view.LockTargetShowArrow(btnItem6);
                 } else if (btnList.transform.localScale.x == 0) {
                     view.ShowDialog(Lng.GetText("对了，我们的部队还缺少医疗者。"));
                     view.LockTargetShowArrow(btnShow);

@@ -52,6 +52,7 @@ public class UIWordMap : UIBase
             }
             else if (MainData.role.story.curSceneId < 40 + 1)
             {
+                bt1.enabled = true;
                 bt2.enabled = false;
 
                 FirstNum.text = Lng.GetText("已通关");
@@ -61,6 +62,7 @@ public class UIWordMap : UIBase
             }
             else
             {
+                bt1.enabled = true;
                 FirstNum.text = Lng.GetText("已通关");
                 FirstNum.color = Color.green;
                 SecondNum.text = Lng.GetText("已通关");
