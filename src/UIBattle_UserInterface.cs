@@ -54,11 +54,10 @@ public class UIBattle_UserInterface : MonoBehaviour
         btnShutdown.gameObject.SetActive(false);
         btnShootArrow.SetActive(false);
 
-        // btnThrowSpearOnClick is not cleared here or in CloseUserInterface, so it stays set from
-        // earlier.
         btnAtkOnClick = null;
         btnMineOnClick = null;
         btnJumpOnClick = null;
+        btnThrowSpearOnClick = null;
         btnBlockTouch = null;
         btnShotOnClick = null;
         btnSummonOnClick = null;
@@ -180,6 +179,7 @@ public class UIBattle_UserInterface : MonoBehaviour
         btnAtkOnClick = null;
         btnMineOnClick = null;
         btnJumpOnClick = null;
+        btnThrowSpearOnClick = null;
         btnBlockTouch = null;
         btnShotOnClick = null;
         btnSummonOnClick = null;

@@ -110,20 +110,25 @@ public class UIBattle_ViewPause : MonoBehaviour
         {
             if (gameMode == MainData.GMode.锦标赛)
             {
-                // The cooldown timestamp is written before the confirm dialog, so the cooldown
-                // starts even if the player cancels.
-                MainData.role.cd_Entermatch = GameUtil.SystemTime();
                 msg = "离开竞技场会放弃当前比赛进度，并且需要等待冷却时间结束才能再次进入，确定要退出吗？";
             }
             else if (gameMode == MainData.GMode.无尽)
             {
-                MainData.role.cd_EnterEndless = GameUtil.SystemTime();
                 msg = "离开深渊需要等待冷却时间结束才能再次进入，确定要退出吗？";
             }
 
-            // For modes other than tournament and endless, msg stays empty.
+            // For modes other than tournament and endless, msg stays empty. The cooldown is
+            // stamped only on confirm, so a player who cancels keeps playing without it.
             UIPopDialog.PopOKCANCEL(Lng.GetText("提示"), Lng.GetText(msg), () =>
             {
+                if (gameMode == MainData.GMode.锦标赛)
+                {
+                    MainData.role.cd_Entermatch = GameUtil.SystemTime();
+                }
+                else if (gameMode == MainData.GMode.无尽)
+                {
+                    MainData.role.cd_EnterEndless = GameUtil.SystemTime();
+                }
                 SDKInterface.ExitBatteToSdk();
                 owner.HideStartDesc();
                 GBattle.instance.ExitGame();

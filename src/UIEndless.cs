@@ -84,7 +84,7 @@ public class UIEndless : UIBase
         {
             SDKInterface.CloseBanner();
             NewEndless();
-        }, null, "确定", "取消");
+        }, null, Lng.GetText("确定"), Lng.GetText("取消"));
     }
 
 

@@ -393,7 +393,7 @@ public class UIStory : UIBase
             rewardRMB = (int)((float)rewardRMB * 1.5f);
         }
         txtRMB2.text = rewardRMB.ToString();
-        MainData.AddGatherData("第" + MainData.role.story.curSceneId + "关", 1, 0, MainData.role.story.diff);
+        MainData.AddGatherData("第" + sid + "关", 1, 0, MainData.role.story.diff);
     }
 
     public void OnBattleEnd(int winTeam)
@@ -407,13 +407,14 @@ public class UIStory : UIBase
         if (winTeam == 0)
         {
             GD_Story story = MainData.role.story;
-            MainData.AddGatherData("第" + MainData.role.story.curSceneId + "关", 1, 1, MainData.role.story.diff);
-            MainData.AddGatherData("第" + MainData.role.story.curSceneId + "关时间", passsecond, 1, MainData.role.story.diff);
+            MainData.AddGatherData("第" + (selIdx + 1) + "关", 1, 1, MainData.role.story.diff);
+            MainData.AddGatherData("第" + (selIdx + 1) + "关时间", passsecond, 1, MainData.role.story.diff);
             MainData.AddBadgesData("1", (selIdx + 1).ToString(), MainData.role.story.diff.ToString(), 1);
             MainData.SetVideoCount(MainData.GMode.故事, 1);
             // Skill point and progress advance only when the won level is the furthest reached;
             // replays advance neither. Skill points stop growing after level 40.
-            if (selIdx + 1 == story.curSceneId)
+            bool advanced = selIdx + 1 == story.curSceneId;
+            if (advanced)
             {
                 if (story.curSceneId <= 40)
                 {
@@ -462,9 +463,13 @@ public class UIStory : UIBase
             btnOk.SetActive(false);
             btnDouble.SetActive(false);
             btnBigReward.SetActive(false);
-            // curSceneId - 1 is the level just finished; levels 1, 4, 6 and 10 first show an
-            // unlock panel, which then calls ShowWinView.
-            if (story.curSceneId - 1 == 1)
+            // After an advance, curSceneId - 1 is the level just finished; levels 1, 4, 6 and 10
+            // first show an unlock panel, which then calls ShowWinView. A replay shows no panel.
+            if (!advanced)
+            {
+                ShowWinView();
+            }
+            else if (story.curSceneId - 1 == 1)
             {
                 UIManager.instance.GetViewTop<UIunlockModel>().ShowModel(2, ShowWinView);
             }
@@ -490,7 +495,7 @@ public class UIStory : UIBase
         }
         else
         {
-            MainData.AddGatherData("第" + MainData.role.story.curSceneId + "关", 1, 2, MainData.role.story.diff);
+            MainData.AddGatherData("第" + (selIdx + 1) + "关", 1, 2, MainData.role.story.diff);
             failView.SetActive(true);
             MainData.ShowBattleADPage();
         }
