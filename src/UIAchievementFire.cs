@@ -23,7 +23,11 @@ public class UIAchievementFire : UIBase
         {
             instance.showList.Add(id);
         }
-        instance.PopView();
+        // While a popup runs the new one waits in showList; the running popup shows it next.
+        if (!instance.gameObject.activeSelf)
+        {
+            instance.PopView();
+        }
     }
 
     public void PopView()
