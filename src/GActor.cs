@@ -120,6 +120,7 @@ public class GActor : MonoBehaviour
     /// </summary>
     public void PlayAnim(string animName1, string animName2, string markName, float fadeTime = 0.2f, float timeScale1 = 1f, float timeScale2 = 1f)
     {
+        if (anim == null) return;
         if (_prevAnim1 != animName1 || _prevAnim2 != animName2 || _markName != markName)
         {
             var states = anim.animation.GetStates();

@@ -210,8 +210,8 @@ public class GArrow : GActor
         // Once past half the horizontal distance, the arrow expires on dropping to launch height.
         // In mode 0 this applies at any distance.
         double distance = Mathf.Abs(endPos.x - startPos.x) * 0.5;
-        var remainDis = Mathf.Abs(endPos.x - transform.localPosition.x);
-        if (remainDis < distance)
+        var flownDis = Mathf.Abs(transform.localPosition.x - startPos.x);
+        if (flownDis > distance)
         {
             if (transform.localPosition.y <= launchY)
             {

@@ -107,9 +107,8 @@ public class GSparta : GUnit
         gd.hpMaxPlus = (int) (baseHp * lv * 0.2f);
         lv = GetUnitLv(技能.矛兵_盾);
         gd.hpMaxPlus += (int) (baseHp * lv * 0.1f);
-        // This one accumulates on every call, unlike the hp and attack bonuses, which are
-        // recomputed.
-        blockRate += lv * 0.1f;
+        // Recomputed from the 0.1 base like the bonuses, so repeated calls do not stack it.
+        blockRate = 0.1f + lv * 0.1f;
         lv = GetUnitLv(技能.矛兵_矛);
         gd.atkPlus = (int) (gd.atk * lv * 0.25f);
     }
@@ -260,10 +259,11 @@ public class GSparta : GUnit
         {
             case "Hit":
                 // The "Hit" event of the throw animation releases the spear instead of a melee
-                // strike.
+                // strike: aimed at the AI's target, straight ahead under player control.
                 if (sm.curState == GUnit.AIState.技能)
                 {
-                    ShootNoAim();
+                    if (IsControlByUser() || aiData.atkTarget == null) ShootNoAim();
+                    else ShootWithAim();
                     return;
                 }
                 // Under player control, re-pick the nearest target at impact, since the player has

@@ -67,8 +67,8 @@ public class GSummon_man : GUnit
 
     public override void AI_Enter_攻击()
     {
-        // Assumes a target is set whenever the attack state is entered.
-        LookUnit(aiData.atkTarget.gameObject);
+        // Under player control the strike may start with no enemy in reach, so no target to face.
+        if (aiData.atkTarget != null) LookUnit(aiData.atkTarget.gameObject);
         var anim = Random.Range(0, 100) < 50 ? anim_Atk1 : anim_Atk2;
         PlayAnim(anim, gd.atkSpd, -1, 0.2f);
     }

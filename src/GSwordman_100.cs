@@ -5,7 +5,8 @@ public class GSwordman_100 : GSwordman
 {
     protected override void HandlerEvent(string type, EventObject eventObject)
     {
-        base.HandlerEvent(type, eventObject);
+        // The Hit event is handled here alone, in place of GSwordman's strike, so it lands once.
+        if (eventObject.name != "Hit") base.HandlerEvent(type, eventObject);
         switch (eventObject.name)
         {
             case "Hit":

@@ -171,7 +171,7 @@ public class GTower : GUnit
             {
                 var addHp = (int) hhh;
                 hhh -= addHp;
-                gd.hp += addHp;
+                gd.hp = Mathf.Min(gd.hp + addHp, gd.hpMax);
             }
         }
     }

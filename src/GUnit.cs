@@ -841,7 +841,7 @@ public class GUnit : GActor
         sm.Register(AIState.死亡, AI_Enter_死亡, null, null);
         sm.Register(AIState.拉弓, AI_Enter_拉弓, null, null);
         sm.Register(AIState.装弹, AI_Enter_装弹, null, null);
-        sm.Register(AIState.装弹, AI_Enter_拉弓_Hold, null, null);
+        sm.Register(AIState.拉弓_Hold, AI_Enter_拉弓_Hold, null, AI_Update_拉弓_Hold);
         sm.Register(AIState.击飞, AI_Enter_击飞, null, AI_Update_击飞);
         sm.Register(AIState.爬起来, AI_Enter_爬起来, null, null);
 
@@ -1641,7 +1641,7 @@ public class GUnit : GActor
                 continue;
             }
             
-            if (unit is GTower)
+            if (unit is GTower || unit is GMiner)
             {
                 continue;
             }
@@ -1917,7 +1917,6 @@ public class GUnit : GActor
                 posx +=(gd.team == 0 ? -1 : 1); 
                 pos = new Vector3(posx - offsetPos.x, 0, 0);
             }
-            pos.x *= transform.localScale.x;
         }
 
         pos.y = 0.3f;
@@ -1955,7 +1954,7 @@ public class GUnit : GActor
     {
         Vector3 pos = GetDefPos();
         pos.y = 0;
-        pos += offsetPos;
+        pos.y += offsetPos.y;
         pos.z = pos.y;
         return pos;
     }
@@ -2191,7 +2190,7 @@ public class GUnit : GActor
             // hit nor a bounty source by attacker.
             if (_prevPoisonTime <= 0)
             {
-                Behurt(null,1, Vector3.zero, IsFlipX());
+                Behurt(null,1, Vector3.zero, !IsFlipX());
                 _prevPoisonTime = 1f;
             }
             else

@@ -92,6 +92,7 @@ namespace Game.Tests
             Assert.True(hp < theirs.hpMax);
             Do("wait 3");
             Assert.Equal(hp, theirs.hp);
+            Assert.Equal(ours.hpMax, ours.hp);
         }
 
         [Fact]
@@ -155,8 +156,8 @@ namespace Game.Tests
             Do("tap 剑士(Clone)#2", "call UIBattle_UserInterface.BtnAtk_OnClick", "wait 0.3");
             Assert.Equal(statue.hpMax, statue.hp);
             Do("wait 0.3");
-            // (atk 20 - def 3), twice under the player's hand, struck by both the swordsman's hit handlers.
-            Assert.Equal(statue.hpMax - 68, statue.hp);
+            // (atk 20 - def 3), twice under the player's hand, struck once.
+            Assert.Equal(statue.hpMax - 34, statue.hp);
         }
 
         [Fact]
@@ -176,6 +177,12 @@ namespace Game.Tests
             Assert.Equal(32, Hurt(1.6f, front));
             Assert.Contains("\"Headshot\"", Do("show GBattle(Clone)"));
             Assert.Equal(20, Hurt(0.5f, !front));
+            // Poison takes 1 at once and 1 a second after, hitting from no side (no back hit).
+            int before = e.gd.hp;
+            e.SetOnPosion(true);
+            Do("wait 1.1");
+            Assert.Equal(before - 2, e.gd.hp);
+            e.SetOnPosion(false);
             e.aiData.isBlocking = true;
             Assert.Equal(3, Hurt(0.5f, front));
         }
@@ -210,6 +217,75 @@ namespace Game.Tests
             pad.OnMouseUp();
             Do("wait 0.3");
             Assert.Contains(GBattle.instance.arrows, a => a.team == 0 && a.transform.localPosition.x > GBattle.instance.userControlUnit.transform.localPosition.x);
+        }
+
+        [Fact]
+        public void ASummonedSwordsmanSwingsUnderThePlayersHandWithNoEnemyInReach()
+        {
+            ToBattle();
+            GBattle.instance.CreateUnit(MainData.allSeeds.units[15], 0);
+            var log = Do("wait 5", "tap 召唤(Clone)", "call UIBattle_UserInterface.BtnAtk_OnClick", "wait 1");
+            Assert.Contains("[Sound] attack", log);
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        [Fact]
+        public void TheAISpearmanThrowsWhereTheSwordsmanComingWillBe()
+        {
+            ToBattle();
+            Do("wait 6");
+            var e = GBattle.instance.units.First(u => u.gd.team == 1 && u is GSwordman);
+            GBattle.instance.AddHuman(4).transform.localPosition = e.transform.localPosition + Vector3.left * 8;
+            Do("click BtnAttack");
+            GArrow spear = null;
+            for (int f = 0; f < 30 && spear == null; f++)
+            {
+                Do("wait 0.03");
+                spear = GBattle.instance.arrows.FirstOrDefault(a => a.team == 0);
+            }
+            // Led by the swordsman's walk towards it: short of where he stood.
+            Assert.InRange(spear.endPos.x, e.transform.localPosition.x - 2, e.transform.localPosition.x);
+        }
+
+        [Fact]
+        public void AnAttackingSwordsmanStrikesAFighterBeforeTheMinerBesideIt()
+        {
+            ToBattle();
+            Do("wait 9");
+            var m = GBattle.instance.units.First(u => u.gd.team == 1 && u is GMiner);
+            var e = GBattle.instance.units.First(u => u.gd.team == 1 && u is GSwordman);
+            GBattle.instance.AddHuman(2);
+            // The second stands in another row than the enemy swordsman, so no row bonus draws it to him.
+            var ours = GBattle.instance.AddHuman(2);
+            ours.transform.localPosition = m.transform.localPosition + Vector3.right * 0.3f;
+            Do("click BtnAttack", "wait 1.5");
+            Assert.Equal(m.gd.hpMax, m.gd.hp);
+            Assert.True(e.gd.hp < e.gd.hpMax);
+        }
+
+        [Fact]
+        public void AttackingArchersKeepBehindTheSpearmanInFront()
+        {
+            ToBattle();
+            var sp = GBattle.instance.AddHuman(4);
+            var ar = GBattle.instance.AddHuman(3);
+            // The spearman, held by the player at its post, leads.
+            Do("wait 5", "tap 矛兵(Clone)", "click BtnAttack", "wait 3");
+            Assert.True(ar.transform.localPosition.x < sp.transform.localPosition.x);
+        }
+
+        [Fact]
+        public void AShortShotThatHitsNobodyIsCleared()
+        {
+            ToBattle();
+            var archer = (GArcher)GBattle.instance.AddHuman(3);
+            var start = archer.transform.localPosition + Vector3.up * 1.16f;
+            var a = UnityEngine.Object.Instantiate(archer.arrow, start, Quaternion.identity, archer.transform.parent);
+            a.Setup(false, 10, 0, archer.transform.localPosition.y, start, start + Vector3.right, 1);
+            var statue = GBattle.instance.TowerR.gd;
+            Do("wait 3");
+            Assert.Equal(statue.hpMax, statue.hp);
+            Assert.DoesNotContain(a, GBattle.instance.arrows);
         }
 
         [Fact]

@@ -71,13 +71,14 @@ namespace Game.Tests
             var r = Player(p => p.rmb = 100);
             Trial();
             Enter();
-            // Nothing is built, so the statue falls after a minute and a half; the chests' countdown then opens the win view.
-            var win = Do("wait 125", "show UIWinView");
-            Assert.InRange(r.TimeShizhongJian, 60, 105);
+            // Nothing is built, so the statue falls after about two minutes; the chests' countdown then opens the win view.
+            var win = Do("wait 160", "show UIWinView");
+            Assert.InRange(r.TimeShizhongJian, 120, 140);
             Assert.Contains("txtTime \"Battle time: " + GameUtil.FormatTimeHHMMSS(r.TimeShizhongJian), win);
-            Assert.Contains("txtRMB \"20\"", win);
+            // 20 a full minute.
+            Assert.Contains("txtRMB \"40\"", win);
             Assert.Contains("UILogin(Clone)", Do("call UIWinView.BtnOKClicked", "wait 1", "show"));
-            Assert.Equal(120, r.rmb);
+            Assert.Equal(140, r.rmb);
             Assert.Contains("\"TimeShizhongJian\":" + r.TimeShizhongJian + ",", Save);
         }
 
