@@ -201,12 +201,12 @@ namespace WB01.GD{
 			
 			this.atkRate = 1f;
 			this.hpRate = 1f;
-			// Scenes after 10 loop through 11 to 20, and every full ten adds 5% atk and hp. The
-			// division is done on ints before the float multiply; for example 25 becomes 16, and
-			// (16-10)/10 is 0, so a is 0.
+			// Scenes after 10 loop through 11 to 20, and every full ten of the saved id adds 5% atk
+			// and hp. The division is done on ints before the float multiply; for example 25 plays
+			// scene 16, and (25-10)/10 is 1, so a is 0.05.
 			if( curSceneId>10 ){
 				curSceneId = (curSceneId%10) + 11;
-				float a = (curSceneId-10)/10*0.05f;
+				float a = (MainData.role.endless.curSceneId-10)/10*0.05f;
 				this.atkRate += a;
 				this.hpRate += a;
 			}
@@ -274,7 +274,7 @@ namespace WB01.GD{
             this.hpRate = 1f;
             if(curSceneId > 10) {
                 curSceneId = (curSceneId % 10) + 11;
-                float a = (curSceneId - 10) / 10 * 0.05f;
+                float a = (MainData.role.shizhongjian.curSceneId - 10) / 10 * 0.05f;
                 this.atkRate += a;
                 this.hpRate += a;
             }
