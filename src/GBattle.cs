@@ -1286,8 +1286,9 @@ public partial class GBattle : MonoBehaviour
 
     private IEnumerator AddHealth()
     {
-        // This heals allies by 10 each second for as long as item 6 lasts.
-        while (instance.GetItemDuration(6) > 0)
+        // This heals allies by 10 each second for as long as item 6 lasts, and stops when the
+        // battle ends, since the battle clock stops then.
+        while (!IsBattleEnd() && instance.GetItemDuration(6) > 0)
         {
             for (int j = 0; j < instance.units.Count; j++)
             {

@@ -85,7 +85,7 @@ public class GZombie_Gaint : GUnit
     public override void AI_Enter_攻击()
     {
         LookUnit(aiData.atkTarget.gameObject);
-        string anim = UnityEngine.Random.Range(0, 100) < 50 ? anim_Atk1 : anim_Atk1;
+        string anim = UnityEngine.Random.Range(0, 100) < 50 ? anim_Atk1 : anim_Atk2;
         PlayAnim(anim, gd.atkSpd, -1, 0.2f);
     }
 
