@@ -57,7 +57,7 @@ public class GArrow : GActor
         this.startPos = startPos;
 
         this.endPos = endPos;
-        if (endPos.y > startPos.y) endPos.y = startPos.y;
+        if (endPos.y > startPos.y) this.endPos.y = startPos.y;
         this.dmgForStatus = dmgForStatus;
 
         this.maxH = maxH;
