@@ -95,19 +95,18 @@ public class ArmsSelectUI : MonoBehaviour
         {
             Debug.Log(m_root.childCount);
             m_root.GetChild(0).GetComponent<Toggle>().isOn = true;
-            SD_Unit sd = Sd_UnitsList[0];
-            SelectItem(sd.id);
+            SelectItem(Sd_UnitsList[0].id);
         }
         // Slot indices start at 1 for the model prefabs: slot 1 uses units[0]. Slot 0 would index
         // -1 and throw.
-        GameObject m = Instantiate(GSpritesData.instance.units[index - 1], model);
+        GameObject unitModel = Instantiate(GSpritesData.instance.units[index - 1], model);
         if (index == 6)
         {
-            m.transform.localPosition = new Vector3(0, -80, 0);
+            unitModel.transform.localPosition = new Vector3(0, -80, 0);
         }
         else
         {
-            m.transform.localPosition = new Vector3(0, 0, 0);
+            unitModel.transform.localPosition = new Vector3(0, 0, 0);
         }
         Debug.Log(selectID);
         // Refreshes again after 0.1 s, by method name, so renaming UpdataView silently breaks this
@@ -182,11 +181,11 @@ public class ArmsSelectUI : MonoBehaviour
         fengyuGo.SetActive(fengyucost != 0);
 
         Debug.Log("当前" + currentSd_unit.id);
-        SD_Unit sdu = MainData.allSeeds.units[currentSd_unit.id];
-        Debug.Log("当前1" + sdu.id);
-        Debug.Log(sdu.name);
-        descTx.text = sdu.des;
-        title.text = sdu.name;
+        SD_Unit unitSd = MainData.allSeeds.units[currentSd_unit.id];
+        Debug.Log("当前1" + unitSd.id);
+        Debug.Log(unitSd.name);
+        descTx.text = unitSd.des;
+        title.text = unitSd.name;
 
         btMage.SetActive(false);
         btSwordman.SetActive(false);
@@ -322,8 +321,7 @@ public class ArmsSelectUI : MonoBehaviour
 
         if (havefengyu >= fengyucost)
         {
-            int s = havefengyu - fengyucost;
-            MainData.role.items[12] = s;
+            MainData.role.items[12] = havefengyu - fengyucost;
         }
         else
         {
@@ -354,8 +352,7 @@ public class ArmsSelectUI : MonoBehaviour
 
         if (havefengyu >= fengyucost)
         {
-            int s = havefengyu - fengyucost;
-            MainData.role.items[12] = s;
+            MainData.role.items[12] = havefengyu - fengyucost;
         }
         else
         {

@@ -41,11 +41,11 @@ public class BarrTopRight : MonoBehaviour
 
 			if ((SuiPian != null))
 			{
-				int v = 0;
-				MainData.role.items.TryGetValue(12, out v);
-				if (v != _suipian)
+				int count = 0;
+				MainData.role.items.TryGetValue(12, out count);
+				if (count != _suipian)
 				{
-					_suipian = v;
+					_suipian = count;
 					SuiPian.text = _suipian.ToString();
 				}
 			}

@@ -22,7 +22,7 @@ public class CrystalExchangeUI : UIBase {
     public GameObject cryImg;
     public GameObject stoneImg;
     public TextEx titleTx;
-    int pecrent=2;
+    int ratio=2;
 
     void Start () {
         UpdateView();
@@ -43,41 +43,41 @@ public class CrystalExchangeUI : UIBase {
             titleTx.text = Lng.GetText("兑换水晶");
             cryImg.SetActive(true);
             stoneImg.SetActive(false);
-            pecrent = 2;
+            ratio = 2;
             useCount = MainData.SurplusCount(MaxCount, "CrystalExchangeValue", "CrystalExchangeDay");
         }
         else {
             titleTx.text = Lng.GetText("兑换石材");
             cryImg.SetActive(false);
             stoneImg.SetActive(true);
-            pecrent = 5;
+            ratio = 5;
             useCount = MainData.SurplusCount(MaxCount, "StonestalExchangeValue", "StonestalExchangeDay");
         }
-        pecrentTx.text = string.Format("1:{0}", pecrent);
+        pecrentTx.text = string.Format("1:{0}", ratio);
 
         limitTx.text = string.Format(Lng.GetText("每日可兑换{0}/{1}个"),useCount.ToString(),MaxCount.ToString());
         buyBt.SetActive(useCount>0);
-        if (MainData.role.rmb*pecrent > 1000)
+        if (MainData.role.rmb*ratio > 1000)
             CanChangeValue = 1000;
         else
-            CanChangeValue = MainData.role.rmb * pecrent;
+            CanChangeValue = MainData.role.rmb * ratio;
         CanChangeValue = CanChangeValue < useCount ? CanChangeValue : useCount;
         slider.maxValue = CanChangeValue;
         if (MainData.role.rmb>=1&& CanChangeValue>0)
-            slider.minValue = pecrent;
+            slider.minValue = ratio;
         else
             slider.minValue = 0;
         MinTx.text = slider.minValue.ToString();
         MaxTx.text = slider.maxValue.ToString() + Lng.GetText("  (上限值)");
         selValue = (int)slider.value;
-        if (selValue % pecrent != 0)
-            selValue = selValue / pecrent * pecrent;
+        if (selValue % ratio != 0)
+            selValue = selValue / ratio * ratio;
 
         if (Type == ExchangeUI.水晶)
-            msgTx.text = string.Format(Lng.GetText("消耗{0}钻石兑换{1}个水晶"), (selValue / pecrent).ToString(), selValue.ToString());
+            msgTx.text = string.Format(Lng.GetText("消耗{0}钻石兑换{1}个水晶"), (selValue / ratio).ToString(), selValue.ToString());
         else
-            msgTx.text = Lng.GetText(string.Format(Lng.GetText("消耗{0}钻石兑换{1}个石材"), (selValue / pecrent).ToString(), selValue.ToString()));
-        zuanshiTx.text = (selValue / pecrent).ToString();
+            msgTx.text = Lng.GetText(string.Format(Lng.GetText("消耗{0}钻石兑换{1}个石材"), (selValue / ratio).ToString(), selValue.ToString()));
+        zuanshiTx.text = (selValue / ratio).ToString();
         if (slider.value > slider.maxValue) {
             slider.value = slider.maxValue;
         }
@@ -94,7 +94,7 @@ public class CrystalExchangeUI : UIBase {
         int MaxCount = MainData.role.DayMaxStoneCry + (int)(MainData.role.DayMaxStoneCry * MainData.GetConstructionUnit(4));
         if (MainData.role.rmb < 1)
             return;
-        MainData.role.rmb -= selValue / pecrent;
+        MainData.role.rmb -= selValue / ratio;
         string countKey;
         int useCount;
         if (Type == ExchangeUI.水晶)

@@ -115,7 +115,7 @@ public class GuideScene0 : Guide {
         }, null, () => {
             // The step ends only when the item count drops to zero, which means the player has
             // used the chest reward. Until then the game stays paused and the arrow keeps guiding.
-            if (MainData.role.GetItemNum(1) == 0) {
+            if (MainData.role.GetItemNum((int)物品.黄金锄头) == 0) {
                 view.ResumeGame();
                 view.HideDialog();
                 view.HideArrow();
@@ -211,11 +211,11 @@ public class GuideScene0 : Guide {
         // 先发制敌
         var btnItem3 = ui.transform.FindEx("Item_3").gameObject;
         sm.Register(GuideScene0State.使用箭雨, () => {
-            MainData.role.AddTmpItemNum(3, 1);
+            MainData.role.AddTmpItemNum((int)物品.万箭齐发, 1);
             view.PauseGame();
             btnShow.SetActive(true);
         }, null, () => {
-            if (MainData.role.GetItemNum(3) == 0) {
+            if (MainData.role.GetItemNum((int)物品.万箭齐发) == 0) {
                 view.ResumeGame();
                 view.HideDialog();
                 view.HideArrow();
@@ -233,7 +233,7 @@ public class GuideScene0 : Guide {
 
         /// 遭到反击
         sm.Register(GuideScene0State.敌人增援, () => {
-            int unitID = 2;
+            int unitID = (int)单位.剑士;
             // Spawns 20 units of seed index 2 for team 1, then sets team 1 to attack. The
             // stop-attack step follows 5 seconds later.
             for (int i = 0; i < 20; i++ ) {
@@ -310,10 +310,10 @@ public class GuideScene0 : Guide {
         // 使用巨人
         var btnItem9 = ui.transform.FindEx("Item_9").gameObject;
         sm.Register(GuideScene0State.使用巨人, () => {
-            MainData.role.AddTmpItemNum(9, 1);
+            MainData.role.AddTmpItemNum((int)物品.巨人之骸, 1);
             view.PauseGame();
         }, null, () => {
-            if (MainData.role.GetItemNum(9) == 0) {
+            if (MainData.role.GetItemNum((int)物品.巨人之骸) == 0) {
                 view.ResumeGame();
                 view.HideDialog();
                 view.HideArrow();
@@ -389,10 +389,10 @@ public class GuideScene0 : Guide {
         // 使用医疗兵
         var btnItem6 = ui.transform.FindEx("Item_6").gameObject;
         sm.Register(GuideScene0State.使用医疗兵, () => {
-            MainData.role.AddTmpItemNum(6, 1);
+            MainData.role.AddTmpItemNum((int)物品.虔诚之心, 1);
             view.PauseGame();
         }, null, () => {
-            if (MainData.role.GetItemNum(6) == 0) {
+            if (MainData.role.GetItemNum((int)物品.虔诚之心) == 0) {
                 view.ResumeGame();
                 view.HideDialog();
                 view.HideArrow();

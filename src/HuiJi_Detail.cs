@@ -88,21 +88,21 @@ public class RightDaoJuView : UIBase
     {
         // As in DaoJuDetail, the gem type hides the count and every non-currency type is looked up
         // as an item.
-        NumTx.gameObject.SetActive(type != 10001);
-        if (type == 10001)
+        NumTx.gameObject.SetActive(type != (int)MainData.其它物品.钻石);
+        if (type == (int)MainData.其它物品.钻石)
         {
             icon.sprite = Resources.Load<Sprite>("UI/icon_3");
             titleTx.text = Lng.GetText("钻石");
             desTx.text = Lng.GetText("贵重的钻石，可以在商店中购买道具或在国库中兑换物品。");
         }
-        else if (type == 10002)
+        else if (type == (int)MainData.其它物品.水晶)
         {
             icon.sprite = Resources.Load<Sprite>("UI/icon_2");
             titleTx.text = Lng.GetText("水晶");
             desTx.text = Lng.GetText("蕴含魔力的结晶，可以在兵营中解锁和强化作战单位。");
             NumTx.text = Lng.GetText("已拥有：") + MainData.role.crystals;
         }
-        else if (type == 10003)
+        else if (type == (int)MainData.其它物品.石材)
         {
             icon.sprite = Resources.Load<Sprite>("UI/icon_1");
             titleTx.text = Lng.GetText("石材");

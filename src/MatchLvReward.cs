@@ -11,37 +11,37 @@ public class MatchLvReward : RewardIcon
     /// </summary>
     public override void SetData(string awardstr)
     {
-        var Matchs=Regex.Split(awardstr, ",", RegexOptions.IgnoreCase);
-        numTx.text = Matchs[1];
-        if(int.Parse(Matchs[0])==10001)
+        var parts=Regex.Split(awardstr, ",", RegexOptions.IgnoreCase);
+        numTx.text = parts[1];
+        if(int.Parse(parts[0])==(int)MainData.其它物品.钻石)
         {
             Icon.sprite = Resources.Load<Sprite>("UI/icon_3");
-            MainData.role.rmb +=int.Parse(Matchs[1]);
+            MainData.role.rmb +=int.Parse(parts[1]);
         }
-        else if(int.Parse(Matchs[0])==10002)
+        else if(int.Parse(parts[0])==(int)MainData.其它物品.水晶)
         {
             Icon.sprite = Resources.Load<Sprite>("UI/icon_2");
-            MainData.role.crystals += int.Parse(Matchs[1]);
+            MainData.role.crystals += int.Parse(parts[1]);
         }
-        else if (int.Parse(Matchs[0]) == 10003)
+        else if (int.Parse(parts[0]) == (int)MainData.其它物品.石材)
         {
             Icon.sprite = Resources.Load<Sprite>("UI/icon_1");
-            MainData.role.StoneMaterials += int.Parse(Matchs[1]);
+            MainData.role.StoneMaterials += int.Parse(parts[1]);
         }
         else
         {
-            Icon.sprite = GSpritesData.instance.itemIcons[int.Parse(Matchs[0]) - 1];
+            Icon.sprite = GSpritesData.instance.itemIcons[int.Parse(parts[0]) - 1];
             //奖励的是道具先判断是否存在字典里
             var itemNum = 0;
             // TryGetValue leaves itemNum at 0 when the item is missing, so a new item starts from
             // the reward count.
-            MainData.role.items.TryGetValue(int.Parse(Matchs[0]), out itemNum);
+            MainData.role.items.TryGetValue(int.Parse(parts[0]), out itemNum);
             //数量更新
-            itemNum += int.Parse(Matchs[1]);
+            itemNum += int.Parse(parts[1]);
             //数据更新
-            MainData.role.items[int.Parse(Matchs[0])] = itemNum;
+            MainData.role.items[int.Parse(parts[0])] = itemNum;
         }
-        getId=int.Parse(Matchs[0]);
+        getId=int.Parse(parts[0]);
     }
 
     public override void ShowView()

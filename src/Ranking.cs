@@ -15,8 +15,7 @@ public class Ranking : MonoBehaviour
         shenglv.text = Lng.GetText("胜率 ") + (int)sd.winprobability+"%";
         shengdian.text = Lng.GetText("胜点 ") + sd.winpoint;
         // The rank badge comes from the win points, not from a stored level.
-        var duanweiSd= MainData.GetDuanwei(sd.winpoint);
-        duanwei.SetData(duanweiSd);
+        duanwei.SetData(MainData.GetDuanwei(sd.winpoint));
         
     }
 }

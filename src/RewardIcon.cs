@@ -17,15 +17,15 @@ public class RewardIcon : MonoBehaviour
         string[] strs = System.Text.RegularExpressions.Regex.Split(awardstr, ",", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         numTx.text = strs[1];
         //赋值图片
-        if (int.Parse(strs[0]) == 10001)
+        if (int.Parse(strs[0]) == (int)MainData.其它物品.钻石)
         {
             Icon.sprite = Resources.Load<Sprite>("UI/icon_3");
         }
-        else if (int.Parse(strs[0]) == 10002)
+        else if (int.Parse(strs[0]) == (int)MainData.其它物品.水晶)
         {
             Icon.sprite = Resources.Load<Sprite>("UI/icon_2");
         }
-        else if (int.Parse(strs[0]) == 10003)
+        else if (int.Parse(strs[0]) == (int)MainData.其它物品.石材)
         {
             Icon.sprite = Resources.Load<Sprite>("UI/icon_1");
         }

@@ -116,11 +116,11 @@ public class ShiZhongJian : UIBase
             MainData.SaveGame();
         }
         
-        UIUpgrade ux = UIManager.instance.GetView<UIUpgrade>();
+        UIUpgrade ui = UIManager.instance.GetView<UIUpgrade>();
 
-        ux.Show(MainData.GMode.石中剑);
+        ui.Show(MainData.GMode.石中剑);
          
-        ux.funcOnClose = EnterBattle;
+        ui.funcOnClose = EnterBattle;
     } 
     void DecreaseCount()
     {
@@ -180,18 +180,18 @@ public class ShiZhongJian : UIBase
     {
         gameObject.SetActive(true);
         ClearView();
-        var a = (int)(battle.passTime / 60) * 20;
-        if (a > 300)
-        { a = 300; }
-        else if (a < 20)
+        var reward = (int)(battle.passTime / 60) * 20;
+        if (reward > 300)
+        { reward = 300; }
+        else if (reward < 20)
         {
-            a = 20;
+            reward = 20;
         }
         if (MainData.role.winViewState == 0)
         {
          
 
-            UIWinView.Instance.rewardRMB =a;
+            UIWinView.Instance.rewardRMB =reward;
             UIAwardBox.Instance.Show(() => {
                 UIWinView.Instance.gettime = battle.passTime;
                 UIWinView.Instance.Show(null, null, null, this);
@@ -200,7 +200,7 @@ public class ShiZhongJian : UIBase
         }
         else
         {
-            UIMatch_WinView.rewardRMB = a;
+            UIMatch_WinView.rewardRMB = reward;
             UIAwardBox.Instance.ShowNoUI(MainData.role.shizhongjian.curSceneId, 4);
             winView.SetGo();
             winView.gameObject.SetActive(true);

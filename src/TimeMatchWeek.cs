@@ -6,11 +6,11 @@ using UnityEngine.UI;
 
 public class TimeMatchWeek : MonoBehaviour
 {
-    Text GetText;
+    Text label;
 
     void Start()
     {
-        GetText = GetComponent<Text>();
+        label = GetComponent<Text>();
         StartCoroutine("CountDisWeekTime");
     }
 
@@ -46,7 +46,7 @@ public class TimeMatchWeek : MonoBehaviour
         {
             if (MainData.role != null)
             {
-                if (GetText != null && MainData.role.match != null)
+                if (label != null && MainData.role.match != null)
                 {
                     if (MainData.role.MatchWeekStart)
                     {
@@ -65,23 +65,23 @@ public class TimeMatchWeek : MonoBehaviour
                         }
                         // Subtracts the seconds already elapsed today; on Monday at 12:00 this
                         // gives 86400 − 43200 = 43200 s.
-                        var countsencodn = days * 24 * 3600 - (currenttime.Hour * 3600 + currenttime.Minute * 60 +
+                        var secondsLeft = days * 24 * 3600 - (currenttime.Hour * 3600 + currenttime.Minute * 60 +
                                                                currenttime.Second);
-                        GetText.text = Lng.GetText("距赛季结算") + GameUtil.FormatTimeDayHHMM(countsencodn);
+                        label.text = Lng.GetText("距赛季结算") + GameUtil.FormatTimeDayHHMM(secondsLeft);
                     }
                     else//赛季马上开始时间
                     {
-                        GetText.text = string.Empty;
+                        label.text = string.Empty;
                     }
                 }
-                else if (GetText != null)
+                else if (label != null)
                 {
-                    GetText.text = string.Empty;
+                    label.text = string.Empty;
                 }
              }
              else
              {
-                GetText.text = string.Empty;
+                label.text = string.Empty;
              }
             yield return new WaitForSeconds(1.0f);
         }

@@ -101,8 +101,7 @@ public class UIADShop : UIBase
         if (_hasV > 0)
         {
             int[] rates = new int[11] { 200, 200, 200, 200, 200, 200, 200, 200, 200, 150, 100 };
-            int ts = rates[_hasV];
-            int reward = ts;
+            int reward = rates[_hasV];
             if (MainData.GAdShopState == 0)
             {
                 SDKInterface.ADShop_ADVideo(()=>

@@ -12,12 +12,12 @@ public class UIAchievement : UIBase
     void Start()
     {
         cellSeed.gameObject.SetActive(false);
-        var ias = Enum.GetValues(typeof(GAchievement.成就));
-        for (int i = 0; i < ias.Length; i++)
+        var ids = Enum.GetValues(typeof(GAchievement.成就));
+        for (int i = 0; i < ids.Length; i++)
         {
-            var e = GameObject.Instantiate(cellSeed, cellSeed.transform.parent);
-            e.gameObject.SetActive(true);
-            e.SetData((int)ias.GetValue(i));
+            var cell = GameObject.Instantiate(cellSeed, cellSeed.transform.parent);
+            cell.gameObject.SetActive(true);
+            cell.SetData((int)ids.GetValue(i));
         }
     }
     /// <summary>

@@ -32,10 +32,10 @@ public class UIAchievementFire : UIBase
 
     public void PopView()
     {
-        var a = showList[0];
+        var id = showList[0];
         showList.RemoveAt(0);
-        txtTitle.text = MainData.allSeeds.achievements[(int)a].name;
-        imgIcon.sprite = GSpritesData.instance.cjIcons[(int)a];
+        txtTitle.text = MainData.allSeeds.achievements[(int)id].name;
+        imgIcon.sprite = GSpritesData.instance.cjIcons[(int)id];
 
         gameObject.SetActive(true);
         cg.alpha = 0;

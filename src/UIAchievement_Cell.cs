@@ -10,12 +10,12 @@ public class UIAchievement_Cell : MonoBehaviour
 
     public void SetData(int aid)
     {
-        var a = MainData.allSeeds.achievements[aid];
-        title.text = a.name ;
-        int t;
-        MainData.role.achievements.TryGetValue(aid, out t);
-        info.text = a.desc;
-        succMark.gameObject.SetActive(t == 1);
+        var sd = MainData.allSeeds.achievements[aid];
+        title.text = sd.name ;
+        int state;
+        MainData.role.achievements.TryGetValue(aid, out state);
+        info.text = sd.desc;
+        succMark.gameObject.SetActive(state == 1);
         cjIcon.sprite =  GSpritesData.instance.cjIcons[aid];
     }
 }

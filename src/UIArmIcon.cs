@@ -11,9 +11,9 @@ public class UIArmIcon : MonoBehaviour
     public void Set_I(int getid)
     {
         id = getid;
-        var a =  MainData.role.currBattaleUnit.ContainsValue(id);
-        usingtx.gameObject.SetActive(a);
-        this.gameObject.GetComponent<Toggle>().isOn = a;
+        var inUse =  MainData.role.currBattaleUnit.ContainsValue(id);
+        usingtx.gameObject.SetActive(inUse);
+        this.gameObject.GetComponent<Toggle>().isOn = inUse;
         icon.sprite = Resources.Load<Sprite>("UI/RoleIcon/icon-"+getid);
         UpdateView();
     }

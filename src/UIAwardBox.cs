@@ -18,7 +18,7 @@ public class UIAwardBox : MonoBehaviour
     private System.Action nextAction;
     public Button[] bts;
     public Text timeTx;
-    private float mytime;
+    private float secondsLeft;
     public GameObject reBt;
     public GameObject nextBt;
 
@@ -73,11 +73,11 @@ public class UIAwardBox : MonoBehaviour
     IEnumerator CountTime()
     {
 
-        while (mytime > 0)
+        while (secondsLeft > 0)
         {
             yield return new WaitForSeconds(1.0f);
-            mytime -= 1;
-            timeTx.text = mytime.ToString();
+            secondsLeft -= 1;
+            timeTx.text = secondsLeft.ToString();
         }
         if (numAward == 0)
         {
@@ -179,7 +179,7 @@ public class UIAwardBox : MonoBehaviour
     /// </summary>
     public void Show(System.Action getaction, int getlevelID, int mode)
     {
-        mytime = 15;
+        secondsLeft = 15;
         Debug.Log(getlevelID);
 
         LevelId = getlevelID; SD_Scene sc;
@@ -295,39 +295,39 @@ public class UIAwardBox : MonoBehaviour
     public void GetAward(int tag) {
         reBt.SetActive(false);
         nextBt.SetActive(true);
-        int num = 0;
+        int price = 0;
         Debug.Log("当前抽取次数" + numAward);
         //钻石首抽0钻石 第二抽50，第三抽100，第四抽150
         if (numAward == 1)
         {
-            num = 50;
+            price = 50;
         }else if (numAward == 2)
         {
-            num = 100;
+            price = 100;
         }else if (numAward == 3)
         {
-            num = 150;
+            price = 150;
         }
 
         // The free first draw skips the balance check; a short balance pauses the countdown and
         // offers the gem shop, resuming the count when that shop is closed or the offer declined.
         if (numAward != 0)
         {
-            if (MainData.role.rmb < num)
+            if (MainData.role.rmb < price)
             {
                 StopCoroutine("CountTime");
                 UIPopDialog.PopOKCANCEL(Lng.GetText( "提示"), Lng.GetText("钻石不足，是否免费获取钻石？"), () =>
                 {
-                    UIADShop sh = UIManager.instance.GetViewTop<UIADShop>();
-                    sh.gameObject.SetActive(true);
-                    sh.backAction = StartCountTime;
+                    UIADShop shop = UIManager.instance.GetViewTop<UIADShop>();
+                    shop.gameObject.SetActive(true);
+                    shop.backAction = StartCountTime;
                 }, () =>
                 {
                     StartCoroutine("CountTime");
                 },Lng.GetText("获取钻石"), Lng.GetText("不用了"));
                 return;
             }
-            MainData.role.rmb -= num;
+            MainData.role.rmb -= price;
            
         }
 
@@ -394,20 +394,20 @@ public class UIAwardBox : MonoBehaviour
         foreach (var item in listScenceAward)
         {
             Debug.Log(item);
-            SD_AwardBox awdsd = MainData.allSeeds.AwardBox[item];
-            if (awdsd.miniNum <= numAward)
+            SD_AwardBox boxSd = MainData.allSeeds.AwardBox[item];
+            if (boxSd.miniNum <= numAward)
             {
-                quanZhongList.Add(awdsd);
+                quanZhongList.Add(boxSd);
                 if (cellSd==null)
                 {
                     Debug.Log("初始宝箱");
-                    cellSd = awdsd;
-                }else if (awdsd.quanzhong> cellSd.quanzhong)
+                    cellSd = boxSd;
+                }else if (boxSd.quanzhong> cellSd.quanzhong)
                 {
                     Debug.Log("取得权重最大宝箱");
-                    cellSd = awdsd;
+                    cellSd = boxSd;
                 }
-                maxquanzhong = maxquanzhong + awdsd.quanzhong;
+                maxquanzhong = maxquanzhong + boxSd.quanzhong;
             }
             
         }
@@ -437,17 +437,17 @@ public class UIAwardBox : MonoBehaviour
         string awardstr = cellSd.Award;
         // A chest's Award is a semicolon list of "id,amount" pairs, and one pair is chosen
         // uniformly, e.g. "10001,20;10002,5".
-        string[] arrstr = Regex.Split(awardstr, ";", RegexOptions.IgnoreCase);
+        string[] pairs = Regex.Split(awardstr, ";", RegexOptions.IgnoreCase);
 
-        int random1 = Random.Range(0, arrstr.Length);
-        Debug.Log(random1);
+        int pairIndex = Random.Range(0, pairs.Length);
+        Debug.Log(pairIndex);
         Debug.Log(awardstr);
-        foreach (var item  in arrstr)
+        foreach (var item  in pairs)
         {
             Debug.Log(item);
         }
 
-        allawardList.Add(arrstr[random1]);
+        allawardList.Add(pairs[pairIndex]);
 
         //给角色道具
 
@@ -455,33 +455,32 @@ public class UIAwardBox : MonoBehaviour
         boxOpen[tag].SetActive(true);
         boxclose[tag].SetActive(false);
         //添加道具
-        string arrStr = arrstr[random1];
-        string[] arrstr1 = Regex.Split(arrStr, ",", RegexOptions.IgnoreCase);
+        string[] pair = Regex.Split(pairs[pairIndex], ",", RegexOptions.IgnoreCase);
 
-        getawardRmbTx[tag].text = arrstr1[1];
+        getawardRmbTx[tag].text = pair[1];
         // Ids 10001 to 10003 are currencies added straight to the role; any other id counts as an
         // item, and its icon index is id minus one.
-        if (int.Parse (arrstr1[0]) == 10001)
+        if (int.Parse (pair[0]) == (int)MainData.其它物品.钻石)
         {
             icons[tag].sprite = Resources.Load<Sprite>("UI/icon_3");
-            MainData.role.rmb += int.Parse(arrstr1[1]);
-        }else if (int.Parse(arrstr1[0]) == 10002)
+            MainData.role.rmb += int.Parse(pair[1]);
+        }else if (int.Parse(pair[0]) == (int)MainData.其它物品.水晶)
         {
             icons[tag].sprite = Resources.Load<Sprite>("UI/icon_2");
-            MainData.role.crystals += int.Parse(arrstr1[1]);
+            MainData.role.crystals += int.Parse(pair[1]);
         }
-        else if (int.Parse(arrstr1[0]) == 10003)
+        else if (int.Parse(pair[0]) == (int)MainData.其它物品.石材)
         {
             icons[tag].sprite = Resources.Load<Sprite>("UI/icon_1");
-            MainData.role.StoneMaterials += int.Parse(arrstr1[1]);
+            MainData.role.StoneMaterials += int.Parse(pair[1]);
         }
         else
         {
-            int num1 = 0;
-            MainData.role.items.TryGetValue(int.Parse(arrstr1[0]), out num1);
-            num1 += int.Parse(arrstr1[1]);
-            MainData.role.items[int.Parse(arrstr1[0])] = num1;
-            icons[tag].sprite = GSpritesData.instance.itemIcons[int.Parse(arrstr1[0]) - 1];
+            int count = 0;
+            MainData.role.items.TryGetValue(int.Parse(pair[0]), out count);
+            count += int.Parse(pair[1]);
+            MainData.role.items[int.Parse(pair[0])] = count;
+            icons[tag].sprite = GSpritesData.instance.itemIcons[int.Parse(pair[0]) - 1];
         }
         // Saved right after granting so the gem charge and reward are kept together.
         MainData.SaveGame();

@@ -40,8 +40,8 @@ public class FBox : MonoBehaviour
         // than adding.
         if (GBattle.instance.mode == MainData.GMode.引导)
         {
-            MainData.role.tmpItems[1] = 1;
-            viewReciveItem.Show(1);
+            MainData.role.tmpItems[(int)物品.黄金锄头] = 1;
+            viewReciveItem.Show((int)物品.黄金锄头);
         }
         else
         {
@@ -170,7 +170,7 @@ public class UIBattle : UIBase
     GBattle owner;
 
     GD_Team gd;
-    GD_Team _gd;
+    GD_Team _shownGd;
 
     Dictionary<int, Button> itemDict = new Dictionary<int, Button>();
     public ItemBuffCell ibc;
@@ -183,7 +183,7 @@ public class UIBattle : UIBase
     public UIBattle_ViewReciveItem viewReciveItem;
 
     float _popDt;
-    float counTime;
+    float countTime;
 
     public DOTweenAnimation animShow;
     public bool isShown;
@@ -292,26 +292,26 @@ public class UIBattle : UIBase
         for (int i = 0; i < MainData.role.currBattaleUnit.Count; i++)
         {
             // currBattaleUnit is read with key i + 1, so its keys are taken to run from 1 to
-            // Count; an id missing from ownUnitList leaves getsd null and the next lines throw.
-            SD_Unit getsd = null;
+            // Count; an id missing from ownUnitList leaves unitSd null and the next lines throw.
+            SD_Unit unitSd = null;
             foreach (var item in MainData.role.ownUnitList)
             {
                 if (item.id == MainData.role.currBattaleUnit[i + 1])
                 {
-                    getsd = item;
+                    unitSd = item;
                 }
             }
            
             UIBattle_BtnAddHuman btn = Instantiate(btnCreateUnit, btnCreateUnit.transform.parent);
             btn.name = "BtnCreateUnit_" + i;
             btn.gameObject.SetActive(true);
-            btn.Setdata(getsd);
-            btn.GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/RoleIcon/icon-" + getsd.id);
-            btn.sd = getsd;
+            btn.Setdata(unitSd);
+            btn.GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/RoleIcon/icon-" + unitSd.id);
+            btn.sd = unitSd;
             btn.owner = owner;
         }
         this.gd = gd;
-        _gd = new GD_Team();
+        _shownGd = new GD_Team();
         // The timer text is only shown in the 石中剑 mode, though Update still refreshes it every
         // second.
         timeTx.gameObject.SetActive(owner.mode == MainData.GMode.石中剑);
@@ -391,26 +391,26 @@ public class UIBattle : UIBase
             return;
         }
 
-        // _gd caches the last shown values so the labels are rewritten only on change.
-        if (_gd.gold != gd.gold)
+        // _shownGd caches the last shown values so the labels are rewritten only on change.
+        if (_shownGd.gold != gd.gold)
         {
-            _gd.gold = gd.gold;
+            _shownGd.gold = gd.gold;
             lMoney.text = gd.gold.ToString();
         }
 
-        if (_gd.curPeople != gd.curPeople ||
-            _gd.maxPeople != gd.maxPeople)
+        if (_shownGd.curPeople != gd.curPeople ||
+            _shownGd.maxPeople != gd.maxPeople)
         {
-            _gd.curPeople = gd.curPeople;
-            _gd.maxPeople = gd.maxPeople;
+            _shownGd.curPeople = gd.curPeople;
+            _shownGd.maxPeople = gd.maxPeople;
             lPeople.text = gd.curPeople + "/" + gd.maxPeople;
         }
 
-        counTime += Time.deltaTime;
-        if (counTime >= 1.0f)
+        countTime += Time.deltaTime;
+        if (countTime >= 1.0f)
         {
             timeTx.text = GameUtil.FormatTimeHHMMSS((int)GBattle.instance.passTime);
-            counTime = 0;
+            countTime = 0;
         }
     }
 
@@ -459,11 +459,11 @@ public class UIBattle : UIBase
 
     public void UseItem(int sid, Sprite sp)
     {
-        int num = 0;
+        int owned = 0;
 
-        num = MainData.role.GetItemNum(sid);
+        owned = MainData.role.GetItemNum(sid);
         
-        if (num == 0)
+        if (owned == 0)
         {
             SD_Item sd = MainData.allSeeds.items[sid];
             //物品扣钱
@@ -481,18 +481,18 @@ public class UIBattle : UIBase
                 if (MainData.role.rmb >= sd.price)
                 {
                     MainData.role.rmb -= sd.price;
-                    int num1 = 0;
-                    MainData.role.items.TryGetValue(sd.id, out num1);
-                    num1++;
-                    MainData.role.items[sd.id] = num1;
+                    int count = 0;
+                    MainData.role.items.TryGetValue(sd.id, out count);
+                    count++;
+                    MainData.role.items[sd.id] = count;
                     //神殿保存
                     MainData.SaveGame();
                     UpdateView();
                 }
                 else
                 {
-                    UIADShop magicTemple = UIManager.instance.GetView<UIADShop>();
-                    magicTemple.gameObject.SetActive(true);
+                    UIADShop adShop = UIManager.instance.GetView<UIADShop>();
+                    adShop.gameObject.SetActive(true);
 
                 }
             },()=> {
@@ -519,18 +519,18 @@ public class UIBattle : UIBase
         foreach (var kv in MainData.allSeeds.items)
         {
             Button btn = itemDict[kv.Key];
-            int num = MainData.role.GetItemNum(kv.Key);
+            int owned = MainData.role.GetItemNum(kv.Key);
 
             SD_Item sd = MainData.allSeeds.items[kv.Key];
             // Only items with battlevive 1 get a visible button; child 1 is the price tag, shown
             // only while none is owned.
             btn.gameObject.SetActive(sd.battlevive == 1);
             btn.GetComponent<Image>().sprite = GSpritesData.instance.itemIcons[kv.Key - 1];
-            btn.transform.GetChild(0).GetComponentInChildren<Text>().text = num.ToString();
+            btn.transform.GetChild(0).GetComponentInChildren<Text>().text = owned.ToString();
             btn.name = "Item_" + kv.Key;
 
             btn.transform.GetChild(1).GetComponentInChildren<Text>().text = sd.price.ToString();
-            btn.transform.GetChild(1).gameObject.SetActive(num == 0);
+            btn.transform.GetChild(1).gameObject.SetActive(owned == 0);
         }
     }
 }
@@ -548,7 +548,7 @@ public class UIBattle_BtnAddHuman : MonoBehaviour
 
     public SD_Unit sd;
     public GBattle owner;
-    int pc = -1;
+    int shownCount = -1;
     public Image peopleImg;
     public TextEx cost;
     public TextEx needpcount;
@@ -569,18 +569,17 @@ public class UIBattle_BtnAddHuman : MonoBehaviour
         int count = CountBuilding();
         btnCancel.gameObject.SetActive(count > 0);
         tCount.gameObject.SetActive(count > 0);
-        if (pc != count)
+        if (shownCount != count)
         {
-            pc = count;
-            tCount.text = pc.ToString();
+            shownCount = count;
+            tCount.text = shownCount.ToString();
         }
 
         if (gd.buildDt > 0 && gd.buildList.Count > 0 && gd.buildList[0] == sd.id)
         {
             // Progress fill for the unit at the head of the queue; a queued unit that is not the
             // head shows full.
-            float p = gd.buildDt / (sd.costTime * gd.buildTimeRate);
-            btnP.fillAmount = p;
+            btnP.fillAmount = gd.buildDt / (sd.costTime * gd.buildTimeRate);
         }
         else if (gd.buildList.Count > 0 && count > 0)
         {

@@ -50,11 +50,11 @@ public class UIBattle_TouchShootArrow : MonoBehaviour
         }
         imgLine.rectTransform.localRotation = Quaternion.Euler(0, 0, angle);
 
-        var disance = Vector2.Distance(movePos, downPos);
+        var distance = Vector2.Distance(movePos, downPos);
 
         // Fires on every drag frame with isShoot false so the receiver can preview aim; only
         // OnMouseUp passes true.
-        ui.OnShoot(angle, disance, false);
+        ui.OnShoot(angle, distance, false);
     }
 
     public void OnMouseUp()
@@ -73,9 +73,9 @@ public class UIBattle_TouchShootArrow : MonoBehaviour
             angle = 360 - angle;
         }
 
-        var disance = Vector2.Distance(movePos, downPos);
+        var distance = Vector2.Distance(movePos, downPos);
 
-        ui.OnShoot(angle, disance, true);
+        ui.OnShoot(angle, distance, true);
     }
 
     /// <summary>

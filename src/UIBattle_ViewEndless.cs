@@ -26,15 +26,15 @@ public class UIBattle_ViewEndless : MonoBehaviour
         jobDict = new Dictionary<单位, int>();
         for (int i = 0; i < MainData.role.endless.units.Count; i++)
         {
-            var one = MainData.role.endless.units[i];
+            var unit = MainData.role.endless.units[i];
 
-            var s = (单位)one.sdId;
-            var num = 0;
-            // TryGetValue leaves num at 0 for a type not yet seen, so the first unit of a type
+            var type = (单位)unit.sdId;
+            var count = 0;
+            // TryGetValue leaves count at 0 for a type not yet seen, so the first unit of a type
             // gives a count of 1.
-            jobDict.TryGetValue(s, out num);
-            num++;
-            jobDict[s] = num;
+            jobDict.TryGetValue(type, out count);
+            count++;
+            jobDict[type] = count;
         }
 
         int index = 0;
@@ -66,30 +66,30 @@ public class UIBattle_ViewEndless : MonoBehaviour
         var txt = cell.GetComponentInChildren<Text>();
         txt.text = "X" + num;
 
-        GSpritesData d = GSpritesData.instance;
+        GSpritesData sprites = GSpritesData.instance;
 
         switch(uid)
         {
             case global::单位.但丁:
-                img.sprite = d.matchRoles[8];
+                img.sprite = sprites.matchRoles[8];
                 break;
             case global::单位.矿工:
-                img.sprite = d.matchOurHeads[0];
+                img.sprite = sprites.matchOurHeads[0];
                 break;
             case global::单位.剑士:
-                img.sprite = d.matchOurHeads[1];
+                img.sprite = sprites.matchOurHeads[1];
                 break;
             case global::单位.射手:
-                img.sprite = d.matchOurHeads[2];
+                img.sprite = sprites.matchOurHeads[2];
                 break;
             case global::单位.斯巴达:
-                img.sprite = d.matchOurHeads[3];
+                img.sprite = sprites.matchOurHeads[3];
                 break;
             case global::单位.法师:
-                img.sprite = d.matchOurHeads[4];
+                img.sprite = sprites.matchOurHeads[4];
                 break;
             case global::单位.巨人:
-                img.sprite = d.matchOurHeads[5];
+                img.sprite = sprites.matchOurHeads[5];
                 break;
             case global::单位.医生:
                 cell.SetActive(false);
@@ -114,7 +114,7 @@ public class UIBattle_ViewEndless : MonoBehaviour
                 break;
             // Any other type falls back to itemIcons[8].
             default:
-                img.sprite = d.itemIcons[8];
+                img.sprite = sprites.itemIcons[8];
                 break;
         }
     }

@@ -16,9 +16,9 @@ public class UIBattle_ViewReciveItem : MonoBehaviour
         cg.DOFade(1, 0.2f);
         // Item names are looked up by itemId, but icons use itemId - 1, so icon arrays are
         // one-based from the item's view.
-        var id = MainData.allSeeds.items[itemId].name;
+        var itemName = MainData.allSeeds.items[itemId].name;
         icon.sprite = GSpritesData.instance.itemIcons[itemId - 1];
-        txtItem.text = id;
+        txtItem.text = itemName;
         gameObject.SetActive(true);
         btn.SetActive(true);
         owner.UpdateView();

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class UIBigADReward : UIBase
 {
     public GameObject closeBt;
-    private bool aimStart;
+    private bool animRunning;
     private float animTime;
     public List<Transform> targetTrans;
     public Image selectImg;
@@ -54,12 +54,12 @@ public class UIBigADReward : UIBase
 
     void Update()
     {
-        if (aimStart)
+        if (animRunning)
         {
             animTime -= Time.deltaTime;
             if (animTime <= 0)
             {
-                aimStart = false;
+                animRunning = false;
 
             }
         }
@@ -71,9 +71,8 @@ public class UIBigADReward : UIBase
         closeBt.SetActive(false);
         selectImg.enabled = true;
         Debug.Log(rate + "x");
-        float t = 8;
-        animTime = t;
-        aimStart = true;
+        animTime = 8;
+        animRunning = true;
         int targetNum = 0;
         switch (rate)
         {
@@ -121,7 +120,7 @@ public class UIBigADReward : UIBase
             if (animTime <= 0 && n != targetNum+1)
             {
                 animTime += .8f;
-                aimStart = true;
+                animRunning = true;
             }
         }
         

@@ -57,13 +57,13 @@ public class UIEndless : UIBase
     {
         // Fresh run: scene 1, 300 starting gold, no skill points and no carried units. It is saved
         // before the intro story plays.
-        var e = new GD_Endless();
-        e.sklP = 0;
-        e.JobLvUp = new Dictionary<int, int>();
-        e.startGold = 300;
-        e.curSceneId = 1;
-        e.units = new List<GD_Unit>();
-        MainData.role.endless = e;
+        var endless = new GD_Endless();
+        endless.sklP = 0;
+        endless.JobLvUp = new Dictionary<int, int>();
+        endless.startGold = 300;
+        endless.curSceneId = 1;
+        endless.units = new List<GD_Unit>();
+        MainData.role.endless = endless;
 
         MainData.SaveGame();
         UIManager.instance.FadeOut(() =>

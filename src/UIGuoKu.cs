@@ -34,9 +34,9 @@ public class UIGuoKu : UIBase
         // Spawns one cell per owned item id; each id must also exist in allSeeds.items.
         foreach ( int itemid in MainData.role.items.Keys)
         {
-            WB01.SD.SD_Item Sd = MainData.allSeeds.items[itemid];
-            GameObject viewObj = (GameObject)GameObject.Instantiate(cell_Daoju, mroot_Daoju);
-            viewObj.GetComponent<DaoJu_Item>().SetData(Sd);
+            WB01.SD.SD_Item sd = MainData.allSeeds.items[itemid];
+            GameObject viewObj = GameObject.Instantiate(cell_Daoju, mroot_Daoju);
+            viewObj.GetComponent<DaoJu_Item>().SetData(sd);
 
         }
         Cailiao();

@@ -126,9 +126,9 @@ public class UILogin : UIBase
                 }
             }
 
-            SD_MatchLevel l = MainData.GetDuanwei(MainData.role.match_winpoint);
-            MainData.role.match_LevelId = l.id;
-            duanweiGo.SetData(l);
+            SD_MatchLevel duanwei = MainData.GetDuanwei(MainData.role.match_winpoint);
+            MainData.role.match_LevelId = duanwei.id;
+            duanweiGo.SetData(duanwei);
             duanweiGo.gameObject.SetActive(true);
             MainData.SaveGame();
         }
@@ -279,10 +279,10 @@ public class UILogin : UIBase
             int durTime = 3600 - (int)(passTime);
             if (durTime > 0)
             {
-                int hour = durTime / 60;
-                if (hour >= 1)
+                int minutes = durTime / 60;
+                if (minutes >= 1)
                 {
-                    cd_entermactchTx.text = hour.ToString().PadLeft(2, '0')
+                    cd_entermactchTx.text = minutes.ToString().PadLeft(2, '0')
                                             + ":" + (durTime % 60).ToString().PadLeft(2, '0');
                 }
                 else
@@ -316,9 +316,9 @@ public class UILogin : UIBase
         SetBtlistImg(3);
         UIManager.instance.FadeOut(() =>
         {
-            var uiB = uiManager.GetView<BarracksUI>();
-            uiB.updateMainImg = ResetMainImg;
-            uiB.Show();
+            var barracks = uiManager.GetView<BarracksUI>();
+            barracks.updateMainImg = ResetMainImg;
+            barracks.Show();
             UIManager.instance.FadeIn(null, 0.2f);
         }, 0.2f);
     }
@@ -346,9 +346,9 @@ public class UILogin : UIBase
 
     public void ShowUILuckyWheel()
     {
-        var uiSign = uiManager.GetView<UILuckyWheel>();
-        uiSign.onWheel = UpdateView;
-        uiSign.Show();
+        var wheel = uiManager.GetView<UILuckyWheel>();
+        wheel.onWheel = UpdateView;
+        wheel.Show();
     }
 
     public void ShowDebug()
@@ -432,11 +432,11 @@ public class UILogin : UIBase
         }, 0.15f);
         gameObject.SetActive(false);
         SD_Scene sd = MainData.allSeeds.scenes[1];
-        GD_Battle b = new GD_Battle();
-        b.InitWithGuide();
+        GD_Battle battleData = new GD_Battle();
+        battleData.InitWithGuide();
         UIBattle ui = UIManager.instance.GetView<UIBattle>();
         battle = Instantiate(gb, gb.transform.parent);
-        battle.CreateNewBattle(b, ui, MainData.GMode.引导, 1, (进攻策略)sd.AIAttack, (撤退策略)sd.AIFallback, sd.atkBP);
+        battle.CreateNewBattle(battleData, ui, MainData.GMode.引导, 1, (进攻策略)sd.AIAttack, (撤退策略)sd.AIFallback, sd.atkBP);
         battle.onBattleEnd = OnBattleEnd;
         battle.onResetBattle = delegate ()
         {
@@ -504,9 +504,9 @@ public class UILogin : UIBase
         SetBtlistImg(5);
         UIManager.instance.FadeOut(() =>
         {
-            var uiB = uiManager.GetView<UIShop>();
-            uiB.updateMainImg = ResetMainImg;
-            uiB.Show();
+            var shop = uiManager.GetView<UIShop>();
+            shop.updateMainImg = ResetMainImg;
+            shop.Show();
             UIManager.instance.FadeIn(null, 0.2f);
         }, 0.2f);
     }
@@ -579,16 +579,16 @@ public class UILogin : UIBase
                 }
                 else
                 {
-                    int num = 0;
-                    MainData.role.items.TryGetValue(10, out num);
-                    UIPopDialog.PopOKCANCEL(Lng.GetText("提示"), Lng.GetText("竞技场正在准备中，是否要消耗一张决斗战书立即重置冷却时间？(当前拥有决斗战书:{0})").Replace("{0}", num.ToString()),
+                    int letterCount = 0;
+                    MainData.role.items.TryGetValue(10, out letterCount);
+                    UIPopDialog.PopOKCANCEL(Lng.GetText("提示"), Lng.GetText("竞技场正在准备中，是否要消耗一张决斗战书立即重置冷却时间？(当前拥有决斗战书:{0})").Replace("{0}", letterCount.ToString()),
                         () =>
                         {
                             SDKInterface.CloseBanner();
-                            if (num > 0)
+                            if (letterCount > 0)
                             {
-                                num -= 1;
-                                MainData.role.items[10] = num;
+                                letterCount -= 1;
+                                MainData.role.items[10] = letterCount;
                                 MainData.role.cd_Entermatch = 0;
                                 MainData.SaveGame();
                                 cd_entermactchTx.text = string.Empty;

@@ -11,7 +11,7 @@ using WB01.SD;
 public class UILuckyWheel : UIBase
 {
     public Image bgImg;
-    private float wd;
+    private float sliderWidth;
     public GameObject btnWheel;
     public GameObject btnWheel2;
     public GameObject arr;
@@ -24,7 +24,7 @@ public class UILuckyWheel : UIBase
 
     private void Start()
     {
-        wd = imgSlider.rectTransform.sizeDelta.x;
+        sliderWidth = imgSlider.rectTransform.sizeDelta.x;
         string lang = Lng._prevLang;
         if (lang == "en")
         {
@@ -49,34 +49,34 @@ public class UILuckyWheel : UIBase
 
     public void UpdateView()
     {
-        int wc = WheelCount();
+        int spinsLeft = WheelCount();
         int sum = 0;
         MainData.role.dataGather.TryGetValue("LuckyWheel_Sum", out sum);
 
-        btnWheel.SetActive(wc == 3);
-        btnWheel2.SetActive(wc > 0 && wc < 3);
-        txtLeft.text = Lng.GetText("今日剩余{0}次").Replace("{0}", wc.ToString());
+        btnWheel.SetActive(spinsLeft == 3);
+        btnWheel2.SetActive(spinsLeft > 0 && spinsLeft < 3);
+        txtLeft.text = Lng.GetText("今日剩余{0}次").Replace("{0}", spinsLeft.ToString());
         txtSum.text = Lng.GetText("已开启{0}次").Replace("{0}", sum.ToString());
         // The progress bar fills linearly to the last milestone. For example, 30 spins on a
         // 400-wide bar gives a width of 200. Past 60 spins the bar stays full.
-        imgSlider.rectTransform.sizeDelta = new Vector2((Mathf.Min(sum, 60) / 60f) * wd, imgSlider.rectTransform.sizeDelta.y);
+        imgSlider.rectTransform.sizeDelta = new Vector2((Mathf.Min(sum, 60) / 60f) * sliderWidth, imgSlider.rectTransform.sizeDelta.y);
 
-        int[] rews = new int[4];
+        int[] claimed = new int[4];
         // Milestone thresholds. Cell i's claimed flag is LuckyWheel_r(i+1). These values must
         // match the cases in GetSumReward.
-        int[] consums = new int[] { 10, 20, 40, 60 };
-        MainData.role.dataGather.TryGetValue("LuckyWheel_r1", out rews[0]);
-        MainData.role.dataGather.TryGetValue("LuckyWheel_r2", out rews[1]);
-        MainData.role.dataGather.TryGetValue("LuckyWheel_r3", out rews[2]);
-        MainData.role.dataGather.TryGetValue("LuckyWheel_r4", out rews[3]);
+        int[] thresholds = new int[] { 10, 20, 40, 60 };
+        MainData.role.dataGather.TryGetValue("LuckyWheel_r1", out claimed[0]);
+        MainData.role.dataGather.TryGetValue("LuckyWheel_r2", out claimed[1]);
+        MainData.role.dataGather.TryGetValue("LuckyWheel_r3", out claimed[2]);
+        MainData.role.dataGather.TryGetValue("LuckyWheel_r4", out claimed[3]);
         for (int i = 0; i < 4; i++)
         {
             GameObject cell = cellRoot.transform.GetChild(i).gameObject;
             // Child 4 shows the claimable state, child 2 shows claimed, and child 3 shows not yet
             // reached. Each cell needs at least five children in this order.
-            cell.transform.GetChild(4).gameObject.SetActive(sum >= consums[i] && rews[i] == 0);
-            cell.transform.GetChild(2).gameObject.SetActive(sum >= consums[i] && rews[i] > 0);
-            cell.transform.GetChild(3).gameObject.SetActive(sum < consums[i]);
+            cell.transform.GetChild(4).gameObject.SetActive(sum >= thresholds[i] && claimed[i] == 0);
+            cell.transform.GetChild(2).gameObject.SetActive(sum >= thresholds[i] && claimed[i] > 0);
+            cell.transform.GetChild(3).gameObject.SetActive(sum < thresholds[i]);
         }
     }
 
@@ -116,10 +116,10 @@ public class UILuckyWheel : UIBase
 
     public void LuckyWheelStart()
     {
-        int wc = WheelCount();
+        int spinsLeft = WheelCount();
         // Three spins left means none has been used today, so the spin is free. Otherwise an ad
         // confirmation is shown. The caller is expected to prevent this when zero spins are left.
-        if (wc == 3)
+        if (spinsLeft == 3)
         {
             PlayWheel1();
         }
@@ -139,13 +139,13 @@ public class UILuckyWheel : UIBase
         UpdateView();
         onPlaying.SetActive(true);
         float angle = -720;
-        float sp = angle / 1f;
+        float speed = angle / 1f;
         // The -720 spin is shortened by the current angle so the pointer ends at 0 mod 360. For
         // example, a pointer at 90 gives -810 over 810/720 = 1.125 s, which keeps the speed at 720
         // degrees per second.
-        float myrot = arr.transform.localRotation.eulerAngles.z % 360;
-        angle += -myrot;
-        float t = angle / sp;
+        float currentAngle = arr.transform.localRotation.eulerAngles.z % 360;
+        angle += -currentAngle;
+        float t = angle / speed;
         arr.transform.DOLocalRotate(new Vector3(0, 0, angle), t, RotateMode.LocalAxisAdd).SetEase(Ease.InQuad).OnComplete(PlayWheel2);
     }
 
@@ -164,7 +164,7 @@ public class UILuckyWheel : UIBase
         // on a different sector than the prize paid.
         rnd = UnityEngine.Random.Range(0, 1000) % 100;
         float angle = -720;
-        float sp = angle / 1f;
+        float speed = angle / 1f;
         if (rnd < 25)
         {
             // 200 钻石
@@ -201,7 +201,7 @@ public class UILuckyWheel : UIBase
         }
         // The duration keeps the same 720 degrees per second base speed. For example, -855 gives
         // 1.1875 s.
-        float t = angle / sp;
+        float t = angle / speed;
         arr.transform.DOLocalRotate(new Vector3(0, 0, angle), t, RotateMode.LocalAxisAdd).SetEase(Ease.OutQuad).OnComplete(PlayWheelEnd);
     }
 
@@ -244,12 +244,12 @@ public class UILuckyWheel : UIBase
 
         // Spins left after this one. The stored count of used spins becomes 3 minus that. This
         // relies on WheelCount having reset the day earlier.
-        int wc = WheelCount();
-        wc--;
+        int spinsLeft = WheelCount();
+        spinsLeft--;
         int sum = 0;
         MainData.role.dataGather.TryGetValue("LuckyWheel_Sum", out sum);
         MainData.role.dataGather["LuckyWheel_Sum"] = sum + 1;
-        MainData.role.dataGather["LuckyWheel_Count"] = 3 - wc;
+        MainData.role.dataGather["LuckyWheel_Count"] = 3 - spinsLeft;
         MainData.SaveGame();
         UpdateView();
     }
@@ -257,8 +257,8 @@ public class UILuckyWheel : UIBase
     private void RewardItem(int id, int num)
     {
         MainData.role.AddItemNum(id, num);
-        string str = MainData.allSeeds.items[id].name;
-        UIPopDialog.PopOKOnly(Lng.GetText("恭喜"), Lng.GetText("获得") + str + "x" + num, null);
+        string itemName = MainData.allSeeds.items[id].name;
+        UIPopDialog.PopOKOnly(Lng.GetText("恭喜"), Lng.GetText("获得") + itemName + "x" + num, null);
     }
 
     private void RewardRMB(int num)
@@ -281,10 +281,10 @@ public class UILuckyWheel : UIBase
         }
         int day = 0;
         MainData.role.dataGather.TryGetValue("LuckyWheel_day", out day);
-        int nday = GameUtil.SystemDay();
-        if (day != nday)
+        int today = GameUtil.SystemDay();
+        if (day != today)
         {
-            MainData.role.dataGather["LuckyWheel_day"] = nday;
+            MainData.role.dataGather["LuckyWheel_day"] = today;
             MainData.role.dataGather["LuckyWheel_Count"] = 0;
         }
         int count = 0;

@@ -60,8 +60,7 @@ public class UIManager : MonoBehaviour
         {
             if (views[i] != null && views[i].GetType() == typeof(T))
             {
-                T ui = GameObject.Instantiate(views[i] as T, parent);
-                return ui;
+                return GameObject.Instantiate(views[i] as T, parent);
             }
         }
         return null;
@@ -80,8 +79,7 @@ public class UIManager : MonoBehaviour
     public void Start()
     {
         Init();
-        var uis = GetView<UIStart>();
-        uis.Show();
+        GetView<UIStart>().Show();
     }
 
     public void FadeOut(Action onComplete = null,float duration = 0.15f)
@@ -133,8 +131,7 @@ public class UIManager : MonoBehaviour
             Debug.Log("null");
             return null;
         }
-        var mat = new Material(shader);
-        return mat;
+        return new Material(shader);
     }
 
     public void StartTimeConstruction()

@@ -56,8 +56,7 @@ public class UIMatch : UIBase
         
         GAudio.PlayBGM(5);
         
-        var lang = Lng._prevLang;
-        if (lang == "en")
+        if (Lng._prevLang == "en")
         {
             FailImg.sprite = Resources.Load<Sprite>("LangImage/bgFail_en");
             
@@ -212,7 +211,7 @@ public class UIMatch : UIBase
     /// player (0) always advances 0, which only holds because this runs after a win; any other pair
     /// is a coin flip.
     /// </summary>
-    void NextMatchTrun(List<int> from, List<int> to)
+    void NextMatchTurn(List<int> from, List<int> to)
     {
         for (int i = 0; i < from.Count; i += 2)
         {
@@ -243,17 +242,17 @@ public class UIMatch : UIBase
             if (gd.currentStep == 1)
             {
                 gd.players8 = new List<int>();
-                NextMatchTrun(gd.players16, gd.players8);
+                NextMatchTurn(gd.players16, gd.players8);
             }
             else if (gd.currentStep == 2)
             {
                 gd.players4 = new List<int>();
-                NextMatchTrun(gd.players8, gd.players4);
+                NextMatchTurn(gd.players8, gd.players4);
             }
             else if (gd.currentStep == 3)
             {
                 gd.players2 = new List<int>();
-                NextMatchTrun(gd.players4, gd.players2);
+                NextMatchTurn(gd.players4, gd.players2);
             }
 
             // Each win raises the big-reward rate by 0.2, capped at 1.0.

@@ -90,24 +90,24 @@ public class UIMatchMap : MonoBehaviour
 
     }
 
-    private void UpdateCList(List<UIMatchMap_Cell> clist, List<int> slist, List<int> rlist)
+    private void UpdateCList(List<UIMatchMap_Cell> cells, List<int> players, List<int> advanced)
     {
-        for (int i = 0; i < clist.Count; i++)
+        for (int i = 0; i < cells.Count; i++)
         {
-            if (slist == null)
+            if (players == null)
             {
-                clist[i].SetNull();
+                cells[i].SetNull();
             }
             else
             {
-                // Assumes slist has at least as many entries as clist.
-                var pid = slist[i];
+                // Assumes players has at least as many entries as cells.
+                var pid = players[i];
 
                 // Values: 0 for no result yet, 1 for advanced, 2 for eliminated.
                 int vtype = 0;
-                if (rlist != null)
+                if (advanced != null)
                 {
-                    if (rlist.Contains(pid))
+                    if (advanced.Contains(pid))
                     {
                         vtype = 1;
                     }
@@ -117,9 +117,9 @@ public class UIMatchMap : MonoBehaviour
                     }
                 }
                 if (pid == 0)
-                    clist[i].SetOur();
+                    cells[i].SetOur();
                 else
-                    clist[i].SetEnemy(pid);
+                    cells[i].SetEnemy(pid);
             }
         }
     }

@@ -25,8 +25,7 @@ public class UIMatchMap_Cell : MonoBehaviour
         MainData.role.match.enemyRoleIndex = uid;
         var enemy = MainData.allSeeds.matchroles[uid];
         this.nicname.text = enemy.name;
-        var duid = MainData.GetDuanwei(enemy.winpoint);
-        duanwei.SetData(duid);
+        duanwei.SetData(MainData.GetDuanwei(enemy.winpoint));
         // skin is 1-based; the icon is set only when the sprite exists, otherwise the previous one
         // stays.
         if (GSpritesData.instance.matchRoles.Length - 1 >= enemy.skin - 1)
@@ -50,8 +49,7 @@ public class UIMatchMap_Cell : MonoBehaviour
         {
             this.nicname.text = MainData.role.matchNicName;
         }
-        var duid = MainData.GetDuanwei(MainData.role.match_winpoint);
-        duanwei.SetData(duid);
+        duanwei.SetData(MainData.GetDuanwei(MainData.role.match_winpoint));
         imgIcon.sprite = GSpritesData.instance.matchRoles[roleIndex];
         this.imgIcon.gameObject.SetActive(true);
         SetLastOur();

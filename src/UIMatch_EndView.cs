@@ -22,15 +22,15 @@ public class UIMatch_EndView : MonoBehaviour
    public void Show(GD_Match gd, int winstate)
    {
       //判断之前的那段位
-      var songgraded = MainData.allSeeds.mactchLevel[MainData.role.match_LevelId];
+      var prevLevel = MainData.allSeeds.mactchLevel[MainData.role.match_LevelId];
       
       nameTx.text = MainData.role.matchNicName;
       if (winstate == 0)
       {
          winTx.text =Lng.GetText("获得胜利");
          //胜点增加
-         MainData.role.match_winpoint += songgraded.winReward;
-         shengdian.text =Lng.GetText("胜点:")+ MainData.role.match_winpoint.ToString()+"<color=green>(+"+songgraded.winReward+")</color>";
+         MainData.role.match_winpoint += prevLevel.winReward;
+         shengdian.text =Lng.GetText("胜点:")+ MainData.role.match_winpoint.ToString()+"<color=green>(+"+prevLevel.winReward+")</color>";
          //胜率确定
          MainData.role.matchWin[0] += 1;
          MainData.role.matchWin[1] += 1;
@@ -41,8 +41,8 @@ public class UIMatch_EndView : MonoBehaviour
       {
          winTx.text = Lng.GetText("战斗失败");
          //胜点减少
-         MainData.role.match_winpoint -= songgraded.failpunish;
-         shengdian.text = Lng.GetText("胜点:")+MainData.role.match_winpoint.ToString()+"<color=red>(-" +songgraded.failpunish+")</color>";
+         MainData.role.match_winpoint -= prevLevel.failpunish;
+         shengdian.text = Lng.GetText("胜点:")+MainData.role.match_winpoint.ToString()+"<color=red>(-" +prevLevel.failpunish+")</color>";
          // Win points never drop below 1000, and the label then shows a loss of 0.
          if (MainData.role.match_winpoint < 1000)
          {
@@ -64,25 +64,25 @@ public class UIMatch_EndView : MonoBehaviour
       MainData.role.match_LevelId = sd.id;
       icon.sprite = GSpritesData.instance.matchRoles[gd.playerRole];
       
-      CreaterRankingList();
+      CreateRankingList();
       
       MainData.SaveGame();
    }
 
    //创建排行榜
-   private void CreaterRankingList()
+   private void CreateRankingList()
    {
       // Simulated rivals shift at random each time it is shown, and the changes are written back
       // to the stored role data.
       var toprankings = new SD_MatchRole[MainData.role.rankingsRoles.Count + 1];
       for (var i = 0; i < MainData.role.rankingsRoles.Count; i++)
       {
-         var floatint = Random.Range(0, 2);
+         var direction = Random.Range(0, 2);
          var winFloatprobability = Random.Range(0.1f, 3.0f);
 
          var rolesd = MainData.role.rankingsRoles[i];
          var winpointd = Random.Range(0, rolesd.dice + 1);
-         if (floatint == 0)
+         if (direction == 0)
          {
             rolesd.winprobability += winFloatprobability;
             rolesd.winpoint += winpointd * rolesd.floatingIndex;

@@ -32,65 +32,65 @@ public class UIMatch_MapView : MonoBehaviour
         // Finds the player's slot (id 0) in the current round; the opponent is the other member of
         // the pair, for example index 5 pairs with 4.
         var index = turn.IndexOf(0);
-        var eid = index % 2 == 0 ? index + 1 : index - 1;
-        var enemyid = turn[eid];
+        var enemyIndex = index % 2 == 0 ? index + 1 : index - 1;
+        var enemyid = turn[enemyIndex];
 
         lastOurCell = null;
         
         for (var i = 0; i < map.C16in8.Count; i++)
         {
-            var out16 = map.C16in8[i];
-            var tuenplayer = md.players16[i];
-            if (tuenplayer == 0)
+            var cell = map.C16in8[i];
+            var playerId = md.players16[i];
+            if (playerId == 0)
             {
-                out16.SetOur();
-                lastOurCell = out16;
+                cell.SetOur();
+                lastOurCell = cell;
             }
             else
-                out16.SetEnemy(tuenplayer);
+                cell.SetEnemy(playerId);
         }
         for (var i = 0; i < map.C8in4.Count; i++)
         {
-            var out16 = map.C8in4[i];
-            out16.SetNull();
+            var cell = map.C8in4[i];
+            cell.SetNull();
             // Rounds not yet reached are left as empty cells.
             if (md.players8 == null) continue;
-            var tuenplayer = md.players8[i];
-            if (tuenplayer == 0)
+            var playerId = md.players8[i];
+            if (playerId == 0)
             {
-                out16.SetOur();
-                lastOurCell = out16;
+                cell.SetOur();
+                lastOurCell = cell;
             }
             else
-                out16.SetEnemy(tuenplayer);
+                cell.SetEnemy(playerId);
         }
         for (var i = 0; i < map.C4in2.Count; i++)
         {
-            var out16 = map.C4in2[i];
-            out16.SetNull();
+            var cell = map.C4in2[i];
+            cell.SetNull();
             if (md.players4 == null) continue;
-            var tuenplayer = md.players4[i];
-            if (tuenplayer == 0)
+            var playerId = md.players4[i];
+            if (playerId == 0)
             {
-                out16.SetOur();
-                lastOurCell = out16;
+                cell.SetOur();
+                lastOurCell = cell;
             }
             else
-                out16.SetEnemy(tuenplayer);
+                cell.SetEnemy(playerId);
         }
         for (var i = 0; i < map.C2in1.Count; i++)
         {
-            var out16 = map.C2in1[i];
-            out16.SetNull();
+            var cell = map.C2in1[i];
+            cell.SetNull();
             if (md.players2 == null) continue;
-            var tuenplayer = md.players2[i];
-            if (tuenplayer == 0)
+            var playerId = md.players2[i];
+            if (playerId == 0)
             {
-                out16.SetOur();
-                lastOurCell = out16;
+                cell.SetOur();
+                lastOurCell = cell;
             }
             else
-                out16.SetEnemy(tuenplayer);
+                cell.SetEnemy(playerId);
         }
         map.CWiner.SetNull();
         // winer −1 means no champion yet, 0 means the player and a positive value means that

@@ -21,21 +21,21 @@ public class UIMatch_SelectRoleView : MonoBehaviour
         bool isAll = true;
         for (int i = 0; i < MainData.allSeeds.matchheads.Count; i++)
         {
-            var get = MainData.allSeeds.matchheads[i];
+            var head = MainData.allSeeds.matchheads[i];
             // A head is usable only when both the tournament win count and the rank level meet its
             // requirement.
-            bool _itemisLock = (get.needWinCount <= MainData.role.GetMatchWinCount(0) && get.needMatchLevel <= MainData.role.match_LevelId); //可以解锁头像
+            bool unlocked = (head.needWinCount <= MainData.role.GetMatchWinCount(0) && head.needMatchLevel <= MainData.role.match_LevelId); //可以解锁头像
             GameObject go = Instantiate(unlockhead, root);
-            // get is declared inside the loop, so each listener captures its own entry's id.
-            go.GetComponent<Button>().onClick.AddListener(() => { ChangeRole(get.id); });
-            if (!_itemisLock) { isAll = false; }
-            Image _iamgeChild = go.GetComponentInChildren<Image>();
-            _iamgeChild.color = _itemisLock ? Color.white : Color.gray;
+            // head is declared inside the loop, so each listener captures its own entry's id.
+            go.GetComponent<Button>().onClick.AddListener(() => { ChangeRole(head.id); });
+            if (!unlocked) { isAll = false; }
+            Image headImage = go.GetComponentInChildren<Image>();
+            headImage.color = unlocked ? Color.white : Color.gray;
             // Sprites are taken by list position, so matchRoles must hold at least as many sprites
             // as matchheads has entries.
-            _iamgeChild.sprite = GSpritesData.instance.matchRoles[i];
+            headImage.sprite = GSpritesData.instance.matchRoles[i];
 
-            if (_itemisLock)
+            if (unlocked)
             {
                 // Achievements are keyed to list positions 2 to 5; reordering matchheads changes
                 // which achievement fires.
@@ -68,8 +68,8 @@ public class UIMatch_SelectRoleView : MonoBehaviour
     void UpdateView()
     {
         Debug.Log(this.selIdx);
-        var get = MainData.allSeeds.matchheads[this.selIdx];
-        txtRoleDesc.text = get.name + "\n" + get.desc;
+        var head = MainData.allSeeds.matchheads[this.selIdx];
+        txtRoleDesc.text = head.name + "\n" + head.desc;
         for (int i = 0; i < root.childCount; i++)
         {
             // Child order under root must match matchheads order, since the highlight is chosen by
@@ -82,17 +82,17 @@ public class UIMatch_SelectRoleView : MonoBehaviour
     {
         // Head ids are 1-based while selIdx is a list index, so id 3 selects matchheads[2].
         this.selIdx = i - 1;
-        var get = MainData.allSeeds.matchheads[this.selIdx];
-        btnOK.SetActive(get.needWinCount <= MainData.role.GetMatchWinCount(0) && get.needMatchLevel <= MainData.role.match_LevelId);
+        var head = MainData.allSeeds.matchheads[this.selIdx];
+        btnOK.SetActive(head.needWinCount <= MainData.role.GetMatchWinCount(0) && head.needMatchLevel <= MainData.role.match_LevelId);
 
         txtUnlock.gameObject.SetActive(!btnOK.activeSelf);
         string text = Lng.GetText("锦标赛通关{0}次后解锁");
-        txtUnlock.text = text.Replace("{0}", MainData.role.GetMatchWinCount(0) + "/" + get.needWinCount);
+        txtUnlock.text = text.Replace("{0}", MainData.role.GetMatchWinCount(0) + "/" + head.needWinCount);
         // A rank requirement replaces the win-count text, so only one unlock condition is shown.
-        if (get.needMatchLevel != 0)
+        if (head.needMatchLevel != 0)
         {
             text = Lng.GetText("需要达到段位{0}后解锁");
-            var duanwei = MainData.allSeeds.mactchLevel[get.needMatchLevel];
+            var duanwei = MainData.allSeeds.mactchLevel[head.needMatchLevel];
             txtUnlock.text = text.Replace("{0}", duanwei.name);
         }
         UpdateView();

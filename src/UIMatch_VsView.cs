@@ -42,35 +42,35 @@ public class UIMatch_VsView : MonoBehaviour {
         // The integer overload excludes the upper bound, so the wait is 2 to 5 seconds.
         int time = Random.Range(2, 6);
         yield return new WaitForSeconds(time);
-        List<int> newarr = new List<int>();
+        List<int> candidates = new List<int>();
         for (int i = 0; i < MainData.allSeeds.matchroles.Count; i++) {
             var item = MainData.allSeeds.matchroles[i];
             var duanwei = MainData.GetDuanwei(item.winpoint);
-            // Only opponents within two rank levels of the player qualify; if none do, newarr is
-            // empty and indexing it throws.
+            // Only opponents within two rank levels of the player qualify; if none do,
+            // candidates is empty and indexing it throws.
             if (Mathf.Abs(duanwei.id - MainData.role.match_LevelId) < 3) {
-                newarr.Add(i);
+                candidates.Add(i);
             }
         }
-        var arrIndex = Random.Range(0, newarr.Count);
+        var arrIndex = Random.Range(0, candidates.Count);
         btnCancel.SetActive(false); //匹配后播放结束进度然后开启战斗，结束战斗后可匹配
         waitdes.SetActive(false);
-        vsR.SetEnemy(newarr[arrIndex]);
+        vsR.SetEnemy(candidates[arrIndex]);
         progressGo.SetActive(true);
-        float pgress = 0;
-        float gtime = 0.0166666f;
+        float progress = 0;
+        float stepTime = 0.0166666f;
         // 3 / 0.0166666 is about 180 steps, so each step adds roughly 1/180 of the bar.
-        float wcount = 3 / gtime; //3秒更新完 进度条
+        float stepCount = 3 / stepTime; //3秒更新完 进度条
         float value = 1f;
-        while (pgress < value) {
-            pgress += (value / wcount);
+        while (progress < value) {
+            progress += (value / stepCount);
             // Clamped so the bar width and percent never pass 100%.
-            if (pgress >= value) {
-                pgress = value;
+            if (progress >= value) {
+                progress = value;
             }
-            imgSlider.rectTransform.sizeDelta = new Vector2(V2_imgslder.x * pgress, V2_imgslder.y);
-            progressTx.text = Lng.GetText("正在准备战场进度..") + (int)(pgress * 100) + "%";
-            yield return new WaitForSeconds(gtime);
+            imgSlider.rectTransform.sizeDelta = new Vector2(V2_imgslder.x * progress, V2_imgslder.y);
+            progressTx.text = Lng.GetText("正在准备战场进度..") + (int)(progress * 100) + "%";
+            yield return new WaitForSeconds(stepTime);
         }
         NextUI();
     }

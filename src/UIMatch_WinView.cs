@@ -12,7 +12,7 @@ public class UIMatch_WinView : MonoBehaviour
     /// </summary>
     public static int rewardRMB = 0;
     public GameObject cell;
-    float wd;
+    float sliderWidth;
     public GameObject scaleGo;
     public GameObject btnOk;
     public GameObject bigreward;
@@ -20,9 +20,9 @@ public class UIMatch_WinView : MonoBehaviour
     public Text txtWin, txtRMB;
     public Text txtTime;
     public Image imgSlider;
-    private UIMatch owner;
-    private UIEndless owner2;
-    private ShiZhongJian owner3;
+    private UIMatch matchOwner;
+    private UIEndless endlessOwner;
+    private ShiZhongJian shiZhongJianOwner;
     public Image winImg;
     public GameObject btnDouble, btnBigReward;
     public Text txtBigReward;
@@ -32,9 +32,8 @@ public class UIMatch_WinView : MonoBehaviour
 
     private void Start()
     {
-        wd = imgSlider.rectTransform.sizeDelta.x;
-        var currLang = Lng._prevLang;
-        if (currLang == "en")
+        sliderWidth = imgSlider.rectTransform.sizeDelta.x;
+        if (Lng._prevLang == "en")
         {
             winImg.sprite = Resources.Load<Sprite>("LangImage/胜利_en");
             btnDouble.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/g-28_en");
@@ -53,9 +52,9 @@ public class UIMatch_WinView : MonoBehaviour
     /// </summary>
     public void UpdateView(UIMatch owner, string winText)
     {
-        this.owner = owner;
-        owner2 = null;
-        owner3 = null;
+        this.matchOwner = owner;
+        endlessOwner = null;
+        shiZhongJianOwner = null;
         txtWin.text = winText;
         // Each new win resets the multiplier so an earlier double does not carry over.
         adRate = 1;
@@ -63,17 +62,17 @@ public class UIMatch_WinView : MonoBehaviour
 
     public void UpdateView(UIEndless owner, string winText)
     {
-        this.owner = null;
-        owner2 = owner;
-        owner3 = null;
+        this.matchOwner = null;
+        endlessOwner = owner;
+        shiZhongJianOwner = null;
         txtWin.text = winText;
         adRate = 1;
     }
     public void UpdateView(ShiZhongJian owner, string winText)
     {
-        this.owner = null;
-        owner2 = null;
-        owner3 = owner;
+        this.matchOwner = null;
+        endlessOwner = null;
+        shiZhongJianOwner = owner;
         txtWin.text = winText;
         adRate = 1;
     }
@@ -102,17 +101,17 @@ public class UIMatch_WinView : MonoBehaviour
         // extra in AllAdrate.
         MainData.role.rmb += rewardRMB * adRate;
         MainData.SaveGame();
-        if (owner)
+        if (matchOwner)
         {
-            owner.WinMatch();
+            matchOwner.WinMatch();
         }
-        if (owner2)
+        if (endlessOwner)
         {
-            owner2.WinEndless();
+            endlessOwner.WinEndless();
         }
-        if (owner3)
+        if (shiZhongJianOwner)
         {
-            owner3.WinShizhongjian();
+            shiZhongJianOwner.WinShizhongjian();
         }
         //啥都没点，下个关卡可以弹出插屏广告
         SDKInterface.CloseWinViewLeftVideo(() =>
@@ -145,41 +144,41 @@ public class UIMatch_WinView : MonoBehaviour
     /// Adds only the extra (rate - 1) share, assuming the base amount was already granted; with
     /// rate 2 and a count of 50, 50 more are added.
     /// </summary>
-    private void AllAdrate(int getrate)
+    private void AllAdrate(int rate)
     {
         if (MainData.role.winViewState != 0)//有奖
         {
             for (int i = 0; i < UIAwardBox.Instance.allawardList.Count; i++)
             {
-                string get = UIAwardBox.Instance.allawardList[i];
+                string award = UIAwardBox.Instance.allawardList[i];
                 // Each award entry is "id,count"; ids 10001 to 10003 are currencies and all others
                 // are item ids.
-                string[] getAward = Regex.Split(get, ",", RegexOptions.None);
-                int _allnums = int.Parse(getAward[1]);
-                if (int.Parse(getAward[0]) == 10001)
+                string[] parts = Regex.Split(award, ",", RegexOptions.None);
+                int count = int.Parse(parts[1]);
+                if (int.Parse(parts[0]) == (int)MainData.其它物品.钻石)
                 {
-                    MainData.role.rmb += _allnums * (getrate - 1);
+                    MainData.role.rmb += count * (rate - 1);
                 }
-                else if (int.Parse(getAward[0]) == 10002)
+                else if (int.Parse(parts[0]) == (int)MainData.其它物品.水晶)
                 {
-                    MainData.role.crystals += _allnums * (getrate - 1);
+                    MainData.role.crystals += count * (rate - 1);
                 }
-                else if (int.Parse(getAward[0]) == 10003)
+                else if (int.Parse(parts[0]) == (int)MainData.其它物品.石材)
                 {
-                    MainData.role.StoneMaterials += _allnums * (getrate - 1);
+                    MainData.role.StoneMaterials += count * (rate - 1);
                 }
                 else
                 {
-                    int num = 0;
-                    MainData.role.items.TryGetValue(int.Parse(getAward[0]), out num);
-                    num = num + (_allnums * (getrate - 1));
-                    MainData.role.items[int.Parse(getAward[0])] = num;
+                    int owned = 0;
+                    MainData.role.items.TryGetValue(int.Parse(parts[0]), out owned);
+                    owned = owned + (count * (rate - 1));
+                    MainData.role.items[int.Parse(parts[0])] = owned;
                 }
                 MainData.SaveGame();
                 // Child 0 of rewardIconParent is the fixed icon, so award i uses child i + 1.
                 var rewardGo = rewardIconParent.GetChild(i + 1).gameObject;
                 var rewardIc = rewardGo.GetComponent<RewardIcon>();
-                rewardIc.SetRateNum(get, getrate);
+                rewardIc.SetRateNum(award, rate);
             }
 
         }
@@ -197,8 +196,7 @@ public class UIMatch_WinView : MonoBehaviour
         {
             adRate = rate;
             AllAdrate(adRate);
-            var _rate = rewardRMB * rate;
-            txtRMB.text = _rate.ToString();
+            txtRMB.text = (rewardRMB * rate).ToString();
             // The jackpot progress is consumed once the multiplier is applied.
             MainData.role.bigRewardRate = 0;
             MainData.SaveGame();
@@ -227,36 +225,36 @@ public class UIMatch_WinView : MonoBehaviour
         }
         for (int i = 0; i < UIAwardBox.Instance.allawardList.Count; i++)
         {
-            string onecestr = UIAwardBox.Instance.allawardList[i];
+            string award = UIAwardBox.Instance.allawardList[i];
             // Existing icons are reused first, and new cells are instantiated only when children
             // run out.
             var go = rewardIconParent.childCount > i + 1 ? rewardIconParent.GetChild(i + 1).gameObject : Instantiate(cell, rewardIconParent);
-            go.GetComponent<RewardIcon>().SetData(onecestr);
+            go.GetComponent<RewardIcon>().SetData(award);
             go.SetActive(true);
             yield return new WaitForSeconds(0.5f);
         }
         txtBigReward.enabled = true;
-        if (owner3 == null)//非士中间
+        if (shiZhongJianOwner == null)//非士中间
         {
             bigreward.SetActive(true);
         }
 
-        float pgress = 0;
-        float gtime = 0.0166666f;
+        float progress = 0;
+        float stepTime = 0.0166666f;
         // 0.3 / 0.0166666 gives about 18 steps to reach the stored progress.
-        float wcount = 0.3f / gtime; //0.3秒更新完 进度条
+        float stepCount = 0.3f / stepTime; //0.3秒更新完 进度条
         float value = MainData.role.bigRewardRate;
-        while (pgress < value)
+        while (progress < value)
         {
-            pgress += (value / wcount);
-            if (pgress >= value)
+            progress += (value / stepCount);
+            if (progress >= value)
             {
-                pgress = value;
+                progress = value;
             }
             // Height is fixed at 37, not taken from the bar's original size.
-            imgSlider.rectTransform.sizeDelta = new Vector2(wd * pgress, 37);
-            this.txtBigReward.text = Lng.GetText("大奖进度") + ":" + (int)(pgress * 100) + "%";
-            yield return new WaitForSeconds(gtime);
+            imgSlider.rectTransform.sizeDelta = new Vector2(sliderWidth * progress, 37);
+            this.txtBigReward.text = Lng.GetText("大奖进度") + ":" + (int)(progress * 100) + "%";
+            yield return new WaitForSeconds(stepTime);
         }
         if (MainData.role.bigRewardRate < 1)
         {
@@ -286,8 +284,7 @@ public class UIMatch_WinView : MonoBehaviour
         // below.
         while (scaleGo.transform.localScale.x > 1)
         {
-            Vector3 getv3 = scaleGo.transform.localScale;
-            scaleGo.transform.localScale = getv3 * 0.9f;
+            scaleGo.transform.localScale = scaleGo.transform.localScale * 0.9f;
             yield return new WaitForSeconds(0.02f);
         }
         yield return new WaitForSeconds(0.5f);
@@ -295,6 +292,6 @@ public class UIMatch_WinView : MonoBehaviour
     }
     public void ShowRmbView()
     {
-        UIManager.instance.GetViewTop<RightDaoJuView>().ShowDetailWithType(10001);
+        UIManager.instance.GetViewTop<RightDaoJuView>().ShowDetailWithType((int)MainData.其它物品.钻石);
     }
 }

@@ -8,7 +8,7 @@ public class UIOfflineReward : UIBase
     public GameObject view;
     public Text rmbNum;
 
-    int pt;
+    int offlineMinutes;
     int rewardRMB;
     // Use this for initialization
     void Start()
@@ -44,17 +44,17 @@ public class UIOfflineReward : UIBase
         float leaveTime = (float)GameUtil.SystemTime() - prevTick;
 
 
-        pt = (int)(leaveTime / 60);
-        pt -= 5;//避免防沉迷提示弹窗间隔导致离线收益奖励。
-        if (pt > maxMinute)
+        offlineMinutes = (int)(leaveTime / 60);
+        offlineMinutes -= 5;//避免防沉迷提示弹窗间隔导致离线收益奖励。
+        if (offlineMinutes > maxMinute)
         {
-            pt = maxMinute;
+            offlineMinutes = maxMinute;
         }
 
-        if (pt > 0)
+        if (offlineMinutes > 0)
         {
-            rewardRMB = pt * 1;
-            rmbNum.text = "x" + pt;
+            rewardRMB = offlineMinutes * 1;
+            rmbNum.text = "x" + offlineMinutes;
             view.SetActive(true);
         }
     }

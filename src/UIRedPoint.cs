@@ -9,7 +9,7 @@ public class UIRedPoint : MonoBehaviour
     public Image RedpointImg;
     void Update()
     {
-        bool b = true;
+        bool noneReady = true;
         // Before the role data is loaded the dot keeps its current state.
         if (MainData.role != null && MainData.role.BadgesAwardDic != null)
         {
@@ -17,10 +17,10 @@ public class UIRedPoint : MonoBehaviour
             {
                 if (k == 1)
                 {
-                    b = false;
+                    noneReady = false;
                 }
             }
-            if (!b)
+            if (!noneReady)
             {
                 RedpointImg.gameObject.SetActive(true);
                 

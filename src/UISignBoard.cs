@@ -35,18 +35,18 @@ public class UISignBoard : UIBase
         Text[] txts = cell.GetComponentsInChildren<Text>();
         txts[0].text = Lng.GetText("第{0}天").Replace("{0}", (idx + 1).ToString());
         Image img = cell.transform.GetChild(1).GetComponent<Image>();
-        GameObject go1 = cell.transform.GetChild(5).gameObject;
-        GameObject go2 = cell.transform.GetChild(6).gameObject;
+        GameObject todayMark = cell.transform.GetChild(5).gameObject;
+        GameObject takenMark = cell.transform.GetChild(6).gameObject;
         if (iid == -1)
         {
             txts[1].text = Lng.GetText("钻石") + "x" + itemNums[idx];
         }
-        else if (iid == 10003)
+        else if (iid == (int)MainData.其它物品.石材)
         {
             txts[1].text = Lng.GetText("石材") + "x" + itemNums[idx];
             img.sprite = Resources.Load<Sprite>("UI/icon_1");
         }
-        else if (iid == 10002)
+        else if (iid == (int)MainData.其它物品.水晶)
         {
             txts[1].text = Lng.GetText("水晶") + "x" + itemNums[idx];
             img.sprite = Resources.Load<Sprite>("UI/icon_2");
@@ -57,9 +57,9 @@ public class UISignBoard : UIBase
             // Item icons are indexed from 1, so id N uses icon N-1.
             img.sprite = GSpritesData.instance.itemIcons[iid - 1];
         }
-        // Go1 marks today's reward and go2 marks days already taken.
-        go1.SetActive(idx == currStep);
-        go2.SetActive(idx < currStep);
+        // todayMark flags today's reward and takenMark flags days already taken.
+        todayMark.SetActive(idx == currStep);
+        takenMark.SetActive(idx < currStep);
     }
 
     public void Sign()
@@ -90,21 +90,21 @@ public class UISignBoard : UIBase
     /// </summary>
     public void GetReward(int numRate)
     {
-        int ncurStep = GetCurrentStep();
-        int id = itemIds[ncurStep];
-        int num = itemNums[ncurStep] * numRate;
+        int step = GetCurrentStep();
+        int id = itemIds[step];
+        int num = itemNums[step] * numRate;
         string name = null;
-        if (itemIds[ncurStep] == -1)
+        if (itemIds[step] == -1)
         {
             MainData.role.rmb += num;
             name = Lng.GetText("钻石");
         }
-        else if (itemIds[ncurStep] == 10003)
+        else if (itemIds[step] == (int)MainData.其它物品.石材)
         {
             MainData.role.StoneMaterials += num;
             name = Lng.GetText("石材");
         }
-        else if (itemIds[ncurStep] == 10002)
+        else if (itemIds[step] == (int)MainData.其它物品.水晶)
         {
             MainData.role.crystals += num;
             name = Lng.GetText("水晶");
@@ -116,9 +116,9 @@ public class UISignBoard : UIBase
         }
         // After day 15 the board wraps back to day 1. The sign-in day is stamped so that CanSign
         // is false until the system day changes.
-        ncurStep = (ncurStep + 1) % 15;
+        step = (step + 1) % 15;
         MainData.role.dataGather["SignBoard"] = GameUtil.SystemDay();
-        MainData.role.dataGather["SignBoard_Step"] = ncurStep;
+        MainData.role.dataGather["SignBoard_Step"] = step;
         MainData.SaveGame();
         // The board is closed before the result popup opens, so the popup takes the top spot.
         CloseUI();
@@ -134,8 +134,8 @@ public class UISignBoard : UIBase
     {
         int day = 0;
         MainData.role.dataGather.TryGetValue("SignBoard", out day);
-        int nday = GameUtil.SystemDay();
-        return day != nday;
+        int today = GameUtil.SystemDay();
+        return day != today;
     }
 
     public static int GetCurrentStep()
@@ -145,9 +145,9 @@ public class UISignBoard : UIBase
         {
             return 0;
         }
-        int nstep = 0;
-        MainData.role.dataGather.TryGetValue("SignBoard_Step", out nstep);
-        return nstep;
+        int step = 0;
+        MainData.role.dataGather.TryGetValue("SignBoard_Step", out step);
+        return step;
     }
 
     public override void CloseUI()

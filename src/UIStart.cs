@@ -9,8 +9,7 @@ public class UIStart : UIBase
     private void Start()
     {
         // Any language other than "en" falls back to the Chinese assets.
-        string lang = UIManager.GetLng();
-        if (lang== "en")
+        if (UIManager.GetLng() == "en")
         {
             startlabel.text = "START";
             logoImg.sprite = Resources.Load<Sprite>("LangImage/LOGO_en");

@@ -20,7 +20,7 @@ public class UIStory : UIBase
     public Transform mapRoot1;       //添加的第二章
     public Transform mapRoot2;       //添加的第三章
     public int Chapter=0;
-    float wd;
+    float sliderWidth;
 
     public GameObject cell;
     public GameObject scaleGo;
@@ -61,8 +61,7 @@ public class UIStory : UIBase
     void Start()
     {
         //解决英文适配问题
-        string lang = Lng._prevLang;
-        if (lang == "en")
+        if (Lng._prevLang == "en")
         {
             winImg.sprite = Resources.Load<Sprite>("LangImage/胜利_en");
             FailImg.sprite = Resources.Load<Sprite>("LangImage/bgFail_en");
@@ -76,9 +75,9 @@ public class UIStory : UIBase
             btnDouble.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/g-28");
             btnBigReward.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/g-32");
         }
-        // Full slider width, cached before any resize; the big-reward bar is later drawn as wd
-        // times progress.
-        wd = imgSlider.rectTransform.sizeDelta.x;
+        // Full slider width, cached before any resize; the big-reward bar is later drawn as
+        // sliderWidth times progress.
+        sliderWidth = imgSlider.rectTransform.sizeDelta.x;
         ShowMap();
 
         // The guide's click goes straight into the selected level through GuideClick2.
@@ -143,35 +142,35 @@ public class UIStory : UIBase
         }
         for (int i = 0; i < UIAwardBox.Instance.allawardList.Count; i++)
         {
-            string onecestr = UIAwardBox.Instance.allawardList[i];
+            string award = UIAwardBox.Instance.allawardList[i];
             // Reuses existing children after child 0 and instantiates a new cell only when the
             // pool runs out.
             var go = rewardIconParent.childCount > (i + 1) ? rewardIconParent.GetChild(i + 1).gameObject : Instantiate<GameObject>(cell, rewardIconParent);
-            go.GetComponent<RewardIcon>().SetData(onecestr);
+            go.GetComponent<RewardIcon>().SetData(award);
             go.SetActive(true);
             yield return new WaitForSeconds(0.5f);
         }
         txtBigReward.enabled = true;
         bigreward.SetActive(true);
-            float pgress = 0;
-            float gtime = 1f / 60;
+            float progress = 0;
+            float stepTime = 1f / 60;
             // Steps per fill: 0.3 s at 1/60 s per step gives 18 steps, each adding value / 18, so
             // the bar fills in about 0.3 s whatever the rate.
-            float wcount = 0.3f / gtime;
+            float stepCount = 0.3f / stepTime;
             float value = MainData.role.bigRewardRate;
-            while (pgress < value)
+            while (progress < value)
             {
-                pgress += value / wcount;
+                progress += value / stepCount;
                 // Clamp so the last step cannot overshoot the stored rate.
-                if (pgress >= value)
+                if (progress >= value)
                 {
-                    pgress = value;
+                    progress = value;
                 }
                 // Height is fixed at 37; only the width tracks progress, e.g. rate 0.6 gives 60
-                // percent of wd.
-                imgSlider.rectTransform.sizeDelta = new Vector2(wd * pgress, 37);
-                txtBigReward.text = Lng.GetText("大奖进度") + ":" + (int)(pgress * 100) + "%";
-                yield return new WaitForSeconds(gtime);
+                // percent of sliderWidth.
+                imgSlider.rectTransform.sizeDelta = new Vector2(sliderWidth * progress, 37);
+                txtBigReward.text = Lng.GetText("大奖进度") + ":" + (int)(progress * 100) + "%";
+                yield return new WaitForSeconds(stepTime);
         }
         if (MainData.role.bigRewardRate < 1)
         {
@@ -198,8 +197,7 @@ public class UIStory : UIBase
         // Shrinks by 10 percent every 0.02 s from 1.8 until the scale drops to 1 or just below.
         while (scaleGo.transform.localScale.x > 1f)
         {
-            var getv3 = scaleGo.transform.localScale;
-            scaleGo.transform.localScale = getv3 * 0.9f;
+            scaleGo.transform.localScale = scaleGo.transform.localScale * 0.9f;
             yield return new WaitForSeconds(0.02f);
         }
         yield return new WaitForSeconds(0.5f);
@@ -390,7 +388,7 @@ public class UIStory : UIBase
         }
         else if (MainData.role.story.diff == 3)
         {
-            rewardRMB = (int)((float)rewardRMB * 1.5f);
+            rewardRMB = (int)(rewardRMB * 1.5f);
         }
         txtRMB2.text = rewardRMB.ToString();
         MainData.AddGatherData("第" + sid + "关", 1, 0, MainData.role.story.diff);
@@ -539,7 +537,7 @@ public class UIStory : UIBase
 
     public void ShowRmbView()
     {
-        UIManager.instance.GetViewTop<RightDaoJuView>().ShowDetailWithType(10001);
+        UIManager.instance.GetViewTop<RightDaoJuView>().ShowDetailWithType((int)MainData.其它物品.钻石);
     }
 
     public void ChangeScene(int sid)
@@ -688,8 +686,7 @@ public class UIStory : UIBase
 
     public void ShowUIADShop()
     {
-        var ui = UIManager.instance.GetView<UIADShop>();
-        ui.Show();
+        UIManager.instance.GetView<UIADShop>().Show();
     }
 
     public void ShowUISignBoard()
@@ -764,38 +761,38 @@ public class UIStory : UIBase
     /// rate 3 adds 60. Entries are "id,count"; 10001 coins, 10002 crystals, 10003 stone, other ids
     /// are items.
     /// </summary>
-    private void AllAdrate(int getrate)
+    private void AllAdrate(int rate)
     {
         if(MainData.role.winViewState!=0)
         {
             for (int i = 0; i < UIAwardBox.Instance.allawardList.Count; i++)
             {
-                string onecestr = UIAwardBox.Instance.allawardList[i];
-                string[] awardarry = System.Text.RegularExpressions.Regex.Split(onecestr, ",", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                int getnummu = int.Parse(awardarry[1]);
-                if (int.Parse(awardarry[0]) == 10001)
+                string award = UIAwardBox.Instance.allawardList[i];
+                string[] parts = System.Text.RegularExpressions.Regex.Split(award, ",", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                int count = int.Parse(parts[1]);
+                if (int.Parse(parts[0]) == (int)MainData.其它物品.钻石)
                 {
-                    MainData.role.rmb += getnummu * (getrate - 1);
+                    MainData.role.rmb += count * (rate - 1);
                 }
-                else if (int.Parse(awardarry[0]) == 10002)
+                else if (int.Parse(parts[0]) == (int)MainData.其它物品.水晶)
                 {
-                    MainData.role.crystals += getnummu * (getrate - 1);
+                    MainData.role.crystals += count * (rate - 1);
                 }
-                else if (int.Parse(awardarry[0]) == 10003)
+                else if (int.Parse(parts[0]) == (int)MainData.其它物品.石材)
                 {
-                    MainData.role.StoneMaterials += getnummu * (getrate - 1);
+                    MainData.role.StoneMaterials += count * (rate - 1);
                 }
                 else
                 {//其他道具
                     int itemnum = 0;
-                    MainData.role.items.TryGetValue(int.Parse(awardarry[0]), out itemnum);
-                    itemnum += getnummu * (getrate - 1);
-                    MainData.role.items[int.Parse(awardarry[0])] = itemnum;
+                    MainData.role.items.TryGetValue(int.Parse(parts[0]), out itemnum);
+                    itemnum += count * (rate - 1);
+                    MainData.role.items[int.Parse(parts[0])] = itemnum;
                 }
                 MainData.SaveGame();
                 // Icon i sits at child i + 1 because child 0 is the fixed first icon.
                 GameObject go = rewardIconParent.GetChild(i + 1).gameObject;
-                go.GetComponent<RewardIcon>().SetRateNum(onecestr, getrate);
+                go.GetComponent<RewardIcon>().SetRateNum(award, rate);
             }
         }   
     }
@@ -810,8 +807,7 @@ public class UIStory : UIBase
         ui.SetData((rate)=>{
             adRate = rate;
             AllAdrate(adRate);
-            var newRmb = rewardRMB * rate;
-            txtRMB2.text = newRmb.ToString();
+            txtRMB2.text = (rewardRMB * rate).ToString();
             // Using the big reward empties the meter.
             MainData.role.bigRewardRate = 0;
             MainData.SaveGame();

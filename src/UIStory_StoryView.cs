@@ -15,14 +15,14 @@ public class UIStory_StoryView : MonoBehaviour
 
     bool isLock;
 
-    int cimg;
+    int picIndex;
 
     public void Play(Action onEnd)
     {
         gameObject.SetActive(true);
         _onEnd = onEnd;
         // The image is not reset here, so it must already show pics[0] when play starts.
-        cimg = 0;
+        picIndex = 0;
     }
 
     public void Next()
@@ -34,10 +34,10 @@ public class UIStory_StoryView : MonoBehaviour
         }
         isLock = true;
         UIManager.instance.FadeOut(()=>{
-            cimg++;
-            if(cimg < pics.Length)
+            picIndex++;
+            if(picIndex < pics.Length)
             {
-                img.sprite = pics[cimg];
+                img.sprite = pics[picIndex];
                 UIManager.instance.FadeIn(()=>{
                     isLock = false;
                 },0.5f);
@@ -45,8 +45,8 @@ public class UIStory_StoryView : MonoBehaviour
             else
             {
                 // Resets to the first picture for the next play before hiding and calling back.
-                cimg = 0;
-                img.sprite = pics[cimg];
+                picIndex = 0;
+                img.sprite = pics[picIndex];
                 isLock = false;
                 gameObject.SetActive(false);
                 if(_onEnd != null)

@@ -29,13 +29,13 @@ public class UITown : UIBase
         // timer refreshes.
         for (int i = 1; i < 6; i++)
         {
-            GameObject viewObj = (GameObject)GameObject.Instantiate(cell_Town, mroot_Town);
+            GameObject viewObj = GameObject.Instantiate(cell_Town, mroot_Town);
             viewObj.GetComponent<UITownCell>().SetData(i);
             UIManager.instance.CnscountTimeHander += viewObj.GetComponent<UITownCell>().CountTime;
         } 
         foreach (int i in MainData.allSeeds.badges.Keys)
         {
-            GameObject viewObj = (GameObject)GameObject.Instantiate(cell_zhanliping, mroot_zhanliping);
+            GameObject viewObj = GameObject.Instantiate(cell_zhanliping, mroot_zhanliping);
             viewObj.GetComponent<ZhanliPin_Item>().SetData(i);
         } 
         Town();
@@ -78,7 +78,7 @@ public class UITownCell : MonoBehaviour
     private int addspeedNeedRmb;
     public GameObject AddspeedBt;
     public Image imgSlider;
-    Vector2 V2_imgslder;
+    Vector2 fullBarSize;
     public GameObject timeGo ;
     public Text timeTx;
     public GameObject stoneGo;
@@ -98,7 +98,7 @@ public class UITownCell : MonoBehaviour
     void Start()
     {
         // The full bar size is kept so progress can scale its width from it.
-        V2_imgslder = imgSlider.rectTransform.sizeDelta;
+        fullBarSize = imgSlider.rectTransform.sizeDelta;
     }
     /// <summary>
     /// Unhooks from the shared tick so a destroyed cell is not called again.
@@ -118,30 +118,30 @@ public class UITownCell : MonoBehaviour
         {
             if (id == MainData.role.lvConstructId)
             {
-                double time = GameUtil.SystemTime();
-                float time2 = (float)(time - MainData.role.cd_ConstructLvTime);
+                double now = GameUtil.SystemTime();
+                float elapsed = (float)(now - MainData.role.cd_ConstructLvTime);
                 // Remaining seconds are the build time in minutes times 60 minus the elapsed time,
                 // e.g. needTime 10 with 130 s elapsed leaves 470 s.
-                int time3 = currsd.needTime * 60 - (int)time2;
+                int remaining = currsd.needTime * 60 - (int)elapsed;
                 // The gem price is 4 per started minute, e.g. 470 s rounds up to 8 minutes for 32
                 // gems.
-                addspeedNeedRmb = (int)Math.Ceiling(time3 / 60F) * 4;
-                Debug.Log("剩余秒数" + time3);
+                addspeedNeedRmb = (int)Math.Ceiling(remaining / 60F) * 4;
+                Debug.Log("剩余秒数" + remaining);
                 // The dialog's price is pushed every tick so it matches the time left when the
                 // dialog opens.
                 UIaddSpeedCns.Instance.needRmb = addspeedNeedRmb;
                 UIaddSpeedCns.Instance.rmbTx.text = "x" + addspeedNeedRmb;
-                if (time3 > 0)
+                if (remaining > 0)
                 {
                     // Formats mm:ss, e.g. 470 s shows as 07:50.
-                    int m = time3 / 60;
+                    int m = remaining / 60;
                     if (m >= 1)
                     {
-                        timeTx.text = m.ToString().PadLeft(2, '0') + ":" + (time3 % 60).ToString().PadLeft(2, '0');
+                        timeTx.text = m.ToString().PadLeft(2, '0') + ":" + (remaining % 60).ToString().PadLeft(2, '0');
                     }
                     else
                     {
-                        timeTx.text = "00" + ":" + time3.ToString().PadLeft(2, '0');
+                        timeTx.text = "00" + ":" + remaining.ToString().PadLeft(2, '0');
                     }
                 }
                 else
@@ -150,8 +150,8 @@ public class UITownCell : MonoBehaviour
                 }
                 // Progress is elapsed over total seconds, e.g. 130 / 600 fills about 22 percent of
                 // the bar.
-                float progress = time2 / (currsd.needTime * 60F);
-                imgSlider.rectTransform.sizeDelta = new Vector2(V2_imgslder.x * progress, V2_imgslder.y);
+                float progress = elapsed / (currsd.needTime * 60F);
+                imgSlider.rectTransform.sizeDelta = new Vector2(fullBarSize.x * progress, fullBarSize.y);
 
             }
             timeGo.SetActive(id == MainData.role.lvConstructId);
@@ -240,12 +240,12 @@ public class UITownCell : MonoBehaviour
         {
             SDKInterface.AddSpeedConstrction(() =>
             {
-                double time = GameUtil.SystemTime();
-                float time2 = (float)(time - MainData.role.cd_ConstructLvTime);
-                int time3 = currsd.needTime * 60 - (int)time2;
+                double now = GameUtil.SystemTime();
+                float elapsed = (float)(now - MainData.role.cd_ConstructLvTime);
+                int remaining = currsd.needTime * 60 - (int)elapsed;
                 // An ad finishes the upgrade if at most an hour is left; otherwise it moves the
                 // start time back one hour, cutting an hour off the wait.
-                if(time3 <= 3600)
+                if(remaining <= 3600)
                 {
                     if (MainData.role.cd_ConstructLvTime > 0)
                         MainData.role.ConstructionLvDic[MainData.role.lvConstructId]++;
@@ -271,32 +271,32 @@ public class UITownCell : MonoBehaviour
             UIPopDialog.PopOKOnly(Lng.GetText("提示"), Lng.GetText("需要等待升级中的建筑完成升级"), null);
             return;
         }
-        string currdsec= string.Empty;
+        string currdes= string.Empty;
         string nextdes = string.Empty;
         switch (id)
         {
             case 1:
-                currdsec = Lng.GetText("额外提高战斗人口上限")+ currsd.effect;
+                currdes = Lng.GetText("额外提高战斗人口上限")+ currsd.effect;
                 nextdes =Lng.GetText("额外提高战斗人口上限")+ nextsd.effect;
                 break;
             case 2:
-                currdsec = Lng.GetText("战斗单位的HP、ATK+")+ currsd.effect*100F + "%";
+                currdes = Lng.GetText("战斗单位的HP、ATK+")+ currsd.effect*100F + "%";
                 nextdes =Lng.GetText("战斗单位的HP、ATK+")+ nextsd.effect*100F + "%";
                 break;
             case 3:
-                currdsec = Lng.GetText("雕像HP+")+ currsd.effect *100F+ "%";
+                currdes = Lng.GetText("雕像HP+")+ currsd.effect *100F+ "%";
                 nextdes = Lng.GetText("雕像HP+")+nextsd.effect *100F+ "%";
                 break;
             case 4:
-                currdsec = Lng.GetText("水晶、石材兑换上限+")+ currsd.effect *100F+ "%";
+                currdes = Lng.GetText("水晶、石材兑换上限+")+ currsd.effect *100F+ "%";
                 nextdes = Lng.GetText("水晶、石材兑换上限+") + nextsd.effect*100F + "%";
                 break;
             case 5:
-                currdsec = Lng.GetText("战斗中的初始金钱")+ currsd.effect;
+                currdes = Lng.GetText("战斗中的初始金钱")+ currsd.effect;
                 nextdes =Lng.GetText("战斗中的初始金钱")+ nextsd.effect;
                 break;
         }
-        UITownLevelUI.Instance.ShowDetail(icon.sprite, currsd,CurrLevel, CurrLevel+1, currdsec, nextdes, LevelUpAction);
+        UITownLevelUI.Instance.ShowDetail(icon.sprite, currsd,CurrLevel, CurrLevel+1, currdes, nextdes, LevelUpAction);
     }
 
     /// <summary>
@@ -439,9 +439,9 @@ public class UITownLevelUI : MonoBehaviour
         }
         else
         {
-            int hs = MainData.role.ConstructionLvDic[1];
-            zhuchengTx.text = Lng.GetText("需要主城 等级")+ hs + "/" + condition ;
-            if (hs < condition)
+            int zhuchengLevel = MainData.role.ConstructionLvDic[1];
+            zhuchengTx.text = Lng.GetText("需要主城 等级")+ zhuchengLevel + "/" + condition ;
+            if (zhuchengLevel < condition)
             {
                 currunlock = false;
                 zhuchengTx.color = Color.red;
@@ -503,14 +503,14 @@ public class ZhanliPin_Item : MonoBehaviour
 
     }
 
-    void Locked()
+    void SetUnlocked()
     {
         unlock = true;
         face.SetActive(true);
         icon.material =null;
     }
 
-    void Notunlock()
+    void SetLocked()
     {
         unlock = false;
         face.SetActive(false);
@@ -538,11 +538,11 @@ public class ZhanliPin_Item : MonoBehaviour
         MainData.role.Badges.TryGetValue(id, out num);
         if (num == 1)
         {
-            Locked();
+            SetUnlocked();
         }
         else
         {
-            Notunlock();
+            SetLocked();
         }
     }
 }

@@ -68,10 +68,10 @@ public class UIUpgrade : UIBase
         // Slot 0 is shown only in endless mode.
         units[0].SetActive(mode == MainData.GMode.无尽);
 
-        UIUpgrade_Avatar[] a = GetComponentsInChildren<UIUpgrade_Avatar>();
-        for (int i = 0; i < a.Length; i++)
+        UIUpgrade_Avatar[] avatars = GetComponentsInChildren<UIUpgrade_Avatar>();
+        for (int i = 0; i < avatars.Length; i++)
         {
-            a[i].mode = mode;
+            avatars[i].mode = mode;
         }
 
 
@@ -264,14 +264,12 @@ public class UIUpgrade : UIBase
                     SD_JobLvUp sjl = GetSklSD(i);
                     // The bar shows the level as a fraction of the maximum: level 2 of maxLv 5
                     // gives 0.4.
-                    float a = (float)v / sjl.maxLv;
-                    skls[i].transform.FindEx("ImgLv").GetComponent<Image>().fillAmount = a;
+                    skls[i].transform.FindEx("ImgLv").GetComponent<Image>().fillAmount = (float)v / sjl.maxLv;
                 }
                 else
                 {
                     // Skill 0 has a single level, so its bar is either empty or full.
-                    float a = v / 1f;
-                    skls[i].transform.FindEx("ImgLv").GetComponent<Image>().fillAmount = a;
+                    skls[i].transform.FindEx("ImgLv").GetComponent<Image>().fillAmount = v / 1f;
                 }
             }
         }
@@ -730,8 +728,8 @@ public class UIUpgrade : UIBase
         startBtn.SetActive(false);
         waitDes.SetActive(true);
         // Range with int arguments excludes the upper bound, so the wait is 1 to 5 seconds.
-        int n = UnityEngine.Random.Range(1, 6);
-        yield return new WaitForSeconds(n);
+        int waitSeconds = UnityEngine.Random.Range(1, 6);
+        yield return new WaitForSeconds(waitSeconds);
         CloseUI();
 
     }

@@ -147,23 +147,23 @@ public class UIUpgrade_Avatar : MonoBehaviour
         {
             lv = 4;
         }
-        string lv2 = string.Empty;
+        string lvStr = string.Empty;
         // Pads to two digits to match names such as "job_slot_03".
-        lv2 = lv < 10 ? "0" + lv : lv.ToString();
-        Slot slot2 = anim.armature.GetSlot(slotName);
-        if (slot2 == null)
+        lvStr = lv < 10 ? "0" + lv : lv.ToString();
+        Slot slot = anim.armature.GetSlot(slotName);
+        if (slot == null)
         {
             Debug.LogError("找不到slot: " + slotName);
             return;
         }
 
-        string curskinName = jobName + "_" + slotName + "_" + lv2;
+        string curskinName = jobName + "_" + slotName + "_" + lvStr;
         Debug.Log(curskinName);
-        for (int i = 0; i < slot2._displayDatas.Count; i++)
+        for (int i = 0; i < slot._displayDatas.Count; i++)
         {
-            if (slot2._displayDatas[i].name == curskinName)
+            if (slot._displayDatas[i].name == curskinName)
             {
-                slot2.displayIndex = i;
+                slot.displayIndex = i;
                 return;
             }
         }
@@ -171,11 +171,11 @@ public class UIUpgrade_Avatar : MonoBehaviour
         // too, the display is left unchanged.
         Debug.LogError("Slot" + slotName + "找不到换装: " + curskinName);
         string firstSkinName = jobName + "_" + slotName + "_01";
-        for (int i = 0; i < slot2._displayDatas.Count; i++)
+        for (int i = 0; i < slot._displayDatas.Count; i++)
         {
-            if (slot2._displayDatas[i].name == firstSkinName)
+            if (slot._displayDatas[i].name == firstSkinName)
             {
-                slot2.displayIndex = i;
+                slot.displayIndex = i;
                 return;
             }
         }

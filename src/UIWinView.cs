@@ -15,7 +15,7 @@ public class UIWinView : MonoBehaviour
     public Transform root;
     public GameObject cell;
     public Text unlockTx;
-    Vector2 V2_imgslder;
+    Vector2 fullBarSize;
     public GameObject scaleGo;
 
     public GameObject btnOk;
@@ -32,10 +32,10 @@ public class UIWinView : MonoBehaviour
     [HideInInspector]
     public int adRate = 1;
 
-    UIStory owner0;
-    UIMatch owner;
-    UIEndless owner2;
-    ShiZhongJian owner3;
+    UIStory storyOwner;
+    UIMatch matchOwner;
+    UIEndless endlessOwner;
+    ShiZhongJian shiZhongJianOwner;
     public int rewardRMB;
     public string winText;
 
@@ -66,8 +66,7 @@ public class UIWinView : MonoBehaviour
             newcell.GetComponent<RewardIcon>().SetData(strid);
         }
 
-        string lang = Lng._prevLang;
-        if (lang == "en")
+        if (Lng._prevLang == "en")
         {
             btnDouble.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/g-28_en");
             btnBigReward.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/g-32_en");
@@ -80,10 +79,10 @@ public class UIWinView : MonoBehaviour
         unlockTx.text = string.Empty;
         SetGo();
         gameObject.SetActive(true);
-        this.owner0 = owner0;
-        this.owner = owner1;
-        this.owner2 = owner2;
-        this.owner3 = owner3;
+        this.storyOwner = owner0;
+        this.matchOwner = owner1;
+        this.endlessOwner = owner2;
+        this.shiZhongJianOwner = owner3;
         txtWin.text = winText;
         adRate = 1;
         txtTime.text = Lng.GetText("战斗耗时：") + GameUtil.FormatTimeHHMMSS((int)gettime);
@@ -139,7 +138,7 @@ public class UIWinView : MonoBehaviour
 
     void Start()
     {
-        V2_imgslder = imgSlider.rectTransform.sizeDelta;
+        fullBarSize = imgSlider.rectTransform.sizeDelta;
     }
     /// <summary>
     /// 展示按钮之前need
@@ -171,21 +170,21 @@ public class UIWinView : MonoBehaviour
         MainData.role.rmb += rewardRMB * adRate;
         MainData.SaveGame();
 
-        if (owner)
+        if (matchOwner)
         {
-            owner.WinMatch();
+            matchOwner.WinMatch();
         }
-        if (owner2)
+        if (endlessOwner)
         {
-            owner2.WinEndless();
+            endlessOwner.WinEndless();
         }
-        if (owner0)
+        if (storyOwner)
         {
-            owner0.WinOK();
+            storyOwner.WinOK();
         }
-        if (owner3)
+        if (shiZhongJianOwner)
         {
-            owner3.WinShizhongjian();
+            shiZhongJianOwner.WinShizhongjian();
         }
         gameObject.SetActive(false);
         SDKInterface.CloseWinViewLeftVideo(delegate ()
@@ -225,8 +224,7 @@ public class UIWinView : MonoBehaviour
             // Resets big-reward progress once the chosen rate is applied; the cancel callback
             // brings the button back.
             adRate = rate;
-            var final = rewardRMB * rate;
-            txtRMB.text = final.ToString();
+            txtRMB.text = (rewardRMB * rate).ToString();
             MainData.role.bigRewardRate = 0;
             MainData.SaveGame();
         }, delegate ()
@@ -251,29 +249,29 @@ public class UIWinView : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
         }
         txtBigReward.enabled = true;
-        if (owner3 == null)
+        if (shiZhongJianOwner == null)
         {
             bigreward.SetActive(true);
         }
 
         //动态发展进度条
-        float pgress = 0;
+        float progress = 0;
         // Fills the bar in about 0.3 s at 60 steps per second, e.g. rate 0.5 adds about 0.028 per
         // step.
-        float gtime = 1 / 60f;
-        float wcount = 0.3f / gtime;
+        float stepTime = 1 / 60f;
+        float stepCount = 0.3f / stepTime;
         // A rate of 0 or below skips the loop and leaves the bar as it was.
         float value = MainData.role.bigRewardRate;
-        while (pgress < value)
+        while (progress < value)
         {
-            pgress += value / wcount;
-            if (pgress >= value)
+            progress += value / stepCount;
+            if (progress >= value)
             {
-                pgress = value;
+                progress = value;
             }
-            imgSlider.rectTransform.sizeDelta = new Vector2(V2_imgslder.x * pgress, V2_imgslder.y);
-            txtBigReward.text = Lng.GetText("大奖进度") + ":" + (int)(pgress * 100) + "%";
-            yield return new WaitForSeconds(gtime);
+            imgSlider.rectTransform.sizeDelta = new Vector2(fullBarSize.x * progress, fullBarSize.y);
+            txtBigReward.text = Lng.GetText("大奖进度") + ":" + (int)(progress * 100) + "%";
+            yield return new WaitForSeconds(stepTime);
         }
         if (MainData.role.bigRewardRate < 1)
         {
@@ -304,8 +302,7 @@ public class UIWinView : MonoBehaviour
         // Shrinks by 10% every 0.02 s from 1.8 until below 1, about six steps.
         while (scaleGo.transform.localScale.x > 1)
         {
-            Vector3 getv3 = scaleGo.transform.localScale;
-            scaleGo.transform.localScale = getv3 * 0.9f;
+            scaleGo.transform.localScale = scaleGo.transform.localScale * 0.9f;
             yield return new WaitForSeconds(0.02f);
         }
         yield return new WaitForSeconds(0.5f);
@@ -317,6 +314,6 @@ public class UIWinView : MonoBehaviour
     public bool isGuide;
     public void ShowRmbView()
     {
-        UIManager.instance.GetViewTop<RightDaoJuView>().ShowDetailWithType(10001);
+        UIManager.instance.GetViewTop<RightDaoJuView>().ShowDetailWithType((int)MainData.其它物品.钻石);
     }
 }

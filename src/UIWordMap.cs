@@ -26,8 +26,7 @@ public class UIWordMap : UIBase
     {
         UIManager.instance.FadeOut(delegate
         {
-            UIShop sgw = UIManager.instance.GetView<UIShop>();
-            sgw.Show();
+            UIManager.instance.GetView<UIShop>().Show();
 
             UIManager.instance.FadeIn(null, 0.2f);
         }, 0.2f);
@@ -82,7 +81,7 @@ public class UIWordMap : UIBase
         ThirdNum.color = Color.red;
 
         base.Show();
-        StartCoroutine(Update_EnteEndless());
+        StartCoroutine(Update_EnterEndless());
         UpdateView();
     }
 
@@ -99,9 +98,9 @@ public class UIWordMap : UIBase
     }
     public void ShowUILuckyWheel()
     {
-        UILuckyWheel wsgw = UIManager.instance.GetView<UILuckyWheel>();
-        wsgw.onWheel = UpdateView;
-        wsgw.Show();
+        UILuckyWheel wheel = UIManager.instance.GetView<UILuckyWheel>();
+        wheel.onWheel = UpdateView;
+        wheel.Show();
     }
     private void UpdateView()
     {
@@ -140,7 +139,7 @@ public class UIWordMap : UIBase
     /// cd_EnterEndless holds the time the cooldown started; the countdown runs 30 minutes from
     /// then, e.g. 75 s left shows "01:15".
     /// </summary>
-    IEnumerator Update_EnteEndless()
+    IEnumerator Update_EnterEndless()
     {
         while (MainData.role.cd_EnterEndless > 0)
         {

@@ -7,7 +7,7 @@ using System;
 /// </summary>
 public class UIaddSpeedCns : MonoBehaviour
 {
-    Action ZuanshiAcion;
+    Action ZuanshiAction;
     Action AdAction;
     public TextEx rmbTx;
     public int needRmb;
@@ -23,10 +23,10 @@ public class UIaddSpeedCns : MonoBehaviour
             return _instance;
         }
     }
-    public void Show(Action action1, Action action2)
+    public void Show(Action zuanshiAction, Action adAction)
     {
-        ZuanshiAcion = action1;
-        AdAction = action2;
+        ZuanshiAction = zuanshiAction;
+        AdAction = adAction;
         gameObject.SetActive(true);
     }
     /// <summary>
@@ -43,8 +43,8 @@ public class UIaddSpeedCns : MonoBehaviour
             }, null, Lng.GetText("获取钻石"), Lng.GetText("不用了"));
             return;
         }
-        if(null!= ZuanshiAcion)
-            ZuanshiAcion();
+        if(null!= ZuanshiAction)
+            ZuanshiAction();
         CloseUI();
     }
     public void Bt1action()
@@ -59,7 +59,7 @@ public class UIaddSpeedCns : MonoBehaviour
     public void CloseUI()
     {
         AdAction = null;
-        ZuanshiAcion = null;
+        ZuanshiAction = null;
         gameObject.SetActive(false);
     }
 }
