@@ -289,7 +289,7 @@ public static class GameStart
                 Hide(x, "startDesc");
                 // The guide scenes point at the order buttons, and find their view under the battle screen.
                 // The order buttons set our stance: GBattle.AIMode 进攻, 待命, 防守.
-                foreach (var (n, mode) in new[] { ("BtnAttack", 2), ("BtnIdle", 1), ("BtnDef", 0) })
+                foreach (var (n, mode) in new[] { ("BtnAttack", (int)GBattle.AIMode.进攻), ("BtnIdle", (int)GBattle.AIMode.待命), ("BtnDef", (int)GBattle.AIMode.防守) })
                     Blank(n, t).AddComponent<Button>().gameObject.AddComponent<StanceButton>().mode = mode;
                 var guide = Blank("viewGuide", t).AddComponent<UIBattle_ViewGuide>();
                 Hide(guide, "arrow", "table", "guideMoveScreen");

@@ -101,8 +101,7 @@ public class MainData
         role.ownUnitList = new List<SD_Unit>();
         for (int i = 0; i < role.unlockUnits.Count; i++)
         {
-            var seed = allSeeds.units[role.unlockUnits[i]];
-            role.ownUnitList.Add(seed);
+            role.ownUnitList.Add(allSeeds.units[role.unlockUnits[i]]);
         }
 
         role.DayMaxStoneCry = 3000;
@@ -170,8 +169,8 @@ public class MainData
 	/// </summary>
 	public static void SaveGame()
 	{
-		string items = JsonConvert.SerializeObject(role);
-		File.WriteAllText(Application.persistentDataPath + "/SaveData.dat", items);
+		string json = JsonConvert.SerializeObject(role);
+		File.WriteAllText(Application.persistentDataPath + "/SaveData.dat", json);
 		Debug.Log("保存成功");
 
     }
@@ -215,12 +214,12 @@ public class MainData
 	}
     static void CreateFile(string path, string info)
     {
-        FileInfo t = new FileInfo(path);
-        if (t.Exists)
+        FileInfo file = new FileInfo(path);
+        if (file.Exists)
         {
-            t.Delete();
+            file.Delete();
         }
-        StreamWriter sw = t.CreateText();
+        StreamWriter sw = file.CreateText();
         sw.WriteLine(info);
         sw.Close();
         sw.Dispose();
@@ -243,28 +242,28 @@ public class MainData
         {
             return null;
         }
-        string s = string.Empty;
-        string Line;
-        while ((Line = sr.ReadLine()) != null)
+        string text = string.Empty;
+        string line;
+        while ((line = sr.ReadLine()) != null)
         {
-            s += Line;
+            text += line;
         }
         sr.Close();
         sr.Dispose();
-        return s;
+        return text;
     }
 
     void CreateFile(string path, string name, string info)
     {
         StreamWriter sw;    
-        FileInfo t = new FileInfo(path + "//" + name);
-        if (!t.Exists)
+        FileInfo file = new FileInfo(path + "//" + name);
+        if (!file.Exists)
         {
-            sw = t.CreateText();
+            sw = file.CreateText();
         }
         else
         {
-            sw = t.AppendText();
+            sw = file.AppendText();
         }
         sw.WriteLine(info);
         sw.Close();
@@ -278,11 +277,11 @@ public class MainData
     {
         int now = GameUtil.SystemDay();    
         int passDay = now - role.adIntTick;
-        int nowDayCount = now.ToString().Length;
-        int lastDayCount = role.adIntTick.ToString().Length;
+        int nowDigits = now.ToString().Length;
+        int lastDigits = role.adIntTick.ToString().Length;
         // If the stored day and today have a different number of digits, the tick is set to 0 so
         // the next check counts as a new day. passDay is computed before this reset.
-        if(nowDayCount!=lastDayCount)
+        if(nowDigits!=lastDigits)
         {
             role.adIntTick = 0;
         }
@@ -409,41 +408,41 @@ public class MainData
     {
         foreach (var item in allSeeds.badges.Values)
         {
-            string[] tmp = Regex.Split(item.condition, ",", RegexOptions.IgnoreCase);
-            int type = int.Parse(tmp[0]);
+            string[] fields = Regex.Split(item.condition, ",", RegexOptions.IgnoreCase);
+            int type = int.Parse(fields[0]);
 
             switch (type)
             {
                 case 1:
-                    int diff = int.Parse(tmp[1]);
-                    int mode = int.Parse(tmp[2]);
-                    int secConfirm = 0;
-                    string findKey = type.ToString() + diff.ToString() + mode.ToString();
-                    role.dataGather.TryGetValue(findKey, out secConfirm);            
-                    if (secConfirm >= int.Parse(tmp[3]))
+                    int level = int.Parse(fields[1]);
+                    int diff = int.Parse(fields[2]);
+                    int clearCount = 0;
+                    string findKey = type.ToString() + level.ToString() + diff.ToString();
+                    role.dataGather.TryGetValue(findKey, out clearCount);            
+                    if (clearCount >= int.Parse(fields[3]))
                     {
                         SetBadgesAwardState(item.id);
                     }
                     break;
                 case 2:
-                    int mode2 = int.Parse(tmp[2]);
+                    int diff2 = int.Parse(fields[2]);
                     // Type 2 ignores field 1 and puts a literal "0" in its place in the key.
-                    string findKey2 = type.ToString()+"0"+mode2.ToString();
-                    int cmVal = 0;
-                    role.dataGather.TryGetValue(findKey2, out cmVal);
-                    if (cmVal >= int.Parse(tmp[3]))
+                    string findKey2 = type.ToString()+"0"+diff2.ToString();
+                    int winCount = 0;
+                    role.dataGather.TryGetValue(findKey2, out winCount);
+                    if (winCount >= int.Parse(fields[3]))
                     {
                         SetBadgesAwardState(item.id);
                     }
                     break;
                 case 3:
-                    if (role.endless != null && role.endless.passDay >= int.Parse(tmp[3]))
+                    if (role.endless != null && role.endless.passDay >= int.Parse(fields[3]))
                     {
                         SetBadgesAwardState(item.id);
                     }
                     break;
                 case 4:
-                    int id = int.Parse(tmp[2]);
+                    int id = int.Parse(fields[2]);
                     // A unit that is not owned counts as 1 star, so a threshold of 1 or less is
                     // met without owning it.
                     int starVal = 1;
@@ -454,13 +453,13 @@ public class MainData
                             starVal = unit.star;
                         }
                     }
-                    if (starVal >= int.Parse(tmp[3]))
+                    if (starVal >= int.Parse(fields[3]))
                     {
                         SetBadgesAwardState(item.id);
                     }
                     break;
                 case 5:
-                    int need = int.Parse(tmp[3]);
+                    int need = int.Parse(fields[3]);
                     int count = 0;
                     // Counts the achievements whose value is exactly 1.
                     foreach (var val in role.achievements.Values)
@@ -484,21 +483,21 @@ public class MainData
     /// Marks the badge as earned. The day is recorded only the first time, and the award state is
     /// set to 1 only while it is still 0, so a later value is never overwritten.
     /// </summary>
-    static void SetBadgesAwardState(int getid)
+    static void SetBadgesAwardState(int badgeId)
     {
-        role.Badges[getid] = 1;
+        role.Badges[badgeId] = 1;
         string prevRecord=string.Empty;
-        role.stringSaves.TryGetValue(getid, out prevRecord);
+        role.stringSaves.TryGetValue(badgeId, out prevRecord);
         if(prevRecord==null)
         {
-            role.stringSaves[getid] = GameUtil.SystemDay().ToString();
+            role.stringSaves[badgeId] = GameUtil.SystemDay().ToString();
         }
 
-        int outVal = 0;
-        role.BadgesAwardDic.TryGetValue(getid, out outVal);
-        if(outVal==0)
+        int awardState = 0;
+        role.BadgesAwardDic.TryGetValue(badgeId, out awardState);
+        if(awardState==0)
         {
-            role.BadgesAwardDic[getid] = 1;
+            role.BadgesAwardDic[badgeId] = 1;
         }
      
     }
@@ -528,8 +527,7 @@ public class MainData
         // Levels start at 1 while the seed list is 0-based, hence lv - 1; throws if id has no
         // stored level.
         int lv = role.ConstructionLvDic[id];
-        SD_ConstructionUnit unit = allSeeds.ConstructionUnitDic[id][lv - 1];
-        return unit.effect;
+        return allSeeds.ConstructionUnitDic[id][lv - 1].effect;
     }
 
     //本次战役解锁英雄列表
@@ -548,29 +546,25 @@ public class MainData
             if (role.story.curSceneId > 1 && !role.unlockUnits.Contains(3))
             {
                 role.unlockUnits.Add(3);
-                var seed = allSeeds.units[3];
-                role.ownUnitList.Add(seed);
+                role.ownUnitList.Add(allSeeds.units[3]);
                 role.currBattaleUnit[3] = 3;
             }
             if (role.story.curSceneId > 4 && !role.unlockUnits.Contains(4))
             {
                 role.unlockUnits.Add(4);
-                var seed = allSeeds.units[4];
-                role.ownUnitList.Add(seed);
+                role.ownUnitList.Add(allSeeds.units[4]);
                 role.currBattaleUnit[4] = 4;
             }
             if (role.story.curSceneId > 6 && !role.unlockUnits.Contains(5))
             {
                 role.unlockUnits.Add(5);
-                var seed = allSeeds.units[5];
-                role.ownUnitList.Add(seed);
+                role.ownUnitList.Add(allSeeds.units[5]);
                 role.currBattaleUnit[5] = 5;
             }
             if (role.story.curSceneId > 10 && !role.unlockUnits.Contains(6))
             {
                 role.unlockUnits.Add(6);
-                var seed = allSeeds.units[6];
-                role.ownUnitList.Add(seed);
+                role.ownUnitList.Add(allSeeds.units[6]);
                 role.currBattaleUnit[6] = 6;
             }
         }
@@ -599,7 +593,7 @@ public class MainData
     //获取锦标赛头像皮肤加成
     public static float ChangeCreateSpeed(int team,int type, GMode mode)
     {
-        float atk = 1;
+        float bonus = 1;
         if(mode==GMode.锦标赛)
         {
             SD_MatchHead head = null;
@@ -617,23 +611,23 @@ public class MainData
             {
                 if (type == 0)
                 {
-                    atk *= head.baseCreat;
-                    Debug.Log("头像增加-招募速度" + atk);
+                    bonus *= head.baseCreat;
+                    Debug.Log("头像增加-招募速度" + bonus);
                 }
                 else if (type == 1)
                 {
-                    atk += (head.peopleIncrease - 1);
-                    Debug.Log("头像增加-人口上限" + atk);
+                    bonus += (head.peopleIncrease - 1);
+                    Debug.Log("头像增加-人口上限" + bonus);
                 }
                 else if (type == 2)
                 {
-                    atk += (head.CoinIncrease - 1);
-                    Debug.Log("头像增加-初始金币" + atk);
+                    bonus += (head.CoinIncrease - 1);
+                    Debug.Log("头像增加-初始金币" + bonus);
                 }
             }
         }
      
 
-        return atk;
+        return bonus;
     }
 }

@@ -68,15 +68,15 @@ namespace DG.Tweening
             }
         }
 
-        internal static float L(float a, float b, float k) => a + (b - a) * k;
-        internal static Vector3 L(Vector3 a, Vector3 b, float k) => new Vector3(L(a.x, b.x, k), L(a.y, b.y, k), L(a.z, b.z, k));
-        internal static Color L(Color a, Color b, float k) => new Color(L(a.r, b.r, k), L(a.g, b.g, k), L(a.b, b.b, k), L(a.a, b.a, k));
+        internal static float Lerp(float a, float b, float k) => a + (b - a) * k;
+        internal static Vector3 Lerp(Vector3 a, Vector3 b, float k) => new Vector3(Lerp(a.x, b.x, k), Lerp(a.y, b.y, k), Lerp(a.z, b.z, k));
+        internal static Color Lerp(Color a, Color b, float k) => new Color(Lerp(a.r, b.r, k), Lerp(a.g, b.g, k), Lerp(a.b, b.b, k), Lerp(a.a, b.a, k));
     }
 
     public static class DOTween
     {
         public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration)
-            => new Tweener(null, duration, () => { float a = getter(); return k => setter(Tweener.L(a, endValue, k)); });
+            => new Tweener(null, duration, () => { float a = getter(); return k => setter(Tweener.Lerp(a, endValue, k)); });
     }
 
     public static class TweenSettingsExtensions
@@ -90,40 +90,40 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tweener DOMoveX(this Transform t, float endValue, float duration)
-            => new Tweener(t, duration, () => { var a = t.position; return k => t.position = new Vector3(Tweener.L(a.x, endValue, k), t.position.y, t.position.z); });
+            => new Tweener(t, duration, () => { var a = t.position; return k => t.position = new Vector3(Tweener.Lerp(a.x, endValue, k), t.position.y, t.position.z); });
 
         public static Tweener DOMoveY(this Transform t, float endValue, float duration)
-            => new Tweener(t, duration, () => { var a = t.position; return k => t.position = new Vector3(t.position.x, Tweener.L(a.y, endValue, k), t.position.z); });
+            => new Tweener(t, duration, () => { var a = t.position; return k => t.position = new Vector3(t.position.x, Tweener.Lerp(a.y, endValue, k), t.position.z); });
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration)
-            => new Tweener(t, duration, () => { var a = t.localPosition; return k => t.localPosition = new Vector3(t.localPosition.x, Tweener.L(a.y, endValue, k), t.localPosition.z); });
+            => new Tweener(t, duration, () => { var a = t.localPosition; return k => t.localPosition = new Vector3(t.localPosition.x, Tweener.Lerp(a.y, endValue, k), t.localPosition.z); });
 
         public static Tweener DOScale(this Transform t, float endValue, float duration) => t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
-            => new Tweener(t, duration, () => { var a = t.localScale; return k => t.localScale = Tweener.L(a, endValue, k); });
+            => new Tweener(t, duration, () => { var a = t.localScale; return k => t.localScale = Tweener.Lerp(a, endValue, k); });
 
         public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
             => new Tweener(t, duration, () =>
             {
                 var a = t.localEulerAngles;
                 var b = mode == RotateMode.LocalAxisAdd ? a + endValue : endValue;
-                return k => t.localEulerAngles = Tweener.L(a, b, k);
+                return k => t.localEulerAngles = Tweener.Lerp(a, b, k);
             });
 
         public static Tweener DOLocalRotateQuaternion(this Transform t, Quaternion endValue, float duration)
             => new Tweener(t, duration, () => { var a = t.localRotation; return k => t.localRotation = Quaternion.Slerp(a, endValue, k); });
 
         public static Tweener DOFade(this CanvasGroup g, float endValue, float duration)
-            => new Tweener(g, duration, () => { float a = g.alpha; return k => g.alpha = Tweener.L(a, endValue, k); });
+            => new Tweener(g, duration, () => { float a = g.alpha; return k => g.alpha = Tweener.Lerp(a, endValue, k); });
 
         public static Tweener DOFade(this Graphic g, float endValue, float duration)
-            => new Tweener(g, duration, () => { float a = g.color.a; return k => { var c = g.color; c.a = Tweener.L(a, endValue, k); g.color = c; }; });
+            => new Tweener(g, duration, () => { float a = g.color.a; return k => { var c = g.color; c.a = Tweener.Lerp(a, endValue, k); g.color = c; }; });
 
         public static Tweener DOFade(this Material m, float endValue, float duration)
-            => new Tweener(m, duration, () => { float a = m.color.a; return k => { var c = m.color; c.a = Tweener.L(a, endValue, k); m.color = c; }; });
+            => new Tweener(m, duration, () => { float a = m.color.a; return k => { var c = m.color; c.a = Tweener.Lerp(a, endValue, k); m.color = c; }; });
 
         public static Tweener DOColor(this Graphic g, Color endValue, float duration)
-            => new Tweener(g, duration, () => { var a = g.color; return k => g.color = Tweener.L(a, endValue, k); });
+            => new Tweener(g, duration, () => { var a = g.color; return k => g.color = Tweener.Lerp(a, endValue, k); });
     }
 }

@@ -67,7 +67,7 @@ namespace WB01.GD{
 			team0.curPeople = 0;
 			// The build rate is the reciprocal of the scene's build cost time; a cost time of 4
 			// gives 0.25. A zero cost time gives infinity.
-			team0.buildTimeRate = 1f/(float)sd.ourBuildCostTime;
+			team0.buildTimeRate = 1f/sd.ourBuildCostTime;
 
 			GD_Team team1 = new GD_Team();
 			// Both teams get team = 0; the side is told apart only by its teamDict key.
@@ -76,7 +76,7 @@ namespace WB01.GD{
 			team1.gold = sd.enemyGold;
             team1.maxPeople = sd.enemyMaxPeople;
 			team1.curPeople = 0;
-            team1.buildTimeRate = 1f / (float)sd.enemyBuildCostTime;
+            team1.buildTimeRate = 1f / sd.enemyBuildCostTime;
 			
 			teamDict[0] = team0;
 			teamDict[1] = team1;
@@ -113,7 +113,7 @@ namespace WB01.GD{
 			team0.gold = sd.startGold + (int)MainData.GetConstructionUnit(5);
 			team0.maxPeople = 40 + (int)MainData.GetConstructionUnit(1);
 			team0.curPeople = 0;
-			team0.buildTimeRate = 1f/(float)sd.ourBuildCostTime;
+			team0.buildTimeRate = 1f/sd.ourBuildCostTime;
 
 			GD_Team team1 = new GD_Team();
 			team1.team = 0;
@@ -121,7 +121,7 @@ namespace WB01.GD{
 			team1.gold = sd.enemyGold;
             team1.maxPeople = sd.enemyMaxPeople;
 			team1.curPeople = 0;
-            team1.buildTimeRate = 1f / (float)sd.enemyBuildCostTime;
+            team1.buildTimeRate = 1f / sd.enemyBuildCostTime;
 
 			teamDict[0] = team0;
 			teamDict[1] = team1;
@@ -164,7 +164,7 @@ namespace WB01.GD{
 			team0.maxPeople = 40 + (int)MainData.GetConstructionUnit(1);
 			team0.maxPeople += (int)MainData.ChangeCreateSpeed(0,1,MainData.GMode.锦标赛);
 			team0.curPeople = 0;
-			team0.buildTimeRate = 1f/(float)sd.ourBuildCostTime;
+			team0.buildTimeRate = 1f/sd.ourBuildCostTime;
 
 			GD_Team team1 = new GD_Team();
 			team1.team = 0;
@@ -174,7 +174,7 @@ namespace WB01.GD{
             team1.maxPeople = 40;
 			team1.maxPeople += (int)MainData.ChangeCreateSpeed(1,1,MainData.GMode.锦标赛);
 			team1.curPeople = 0;
-            team1.buildTimeRate = 1f / (float)sd.enemyBuildCostTime;
+            team1.buildTimeRate = 1f / sd.enemyBuildCostTime;
 
 			teamDict[0] = team0;
 			teamDict[1] = team1;
@@ -203,12 +203,12 @@ namespace WB01.GD{
 			this.hpRate = 1f;
 			// Scenes after 10 loop through 11 to 20, and every full ten of the saved id adds 5% atk
 			// and hp. The division is done on ints before the float multiply; for example 25 plays
-			// scene 16, and (25-10)/10 is 1, so a is 0.05.
+			// scene 16, and (25-10)/10 is 1, so bonus is 0.05.
 			if( curSceneId>10 ){
 				curSceneId = (curSceneId%10) + 11;
-				float a = (MainData.role.endless.curSceneId-10)/10*0.05f;
-				this.atkRate += a;
-				this.hpRate += a;
+				float bonus = (MainData.role.endless.curSceneId-10)/10*0.05f;
+				this.atkRate += bonus;
+				this.hpRate += bonus;
 			}
 
 			sd = MainData.allSeeds.endlessScenes[curSceneId];
@@ -232,10 +232,9 @@ namespace WB01.GD{
 			this.lUnits.Add(6);
 			this.rUnits = new List<int>(sd.enemyUnits);
 
-			SD_SceneTimeLine unit; 
 			// The player base is added only on the first endless scene.
 			if(MainData.role.endless.curSceneId==1){
-				unit = AddUnitToTimeLine(timeline,单位.玩家基地, 0, 1, 0);
+				AddUnitToTimeLine(timeline,单位.玩家基地, 0, 1, 0);
 			}else{
 				for(int i =0;i<MainData.role.endless.units.Count;i++){
 					
@@ -243,7 +242,7 @@ namespace WB01.GD{
 			}
 			// Team -1 marks the barricade as belonging to neither side.
 			if(MainData.role.endless.GetSkillLv(技能.自然助力)==1){
-				unit = AddUnitToTimeLine(timeline,单位.路障, -1, 1, 0);
+				AddUnitToTimeLine(timeline,单位.路障, -1, 1, 0);
             }
 
 			this.teamDict = new Dictionary<int, GD_Team>();
@@ -274,9 +273,9 @@ namespace WB01.GD{
             this.hpRate = 1f;
             if(curSceneId > 10) {
                 curSceneId = (curSceneId % 10) + 11;
-                float a = (MainData.role.shizhongjian.curSceneId - 10) / 10 * 0.05f;
-                this.atkRate += a;
-                this.hpRate += a;
+                float bonus = (MainData.role.shizhongjian.curSceneId - 10) / 10 * 0.05f;
+                this.atkRate += bonus;
+                this.hpRate += bonus;
             }
 
             // The trial mode reads OtherScenes and sets sd to the same object, so the shared code
@@ -351,10 +350,9 @@ namespace WB01.GD{
 			this.rUnits.Add(5);
 			this.rUnits.Add(6);
 
-			SD_SceneTimeLine tl = null;
-			tl = AddUnitToTimeLine(timeline,单位.玩家基地, 0, 1, 0);
-			tl = AddUnitToTimeLine(timeline,单位.矿工, 0, 1, 0);
-			tl = AddUnitToTimeLine(timeline,单位.精英矛兵, 0, 1, 0);
+			AddUnitToTimeLine(timeline,单位.玩家基地, 0, 1, 0);
+			AddUnitToTimeLine(timeline,单位.矿工, 0, 1, 0);
+			AddUnitToTimeLine(timeline,单位.精英矛兵, 0, 1, 0);
 
 			this.teamDict = new Dictionary<int, GD_Team>();
 			GD_Team team0 = new GD_Team();
