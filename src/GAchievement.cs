@@ -13,11 +13,11 @@ public class GAchievement
         // Before a role or its achievement map exists, nothing is recorded.
         if (MainData.role == null || MainData.role.achievements == null) return;
 
-        int r = 0;
-        // TryGetValue leaves r at 0 when the key is absent, so an unseen achievement counts as
+        int unlockState = 0;
+        // TryGetValue leaves unlockState at 0 when the key is absent, so an unseen achievement counts as
         // locked.
-        MainData.role.achievements.TryGetValue((int)gaid, out r);
-        if (r == 0)
+        MainData.role.achievements.TryGetValue((int)gaid, out unlockState);
+        if (unlockState == 0)
         {
             MainData.role.achievements[(int)gaid] = 1;
             MainData.SaveGame();

@@ -72,13 +72,13 @@ public class GActor : MonoBehaviour
         //没有anim的情况，这个什么都不做
         if (anim == null) return;
 
-        var slot1 = anim.armature.GetSlot(slotName);
-        if (slot1 == null)
+        var slot = anim.armature.GetSlot(slotName);
+        if (slot == null)
         {
             Debug.LogError("找不到slot: " + slotName);
             return;
         }
-        slot1.displayIndex = idx;
+        slot.displayIndex = idx;
     }
 
     public virtual void Update()
@@ -180,8 +180,8 @@ public class GActor : MonoBehaviour
         var pos = transform.localPosition;
         pos.z = pos.y;
         transform.localPosition = pos;
-        var clampY = (3 - pos.y) * 0.3f / 3f + 0.7f;
-        transform.localScale = Vector3.one * clampY;
+        var depthScale = (3 - pos.y) * 0.3f / 3f + 0.7f;
+        transform.localScale = Vector3.one * depthScale;
     }
 
     protected virtual void HandlerEvent(string type, DragonBones.EventObject eventObject)

@@ -190,8 +190,7 @@ public class GArcher : GUnit
 
     protected override Vector3 AI_计算远程攻击站位(GUnit target, float atkRange)
     {
-        var pos = base.AI_计算远程攻击站位(target, atkRange);
-        return pos;
+        return base.AI_计算远程攻击站位(target, atkRange);
     }
 
     /// <summary>

@@ -12,9 +12,9 @@ public class GArcher_100 : GArcher
         if (!StateEnableUserControl() && sm.curState != AIState.攻击) {
             return;
         }
-        Vector3 v = transform.localPosition + Vector3.up * 1.16f;
-        var arr =  Instantiate(arrow, v, Quaternion.identity, transform.parent);
-        arr.Setup(true, gd.atk * 3, 0, transform.localPosition.y, _arc, _power, v,
+        Vector3 startPos = transform.localPosition + Vector3.up * 1.16f;
+        var arr =  Instantiate(arrow, startPos, Quaternion.identity, transform.parent);
+        arr.Setup(true, gd.atk * 3, 0, transform.localPosition.y, _arc, _power, startPos,
             0.3f);
     }
 

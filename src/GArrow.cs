@@ -135,10 +135,10 @@ public class GArrow : GActor
 
         _dt += Time.deltaTime;
         // Horizontal speed is a constant 20 units/s along x in mode 1.
-        var pos = _dt * 20;
-        var vec = p2.x > p0.x ? 1 : -1;
+        var travelX = _dt * 20;
+        var dirX = p2.x > p0.x ? 1 : -1;
 
-        var cx = p0.x + vec * pos;
+        var cx = p0.x + dirX * travelX;
         var cy = a * cx * cx + b * cx + c;
         var lastPos = transform.localPosition;
         // z follows y for depth sorting, the same way SyncZ does.
@@ -158,18 +158,18 @@ public class GArrow : GActor
     public void CheckHit()
     {
         // When several units overlap the arrow, the nearest one takes the hit.
-        var dis = 9999f;
+        var nearestDis = 9999f;
         GUnit hittedUnit = null;
         for (int i = 0; i < GBattle.instance.units.Count; i++)
         {
             var unit = GBattle.instance.units[i];
             if (unit.IsArrowHurtMe(this))
             {
-                var ddis = Vector3.Distance(unit.transform.localPosition, this.transform.localPosition);
-                if (hittedUnit == null || ddis < dis)
+                var unitDis = Vector3.Distance(unit.transform.localPosition, this.transform.localPosition);
+                if (hittedUnit == null || unitDis < nearestDis)
                 {
                     hittedUnit = unit;
-                    dis = ddis;
+                    nearestDis = unitDis;
                 }
             }
         }
@@ -209,9 +209,9 @@ public class GArrow : GActor
 
         // Once past half the horizontal distance, the arrow expires on dropping to launch height.
         // In mode 0 this applies at any distance.
-        double distance = Mathf.Abs(endPos.x - startPos.x) * 0.5;
+        double halfDistance = Mathf.Abs(endPos.x - startPos.x) * 0.5;
         var flownDis = Mathf.Abs(transform.localPosition.x - startPos.x);
-        if (flownDis > distance)
+        if (flownDis > halfDistance)
         {
             if (transform.localPosition.y <= launchY)
             {

@@ -398,7 +398,7 @@ public partial class GBattle : MonoBehaviour
                             // Item 4 halves the player's build time; for example, a costTime of 10
                             // with a rate of 1 gives 5 before the mode speed divisor.
                             gdTeam.buildDt = _sd.costTime * gdTeam.buildTimeRate;
-                            if (instance.GetItemDuration(4) > 0 && team == 0)
+                            if (instance.GetItemDuration((int)物品.鼓舞士气) > 0 && team == 0)
                             {
                                 gdTeam.buildDt /= 2;
                                 gdTeam.buildDt /= MainData.ChangeCreateSpeed(0, 0, mode);
@@ -474,7 +474,7 @@ public partial class GBattle : MonoBehaviour
         if (gdTeam.buildList.Count == 1)
         {
             gdTeam.buildDt = sd.costTime * gdTeam.buildTimeRate;
-            if (instance.GetItemDuration(4) > 0 && teamId == 0)
+            if (instance.GetItemDuration((int)物品.鼓舞士气) > 0 && teamId == 0)
             {
                 gdTeam.buildDt /= 2;
                 gdTeam.buildDt /= MainData.ChangeCreateSpeed(0, 0, mode);
@@ -500,7 +500,7 @@ public partial class GBattle : MonoBehaviour
             team.buildDt = sd.costTime * team.buildTimeRate;
             // Unlike BuildUnit, this applies the item-4 halving and the player speed divisor
             // without checking the team.
-            if (instance.GetItemDuration(4) > 0)
+            if (instance.GetItemDuration((int)物品.鼓舞士气) > 0)
             {
                 team.buildDt /= 2;
                 team.buildDt /= MainData.ChangeCreateSpeed(0, 0, mode);
@@ -537,19 +537,19 @@ public partial class GBattle : MonoBehaviour
             case 1: //击败所有敌人
                 if (isTimelineEnd)
                 {
-                    // Despite its name, isWin is true while at least one living enemy remains, and
-                    // the battle ends only when it stays false.
-                    var isWin = false;
+                    // enemyAlive is true while at least one living enemy remains, and the battle
+                    // ends only when it stays false.
+                    var enemyAlive = false;
                     for (int i = 0; i < units.Count; i++)
                     {
                         if (units[i].gd.team == 1 && !units[i].IsDead())
                         {
-                            isWin = true;
+                            enemyAlive = true;
                             break;
                         }
                     }
 
-                    if (isWin == false)
+                    if (enemyAlive == false)
                     {
                         BattleEnd(0);
                         return;
@@ -697,11 +697,11 @@ public partial class GBattle : MonoBehaviour
     public GActor CreateMine(Vector3 localPos)
     {
         var seed = GActorDict.GetPrefabByJob(职业.矿);
-        var a = Instantiate(seed, actorsRoot).GetComponent<GActor>();
-        a.transform.localPosition = localPos;
-        mineList.Add(a);
-        a.SyncZ();
-        return a;
+        var mine = Instantiate(seed, actorsRoot).GetComponent<GActor>();
+        mine.transform.localPosition = localPos;
+        mineList.Add(mine);
+        mine.SyncZ();
+        return mine;
     }
 
     /// <summary>
@@ -730,34 +730,34 @@ public partial class GBattle : MonoBehaviour
         gdu.sdId = sd.id;
         gdu.team = teamId;
         var job = (职业)sd.job;
-        GUnit a = null;
+        GUnit newUnit = null;
         if (obj == null)
         {
             if (job == 职业.基地)
             {
-                a = gdu.team == 0 ? TowerL : TowerR;
-                a.gameObject.SetActive(true);
+                newUnit = gdu.team == 0 ? TowerL : TowerR;
+                newUnit.gameObject.SetActive(true);
             }
             else if (job == 职业.路障)
             {
-                a = roadBlock;
+                newUnit = roadBlock;
                 roadBlock.gameObject.SetActive(true);
             }
             else
             {
                 var seed = GActorDict.GetPrefabByJob(job);
-                a = Instantiate(seed, actorsRoot).GetComponent<GUnit>();
+                newUnit = Instantiate(seed, actorsRoot).GetComponent<GUnit>();
             }
         }
         else
         {
-            a = Instantiate(obj, actorsRoot);
+            newUnit = Instantiate(obj, actorsRoot);
         }
 
 
-        a.InitData(gdu);
-        a.InitTitle(titleRoot);
-        a.SyncZ();
+        newUnit.InitData(gdu);
+        newUnit.InitTitle(titleRoot);
+        newUnit.SyncZ();
         // Enemy max HP is cut by the difficulty rate. For example, hpMax 200 at rate 0.85 gives
         // baseLife 30 and an effective max of 170. At rates above 1 the result is negative, which
         // raises HP.
@@ -774,9 +774,9 @@ public partial class GBattle : MonoBehaviour
         //增加头部属性
         SetHeadAdd(gdu);
         
-        units.Add(a);
+        units.Add(newUnit);
 
-        if (a.aiData.isCloser) //位置编队
+        if (newUnit.aiData.isCloser) //位置编队
         {
             if (job == 职业.剑士 ||
                 job == 职业.矛兵 ||
@@ -787,7 +787,7 @@ public partial class GBattle : MonoBehaviour
                 job == 职业.灵风枪兵)
             {
                 var formation = teamId == 0 ? fTeam0 : fTeam1;
-                formation.AddUnit(a);
+                formation.AddUnit(newUnit);
             }
         }
 
@@ -799,9 +799,9 @@ public partial class GBattle : MonoBehaviour
                 {
                     // Construction bonus 3 adds a share of the player base's HP. For example, a
                     // bonus of 0.5 on 1000 HP adds 500 to both hp and hpMaxPlus.
-                    var num = (int)(MainData.GetConstructionUnit(3) * gdu.hp);
-                    gdu.hp += num;
-                    gdu.hpMaxPlus += num;
+                    var hpBonus = (int)(MainData.GetConstructionUnit(3) * gdu.hp);
+                    gdu.hp += hpBonus;
+                    gdu.hpMaxPlus += hpBonus;
                     Debug.Log("基地生命值" + gdu.hp);
                 }
 
@@ -813,8 +813,7 @@ public partial class GBattle : MonoBehaviour
                     // Level 1 is used when the unit is not owned or has 1 star, and it indexes
                     // lvBarrack, so that table needs an entry at every star value.
                     int xz_level = 1; //己方小兵兵种名及等级
-                    var seed = MainData.role.ownUnitList;
-                    foreach (var each in seed)
+                    foreach (var each in MainData.role.ownUnitList)
                     {
                         if (sd.id == each.id)
                         {
@@ -829,24 +828,24 @@ public partial class GBattle : MonoBehaviour
 
                     Debug.Log("单位星级" + xz_level);
 
-                    var num = gdu.hp;
+                    var hpBefore = gdu.hp;
                     // Construction bonus 2 is rounded up and added, then the result is scaled by
                     // the barrack life multiplier. For example, bonus 0.1 on 95 HP gives
                     // ceil(9.5)=10, then (10+95)×1.2=126.
                     gdu.hp = (int)((Math.Ceiling(MainData.GetConstructionUnit(2) * gdu.hp) + gdu.hp) *
                                    MainData.allSeeds.lvBarrack[xz_level].baselife);//由于兵营提升小兵血量
                     Debug.Log("生命值" + gdu.hp);
-                    gdu.hpMaxPlus += gdu.hp - num;
-                    var atk = gdu.atkPlus;
+                    gdu.hpMaxPlus += gdu.hp - hpBefore;
+                    var atkPlusBefore = gdu.atkPlus;
                     // The plus value is rebuilt so that atk ends up at
                     // ceil((bonus+1)×base×baseAtk) while keeping the plus value that existed
                     // before.
                     gdu.atkPlus = (int)(Math.Ceiling((MainData.GetConstructionUnit(2) + 1) * gdu.atk *
-                                                     MainData.allSeeds.lvBarrack[xz_level].baseAtk)) - gdu.atk + atk;//由于攻击建筑增加小兵攻击力
+                                                     MainData.allSeeds.lvBarrack[xz_level].baseAtk)) - gdu.atk + atkPlusBefore;//由于攻击建筑增加小兵攻击力
                     Debug.Log("攻击修正" + gdu.atkPlus);
-                    var def = gdu.defPlus;
+                    var defPlusBefore = gdu.defPlus;
                     gdu.defPlus = (int)(Math.Ceiling((MainData.GetConstructionUnit(2) + 1) * gdu.def *
-                                                     MainData.allSeeds.lvBarrack[xz_level].basedefense)) - gdu.def + def;//由于防御建筑增加小兵防御力
+                                                     MainData.allSeeds.lvBarrack[xz_level].basedefense)) - gdu.def + defPlusBefore;//由于防御建筑增加小兵防御力
                     Debug.Log("攻击力" + gdu.atk);
                     Debug.Log("防御" + gdu.def);
                     if (MainData.role.TimeShizhongJian >= 600)
@@ -865,12 +864,12 @@ public partial class GBattle : MonoBehaviour
                 UpdateFormation();
 
                 //位置偏移
-                a.transform.localPosition = a.GetStartPos();
+                newUnit.transform.localPosition = newUnit.GetStartPos();
                
                 // The random lateral jitter spans -1 to +1 on x so that spawned units do not stack
                 // on top of each other.
-                a.transform.localPosition += Vector3.Lerp(Vector3.left, Vector3.right, UnityEngine.Random.Range(0f, 1f));
-                a.SyncZ();
+                newUnit.transform.localPosition += Vector3.Lerp(Vector3.left, Vector3.right, UnityEngine.Random.Range(0f, 1f));
+                newUnit.SyncZ();
                 break;
         }
 
@@ -881,7 +880,7 @@ public partial class GBattle : MonoBehaviour
             gd.teamDict[teamId].curPeople += gdu.sd.people;
         }
 
-        return a;
+        return newUnit;
     }
 
 
@@ -923,34 +922,34 @@ public partial class GBattle : MonoBehaviour
         GD_Unit gdUnit = gdu;
         SD_Unit sd = gdu.sd;
         var job = (职业)sd.job;
-        GUnit a = null;
+        GUnit newUnit = null;
         if (obj == null)
         {
             if (job == 职业.基地)
             {
-                a = gdUnit.team == 0 ? TowerL : TowerR;
-                a.gameObject.SetActive(true);
+                newUnit = gdUnit.team == 0 ? TowerL : TowerR;
+                newUnit.gameObject.SetActive(true);
             }
             else if (job == 职业.路障)
             {
-                a = roadBlock;
+                newUnit = roadBlock;
                 roadBlock.gameObject.SetActive(true);
             }
             else
             {
                 var seed = GActorDict.GetPrefabByJob(job);
-                a = Instantiate(seed, actorsRoot).GetComponent<GUnit>();
+                newUnit = Instantiate(seed, actorsRoot).GetComponent<GUnit>();
             }
         }
         else
         {
-            a = Instantiate(obj, actorsRoot);
+            newUnit = Instantiate(obj, actorsRoot);
         }
 
 
-        a.InitData(gdUnit);
-        a.InitTitle(titleRoot);
-        a.SyncZ();
+        newUnit.InitData(gdUnit);
+        newUnit.InitTitle(titleRoot);
+        newUnit.SyncZ();
         if (gdUnit.team == 1)
         {
             var baseLife = (int)(gdUnit.hpMax - gdUnit.hpMax * enemyDiffRate);
@@ -962,9 +961,9 @@ public partial class GBattle : MonoBehaviour
         //增加头部属性
         SetHeadAdd(gdUnit);
 
-        units.Add(a);
+        units.Add(newUnit);
 
-        if (a.aiData.isCloser) //位置编队
+        if (newUnit.aiData.isCloser) //位置编队
         {
             if (job == 职业.剑士 ||
                 job == 职业.矛兵 ||
@@ -975,7 +974,7 @@ public partial class GBattle : MonoBehaviour
                 job == 职业.灵风枪兵)
             {
                 var formation = gdu.team == 0 ? fTeam0 : fTeam1;
-                formation.AddUnit(a);
+                formation.AddUnit(newUnit);
             }
         }
 
@@ -994,8 +993,7 @@ public partial class GBattle : MonoBehaviour
                 if (gdUnit.team == 0)
                 {
                     int xz_level = 1; //己方小兵兵种名及等级
-                    var seed = MainData.role.ownUnitList;
-                    foreach (var each in seed)
+                    foreach (var each in MainData.role.ownUnitList)
                     {
                         if (sd.id == each.id)
                         {
@@ -1010,18 +1008,18 @@ public partial class GBattle : MonoBehaviour
 
                     Debug.Log("单位星级" + xz_level);
 
-                    var num = gdUnit.hp;
+                    var hpBefore = gdUnit.hp;
                     gdUnit.hp = (int)((Math.Ceiling(MainData.GetConstructionUnit(2) * gdUnit.hp) + gdUnit.hp) *
                                       MainData.allSeeds.lvBarrack[xz_level].baselife);//由于兵营提升小兵血量
                     Debug.Log("生命值" + gdUnit.hp);
-                    gdUnit.hpMaxPlus += gdUnit.hp - num;
-                    var atk = gdUnit.atkPlus;
+                    gdUnit.hpMaxPlus += gdUnit.hp - hpBefore;
+                    var atkPlusBefore = gdUnit.atkPlus;
                     gdUnit.atkPlus = (int)(Math.Ceiling((MainData.GetConstructionUnit(2) + 1) * gdUnit.atk *
-                                                     MainData.allSeeds.lvBarrack[xz_level].baseAtk)) - gdUnit.atk + atk;//由于攻击建筑增加小兵攻击力
+                                                     MainData.allSeeds.lvBarrack[xz_level].baseAtk)) - gdUnit.atk + atkPlusBefore;//由于攻击建筑增加小兵攻击力
                     Debug.Log("攻击修正" + gdUnit.atkPlus);
-                    var def = gdUnit.defPlus;
+                    var defPlusBefore = gdUnit.defPlus;
                     gdUnit.defPlus = (int)(Math.Ceiling((MainData.GetConstructionUnit(2) + 1) * gdUnit.def *
-                                                     MainData.allSeeds.lvBarrack[xz_level].basedefense)) - gdUnit.def + def;//由于防御建筑增加小兵防御力
+                                                     MainData.allSeeds.lvBarrack[xz_level].basedefense)) - gdUnit.def + defPlusBefore;//由于防御建筑增加小兵防御力
                     Debug.Log("攻击力" + gdUnit.atk);
                     Debug.Log("防御" + gdUnit.def);
                     if (MainData.role.TimeShizhongJian >= 600)
@@ -1039,9 +1037,9 @@ public partial class GBattle : MonoBehaviour
                 UpdateFormation();
 
                 //位置偏移
-                a.transform.localPosition = a.GetStartPos();
-                a.transform.localPosition += Vector3.Lerp(Vector3.left, Vector3.right, UnityEngine.Random.Range(0f, 1f));
-                a.SyncZ();
+                newUnit.transform.localPosition = newUnit.GetStartPos();
+                newUnit.transform.localPosition += Vector3.Lerp(Vector3.left, Vector3.right, UnityEngine.Random.Range(0f, 1f));
+                newUnit.SyncZ();
                 break;
         }
 
@@ -1050,7 +1048,7 @@ public partial class GBattle : MonoBehaviour
             gd.teamDict[gdu.team].curPeople += gdu.sd.people;
         }
 
-        return a;
+        return newUnit;
     }
 
 
@@ -1060,8 +1058,7 @@ public partial class GBattle : MonoBehaviour
     public GUnit AddHuman(int uid)
     {
         SD_Unit unit = MainData.allSeeds.units[uid];
-        var hm = CreateUnit(unit, 0);
-        return hm;
+        return CreateUnit(unit, 0);
     }
 
 
@@ -1091,7 +1088,7 @@ public partial class GBattle : MonoBehaviour
                 continue;
             }
 
-            var num = 0;
+            var behindCount = 0;
             for (int i = 0; i < units.Count; i++)
             {
                 if (units[i].IsDead() || units[i].gd.team != team)
@@ -1104,7 +1101,7 @@ public partial class GBattle : MonoBehaviour
                 if (units[i].transform.localPosition.x < (TowerL.transform.localPosition + Vector3.left * 5).x ||
                     units[i].transform.localPosition.x > (TowerR.transform.localPosition + Vector3.right * 5).x)
                 {
-                    num++;
+                    behindCount++;
                 }
             }
 
@@ -1112,7 +1109,7 @@ public partial class GBattle : MonoBehaviour
 
             // One tower archer is used per three such units, rounded up. Archers are never
             // destroyed, only toggled with isOn.
-            var toNum = Mathf.CeilToInt(num / 3f);
+            var toNum = Mathf.CeilToInt(behindCount / 3f);
             for (int i = tlist.Count; i < toNum; i++)
             {
                 var archer = Instantiate(tArcherSeed, actorsRoot);
@@ -1157,8 +1154,7 @@ public partial class GBattle : MonoBehaviour
         var xIdx = idx % 4;
         var li = GFormation.FList[xIdx];
         var z = isFront ? (li * 0.9f + 0.2f) : (-li * 0.9f + 2.9f);
-        var value = new Vector3(x, z);
-        return value;
+        return new Vector3(x, z);
     }
 
     /// <summary>
@@ -1184,7 +1180,7 @@ public partial class GBattle : MonoBehaviour
         fTeam1.UpdateFPos();
         for (int team = 0; team < 2; team++)
         {
-            var num = 0;
+            var slotIdx = 0;
             var formation = team == 0 ? fTeam0 : fTeam1;
             for (int i = 0; i < units.Count; i++)
             {
@@ -1196,15 +1192,15 @@ public partial class GBattle : MonoBehaviour
                 if (units[i].aiData.isCloser)
                 {
                     units[i].offsetPos = _CalcPosByIdx(units[i], i);
-                    num++;
+                    slotIdx++;
                 }
             }
 
-            if (num > 0)
+            if (slotIdx > 0)
             {
-                // The next group is rounded up to a new column of 4. When num is already a
+                // The next group is rounded up to a new column of 4. When slotIdx is already a
                 // multiple of 4, a full empty column is added.
-                num += 4 - (num % 4);
+                slotIdx += 4 - (slotIdx % 4);
             }
 
             for (int i = 0; i < units.Count; i++)
@@ -1216,14 +1212,14 @@ public partial class GBattle : MonoBehaviour
 
                 if (units[i] is GWizard || units[i] is GPastor)
                 {
-                    units[i].offsetPos = _CalcPosByIdx(num, i, team);
-                    num++;
+                    units[i].offsetPos = _CalcPosByIdx(slotIdx, i, team);
+                    slotIdx++;
                 }
             }
 
-            if (num > 0)
+            if (slotIdx > 0)
             {
-                num += 4 - (num % 4);
+                slotIdx += 4 - (slotIdx % 4);
             }
 
             for (int i = 0; i < units.Count; i++)
@@ -1235,8 +1231,8 @@ public partial class GBattle : MonoBehaviour
 
                 if (units[i] is GArcher || units[i] is GZombie_Poison)
                 {
-                    units[i].offsetPos = _CalcPosByIdx(num, i, team);
-                    num++;
+                    units[i].offsetPos = _CalcPosByIdx(slotIdx, i, team);
+                    slotIdx++;
                 }
             }
         }
@@ -1288,7 +1284,7 @@ public partial class GBattle : MonoBehaviour
     {
         // This heals allies by 10 each second for as long as item 6 lasts, and stops when the
         // battle ends, since the battle clock stops then.
-        while (!IsBattleEnd() && instance.GetItemDuration(6) > 0)
+        while (!IsBattleEnd() && instance.GetItemDuration((int)物品.虔诚之心) > 0)
         {
             for (int j = 0; j < instance.units.Count; j++)
             {
@@ -1337,8 +1333,7 @@ public partial class GBattle : MonoBehaviour
         // An id that was never used reads as 0, so its duration is -currTime, which is treated as
         // expired.
         useItemTick.TryGetValue(id, out tick);
-        var dur = tick - currTime;
-        return dur;
+        return tick - currTime;
     }
 
 
@@ -1355,34 +1350,34 @@ public partial class GBattle : MonoBehaviour
 
     public Text PopText(string text, Vector3 pos, Color color)
     {
-        Text tt = null;
+        Text label = null;
         // The Text objects are pooled. An inactive entry is reused, because the fade-out tween
         // deactivates each one when it finishes.
         for (int i = 0; i < hurtPool.Count; i++)
         {
             if (!hurtPool[i].gameObject.activeSelf)
             {
-                tt = hurtPool[i];
+                label = hurtPool[i];
                 break;
             }
         }
 
-        if (tt == null)
+        if (label == null)
         {
-            tt = Instantiate(hurtPopSeed, hurtPopSeed.transform.parent);
-            hurtPool.Add(tt);
+            label = Instantiate(hurtPopSeed, hurtPopSeed.transform.parent);
+            hurtPool.Add(label);
         }
 
-        tt.color = color;
-        tt.text = text;
-        tt.transform.localPosition = pos;
+        label.color = color;
+        label.text = text;
+        label.transform.localPosition = pos;
         // Alpha is reset to 1 because a reused entry is still fully faded from its previous use.
-        tt.color = new Color(tt.color.r, tt.color.g, tt.color.b, 1);
-        tt.transform.DOMoveY(pos.y + 1, 1);
-        tt.gameObject.SetActive(true);
-        tt.DOFade(0, 1).OnComplete(() => { tt.gameObject.SetActive(false); });
+        label.color = new Color(label.color.r, label.color.g, label.color.b, 1);
+        label.transform.DOMoveY(pos.y + 1, 1);
+        label.gameObject.SetActive(true);
+        label.DOFade(0, 1).OnComplete(() => { label.gameObject.SetActive(false); });
 
-        return tt;
+        return label;
     }
 
     public void RemoveUnit(GUnit unit)

@@ -57,7 +57,7 @@ public partial class GBattle
 
             if (unit.gd.team == 0)
             {
-                friendPeople += (float)unit.gd.sd.people;
+                friendPeople += unit.gd.sd.people;
                 // The enemy treats a battle as underway once any player soldier comes within 21
                 // units of its base.
                 if (Mathf.Abs(unit.transform.localPosition.x - TowerR.transform.localPosition.x) < 21)

@@ -27,15 +27,15 @@ public class GEnchantment_Arrow : GActor
             return;
         }
 
-        float len = spd * Time.deltaTime;
+        float step = spd * Time.deltaTime;
         Vector3 self = transform.position;
-        Vector3 t = target.transform.position;
+        Vector3 targetPos = target.transform.position;
         // z is zeroed so depth does not count toward the arrival distance.
         self.z = 0;
-        t.z = 0;
+        targetPos.z = 0;
         // It arrives when the remaining distance is shorter than one frame's travel (spd *
         // deltaTime, e.g. 10 * 0.02 = 0.2). This stops it from stepping past the target.
-        if (Vector3.Distance(self, t) < len)
+        if (Vector3.Distance(self, targetPos) < step)
         {
             target.gd.team = team;
             transform.position = target.transform.position;
@@ -44,9 +44,9 @@ public class GEnchantment_Arrow : GActor
         }
         else
         {
-            Vector3 dir = t - self;
+            Vector3 dir = targetPos - self;
             dir.Normalize();
-            transform.position = self + dir * len;
+            transform.position = self + dir * step;
         }
     }
 

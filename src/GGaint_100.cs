@@ -10,9 +10,9 @@ public class GGaint_100 : GGaint
 
     public Image skillImg;
 
-    private float onBuff = 5f;
+    private float buffTimeLeft = 5f;
 
-    private float pbuff = 1f;
+    private float healTick = 1f;
 
 
     /// <summary>
@@ -26,8 +26,8 @@ public class GGaint_100 : GGaint
     public override void AI_Enter_技能()
     {
         PlayAnim(anim_Atk2, 2, -1, 0.1f);
-        pbuff = 1;
-        onBuff = 5;
+        healTick = 1;
+        buffTimeLeft = 5;
         // For the buff's duration, attack is raised by the base stat. Update removes this when the
         // cooldown runs out.
         gd.atkPlus += gd.sd.atk;
@@ -42,14 +42,14 @@ public class GGaint_100 : GGaint
         {
             // Heals 2% of max HP about once per second, for the first five seconds of the
             // cooldown.
-            if (onBuff > 0)
+            if (buffTimeLeft > 0)
             {
-                onBuff -= Time.deltaTime;
-                pbuff -= Time.deltaTime;
-                if (pbuff < 0)
+                buffTimeLeft -= Time.deltaTime;
+                healTick -= Time.deltaTime;
+                if (healTick < 0)
                 {
                     BeHealth(this, (int)(gd.hpMax * 0.02f));
-                    pbuff = 1f;
+                    healTick = 1f;
                 }
             }
         }

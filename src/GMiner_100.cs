@@ -8,8 +8,7 @@ public class GMiner_100:GMiner
     {
         // Half of all hits are dodged. Landed hits go to the base with the default back-hit and
         // headshot flags.
-        var trigger = Random.Range(0, 100) < 50;
-        if (trigger)
+        if (Random.Range(0, 100) < 50)
         {
             base.Behurt(atker, dmg, hitPos, isAtkerFlipX, isArrow, arrowRateForStatus);
         }

@@ -47,10 +47,10 @@ public class GPastor : GUnit
     protected override void HandlerEvent(string type, EventObject eventObject)
     {
         base.HandlerEvent(type, eventObject);
-        var t = aiData.atkTarget;
-        if (eventObject.name == "Hit" && t != null && !t.IsDead() && t.gd.team == gd.team)
+        var target = aiData.atkTarget;
+        if (eventObject.name == "Hit" && target != null && !target.IsDead() && target.gd.team == gd.team)
         {
-            t.BeHealth(this, gd.atk);
+            target.BeHealth(this, gd.atk);
         }
     }
 }

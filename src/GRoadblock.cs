@@ -18,8 +18,8 @@ public class GRoadblock : GUnit
 
     void PlaceBefore(GUnit tower, float dir)
     {
-        var t = tower.transform.localPosition;
-        transform.localPosition = new Vector3(t.x + dir * distance, t.y, t.y);
+        var towerPos = tower.transform.localPosition;
+        transform.localPosition = new Vector3(towerPos.x + dir * distance, towerPos.y, towerPos.y);
         SyncZ();
     }
 

@@ -66,12 +66,12 @@ public class GSparta : GUnit
         atkRange = 2.6f;
         // Random.Range(0, 100) with int arguments returns an int from 0 to 99, so 0–32, 33–65 and
         // 66–99 give near-equal thirds.
-        float f = Random.Range(0, 100);
-        if (f < 33f)
+        float roll = Random.Range(0, 100);
+        if (roll < 33f)
         {
             aiData.animWin = "Spearton-Cheering1";
         }
-        else if (f < 66f)
+        else if (roll < 66f)
         {
             aiData.animWin = "Spearton-Cheering2";
         }
@@ -81,12 +81,12 @@ public class GSparta : GUnit
         }
         aiData.canBlock = true;
         aiData.isCloser = true;
-        var skillBg = 技能.矛兵_头盔;
-        SetSlotBySkillLv(skillBg, gd.sd.skinName, "头盔");
-        skillBg = 技能.矛兵_盾;
-        SetSlotBySkillLv(skillBg, gd.sd.skinName, "盾");
-        skillBg = 技能.矛兵_矛;
-        SetSlotBySkillLv(skillBg, gd.sd.skinName, "武器");
+        var slotSkill = 技能.矛兵_头盔;
+        SetSlotBySkillLv(slotSkill, gd.sd.skinName, "头盔");
+        slotSkill = 技能.矛兵_盾;
+        SetSlotBySkillLv(slotSkill, gd.sd.skinName, "盾");
+        slotSkill = 技能.矛兵_矛;
+        SetSlotBySkillLv(slotSkill, gd.sd.skinName, "武器");
         // The throw reaches up to 15 units; CanCastSkill also requires more than 2 units of
         // distance, so the throw never replaces a close melee strike.
         sklRange = 15;
@@ -232,11 +232,11 @@ public class GSparta : GUnit
         Vector3 偏差 = 测速.normalized * Mathf.Abs(transform.localPosition.x - aiData.atkTarget.transform.localPosition.x) / 提前量;
         var 偏差x = 偏差.x;
 
-        Vector3 po1 = transform.localPosition + Vector3.up * 1.16f;
-        Vector3 po2 = aiData.atkTarget.transform.localPosition + Vector3.up * 1.7f * transform.localScale.x +
+        Vector3 startPos = transform.localPosition + Vector3.up * 1.16f;
+        Vector3 endPos = aiData.atkTarget.transform.localPosition + Vector3.up * 1.7f * transform.localScale.x +
                       Vector3.left * 偏差x;
-        var arrow = Instantiate(spear, po1, Quaternion.identity, transform.parent);
-        arrow.Setup(IsControlByUser(), 40, gd.team, aiData.atkTarget.transform.localPosition.y, po1, po2,
+        var arrow = Instantiate(spear, startPos, Quaternion.identity, transform.parent);
+        arrow.Setup(IsControlByUser(), 40, gd.team, aiData.atkTarget.transform.localPosition.y, startPos, endPos,
             gd.sd.dmgRateForStatus, 0.1f);
     }
 
@@ -245,10 +245,10 @@ public class GSparta : GUnit
     /// </summary>
     public void ShootNoAim()
     {
-        Vector3 po1 = transform.localPosition + Vector3.up * 1.16f;
-        Vector3 po2 = po1 + (IsFlipX() ? Vector3.left * 10 : Vector3.right * 10) + Vector3.down * 0.5f;
-        var arrow = Instantiate(spear, po1, Quaternion.identity, transform.parent);
-        arrow.Setup(IsControlByUser(), 40, gd.team, transform.localPosition.y, po1, po2,
+        Vector3 startPos = transform.localPosition + Vector3.up * 1.16f;
+        Vector3 endPos = startPos + (IsFlipX() ? Vector3.left * 10 : Vector3.right * 10) + Vector3.down * 0.5f;
+        var arrow = Instantiate(spear, startPos, Quaternion.identity, transform.parent);
+        arrow.Setup(IsControlByUser(), 40, gd.team, transform.localPosition.y, startPos, endPos,
             gd.sd.dmgRateForStatus, 0.05f);
     }
 
@@ -344,8 +344,7 @@ public class GSparta : GUnit
         lockUserControl = true;
         aiData.isBlocking = false;
         aiData.atkCD = gd.atkCD;
-        var anim = anim_Attack1;
-        PlayAnim(anim, gd.atkSpd, -1, 0.2f);
+        PlayAnim(anim_Attack1, gd.atkSpd, -1, 0.2f);
         sm.ChangeState(GUnit.AIState.攻击);
     }
 

@@ -47,12 +47,12 @@ public class GSummon_man : GUnit
         aiData.animDeath_ArrowR = "Swordwrath-Death-HeadshotForward";
         aiData.animDeath_SpearL = "Swordwrath-Death-Headshot-Spear";
         aiData.animDeath_SpearR = "Swordwrath-Death-HeadshotForward-Spear";
-        float f = Random.Range(0, 100);
-        if (f < 33f)
+        float roll = Random.Range(0, 100);
+        if (roll < 33f)
         {
             aiData.animWin = "Swordwrath-Cheering1";
         }
-        else if (f < 66f)
+        else if (roll < 66f)
         {
             aiData.animWin = "Swordwrath-Cheering2";
         }

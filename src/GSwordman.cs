@@ -50,12 +50,12 @@ public class GSwordman : GUnit
         aiData.animDeath_ArrowR = "Swordwrath-Death-HeadshotForward";
         aiData.animDeath_SpearL = "Swordwrath-Death-Headshot-Spear";
         aiData.animDeath_SpearR = "Swordwrath-Death-HeadshotForward-Spear";
-        float f = Random.Range(0, 100);
-        if (f < 33f)
+        float roll = Random.Range(0, 100);
+        if (roll < 33f)
         {
             aiData.animWin = "Swordwrath-Cheering1";
         }
-        else if (f < 66f)
+        else if (roll < 66f)
         {
             aiData.animWin = "Swordwrath-Cheering2";
         }
@@ -66,10 +66,10 @@ public class GSwordman : GUnit
         // AI may block, but AI_防御检测 cancels blocking whenever there is something to fight.
         aiData.canBlock = true;
         aiData.isCloser = true;
-        var skillBg = 技能.剑士_剑;
-        SetSlotBySkillLv(skillBg, gd.sd.skinName, "武器");
-        skillBg = 技能.剑士_头盔;
-        SetSlotBySkillLv(skillBg, gd.sd.skinName, "头盔");
+        var slotSkill = 技能.剑士_剑;
+        SetSlotBySkillLv(slotSkill, gd.sd.skinName, "武器");
+        slotSkill = 技能.剑士_头盔;
+        SetSlotBySkillLv(slotSkill, gd.sd.skinName, "头盔");
         sklRange = 5;
         atkRange = 3;
 
@@ -95,8 +95,7 @@ public class GSwordman : GUnit
     protected override void AI_防御检测()
     {
         base.AI_防御检测();
-        var t = AI_近战搜索目标();
-        if (t != null)
+        if (AI_近战搜索目标() != null)
         {
             aiData.isBlocking = false;
         }
@@ -165,10 +164,10 @@ public class GSwordman : GUnit
                     if (sm.curState == GUnit.AIState.技能)
                     {
                         dmg = 30;
-                        var s = new Vector2(aiData.atkTarget.transform.localPosition.x >
+                        var pushDir = new Vector2(aiData.atkTarget.transform.localPosition.x >
                                             transform.localPosition.x
                             ?  1:-1, 0);
-                        aiData.atkTarget.PushIt(s * 5, 0);
+                        aiData.atkTarget.PushIt(pushDir * 5, 0);
                     }
 
                     aiData.atkTarget.Behurt(this, dmg, transform.localPosition, IsFlipX(), true);

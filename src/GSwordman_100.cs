@@ -20,8 +20,8 @@ public class GSwordman_100 : GSwordman
                         // Skill swings deal a flat 30 and push the target five units away from the
                         // swordsman.
                         dmg = 30;
-                        Vector2 v = new Vector2(aiData.atkTarget.transform.localPosition.x > transform.localPosition.x ? 1 : -1, 0f);
-                        aiData.atkTarget.PushIt(v * 5, 0f);
+                        Vector2 pushDir = new Vector2(aiData.atkTarget.transform.localPosition.x > transform.localPosition.x ? 1 : -1, 0f);
+                        aiData.atkTarget.PushIt(pushDir * 5, 0f);
                     }
                     // Every hit is flagged as a back hit.
                     aiData.atkTarget.Behurt(this, dmg, transform.localPosition, IsFlipX(), true, 1f, true, false);

@@ -18,12 +18,12 @@ public class GTower : GUnit
     {
     }
     
-    float hhh;
+    float healRemainder;
     /// <summary>
     /// Gold per payout; each output level adds 20, so level 2 pays 60.
     /// </summary>
-    int goldPre10 = 20;
-    float dt = 10;
+    int goldPer10 = 20;
+    float payoutCountdown = 10;
     
     public override void InitData(WB01.GD.GD_Unit gd)
     {
@@ -34,7 +34,7 @@ public class GTower : GUnit
         canBePush = false;
 
         var lv = GetUnitLv(技能.基地_产出);
-        goldPre10 += lv * 20;
+        goldPer10 += lv * 20;
 
         lv = GetUnitLv(技能.基地_生命);
         var baseHp = gd.hpMax;
@@ -109,14 +109,14 @@ public class GTower : GUnit
             return;
         base.Update();
 
-        if (dt > 0)
+        if (payoutCountdown > 0)
         {
-            dt -= Time.deltaTime;
+            payoutCountdown -= Time.deltaTime;
         }
         else
         {
-            dt = 10f;
-            int addGold = goldPre10;
+            payoutCountdown = 10f;
+            int addGold = goldPer10;
             // Team 0 gets 50 more per payout when that role value is at least 300.
             if (MainData.role.TimeShizhongJian >= 300 && gd.team == 0)
             {
@@ -147,7 +147,7 @@ public class GTower : GUnit
         }
 
         // Item 5 makes our base take no damage at all.
-        if (gd.team == 0 && GBattle.instance.GetItemDuration(5) > 0)
+        if (gd.team == 0 && GBattle.instance.GetItemDuration((int)物品.加固雕像) > 0)
         {
             return;
         }
@@ -162,15 +162,15 @@ public class GTower : GUnit
             return;
         }
 
-        if (gd.team == 0 && GBattle.instance.GetItemDuration(5) > 0)
+        if (gd.team == 0 && GBattle.instance.GetItemDuration((int)物品.加固雕像) > 0)
         {
-            // Heals 1% of max hp per second; fractions build up in hhh and only whole points are
-            // added, so 0.4 per frame adds 1 on the third frame and keeps 0.2.
-            hhh += Time.deltaTime * gd.hpMax * 0.01f;
-            if (hhh > 1)
+            // Heals 1% of max hp per second; fractions build up in healRemainder and only whole
+            // points are added, so 0.4 per frame adds 1 on the third frame and keeps 0.2.
+            healRemainder += Time.deltaTime * gd.hpMax * 0.01f;
+            if (healRemainder > 1)
             {
-                var addHp = (int) hhh;
-                hhh -= addHp;
+                var addHp = (int) healRemainder;
+                healRemainder -= addHp;
                 gd.hp = Mathf.Min(gd.hp + addHp, gd.hpMax);
             }
         }

@@ -55,9 +55,9 @@ public class GTowerArcher : GUnit
 
         // Random.Range with int arguments returns 0..99, so each cheer animation gets roughly a
         // third of the draws.
-        float r = UnityEngine.Random.Range(0, 100);
-        if (r < 33) aiData.animWin = "Archidon-Cheering1";
-        else if (r < 66) aiData.animWin = "Archidon-Cheering2";
+        float roll = UnityEngine.Random.Range(0, 100);
+        if (roll < 33) aiData.animWin = "Archidon-Cheering1";
+        else if (roll < 66) aiData.animWin = "Archidon-Cheering2";
         else aiData.animWin = "Archidon-Cheering3";
 
         SetSlotBySkillLv(技能.基地_射手, gd.sd.skinName, "箭袋");
@@ -77,11 +77,11 @@ public class GTowerArcher : GUnit
 
     protected override Vector3 AI_计算远程攻击站位(GUnit target, float atkRange)
     {
-        var rs= base.AI_计算远程攻击站位(target, atkRange);
+        var pos= base.AI_计算远程攻击站位(target, atkRange);
         // Keeps the ranged stance on the tower's x so the archer never walks off its post to get
         // into range.
-        rs.x = GetDefPos().x;
-        return rs;
+        pos.x = GetDefPos().x;
+        return pos;
     }
 
     protected override GUnit AI_远程搜索目标()
@@ -184,10 +184,10 @@ public class GTowerArcher : GUnit
 
     protected override bool CanAttack(GUnit target = null, float atkRangeScale = 1, bool calcAtkCD = false)
     {
-        var rs = base.CanAttack(target, atkRangeScale, calcAtkCD);
+        var canAtk = base.CanAttack(target, atkRangeScale, calcAtkCD);
         // An attack also needs a drawn arrow and a tighter vertical alignment than the 0.1 used
         // for a held shot.
-        return rs && hasArrow && hasDrawn && aiData.disY < 0.05f;
+        return canAtk && hasArrow && hasDrawn && aiData.disY < 0.05f;
     }
 
     public override void AI_Enter_攻击()

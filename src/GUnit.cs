@@ -161,7 +161,7 @@ public class GUnit : GActor
         
         Vector3 dir = _moveDest - prevPosZero;
         dir.Normalize();
-        if (GBattle.instance.GetItemDuration(1) > 0 && this is GMiner && gd.team == 0)
+        if (GBattle.instance.GetItemDuration((int)物品.黄金锄头) > 0 && this is GMiner && gd.team == 0)
         {
             dir *= _moveSpd * 1.5f * Time.deltaTime;
         }
@@ -240,8 +240,7 @@ public class GUnit : GActor
     {
         // Animation speed scales with move speed. Speed 3 plays at 1x, and speed 4.5 plays at
         // 1.5x.
-        float scale = spd / 3;
-        return scale;
+        return spd / 3;
     }
 
 
@@ -360,9 +359,9 @@ public class GUnit : GActor
         float disy = hitPos.y- transform.localPosition.y;
         // The head band scales with size. At scale 1, a hit counts as a headshot when it lands 1.4
         // to 1.8 above the unit's origin.
-        float a = 1.4f *transform.localScale.x;
-        float b = 1.8f * transform.localScale.x;
-        if (disy >= a && disy <= b)
+        float headBottom = 1.4f *transform.localScale.x;
+        float headTop = 1.8f * transform.localScale.x;
+        if (disy >= headBottom && disy <= headTop)
         {
             return true;
         }
@@ -388,7 +387,7 @@ public class GUnit : GActor
         isHeadShot_SpearL = false;
         isHeadShot_ArrowR = false;
         isHeadShot_SpearR = false;
-        bool ishead = false;
+        bool isHeadShot = false;
         if (CheckHeadShot(hitPos) || mustHeadShot)
         {
             // The headshot bonus is a flat +22 added before every multiplier. The back-hit, user
@@ -419,7 +418,7 @@ public class GUnit : GActor
                 }
             }
 
-            ishead = true;
+            isHeadShot = true;
             GSpritesData.CreateEff(7, transform.parent, transform.localPosition);
         }
 
@@ -459,11 +458,11 @@ public class GUnit : GActor
         }
         
         // 爆背打击-2/18
-        if (ishead && isBackHit)
+        if (isHeadShot && isBackHit)
         {
             GBattle.instance.PopTextHurt(Lng.GetText("背后爆头"), transform.localPosition + Vector3.up * 1.5f + Vector3.left);
         }
-        else if (ishead)
+        else if (isHeadShot)
         {
             GBattle.instance.PopTextHurt(Lng.GetText("爆头"), transform.localPosition + Vector3.up * 1.5f+Vector3.left);
         }
@@ -486,7 +485,7 @@ public class GUnit : GActor
             dmg *= 0.3f;
         }
         
-        if (GBattle.instance.GetItemDuration(2) > 0 && gd.team != 0)
+        if (GBattle.instance.GetItemDuration((int)物品.狂热之剑) > 0 && gd.team != 0)
         {
             dmg *= 2;
         }
@@ -538,19 +537,19 @@ public class GUnit : GActor
             Debug.Log("有赏金");
             // The bounty is the battle's coin rate times this unit's cost, truncated, and goes to
             // the opposing team. Units of any other team pay nothing, but the popup still shows.
-            int num = (int) (GBattle.instance.gd.sd.getcoin * gd.cost);
-            if (num != 0)
+            int bounty = (int) (GBattle.instance.gd.sd.getcoin * gd.cost);
+            if (bounty != 0)
             {
                 if (gd.team == 0)
                 {
-                    GBattle.instance.gd.teamDict[1].gold += num;
+                    GBattle.instance.gd.teamDict[1].gold += bounty;
                 }
                 else if (gd.team == 1)
                 {
-                    GBattle.instance.gd.teamDict[0].gold += num;
+                    GBattle.instance.gd.teamDict[0].gold += bounty;
                 }
                 
-                GBattle.instance.PopText("+" + num,
+                GBattle.instance.PopText("+" + bounty,
                     transform.localPosition + Vector3.up * 2.5f * transform.localScale.y, Color.yellow);
             }
 
@@ -696,7 +695,7 @@ public class GUnit : GActor
             lv = 4;
         }
         string lvName = lv < 10 ?  "0" + lv : lv.ToString();
-        string flag_d = gd.team == 0 ? string.Empty : "D";
+        string teamMark = gd.team == 0 ? string.Empty : "D";
         Slot s = anim.armature.GetSlot(slotName);
         if (s == null)
         {
@@ -705,11 +704,11 @@ public class GUnit : GActor
         int idx = -1;
         // Lookup order: team-marked skin at this level, then team-marked _01, then unmarked at
         // this level, then unmarked _01. If none is found, the slot keeps its current display.
-        string aname = jobName + flag_d + "_" + slotName + "_" + lvName;
+        string aname = jobName + teamMark + "_" + slotName + "_" + lvName;
         idx = FindSkinIdxByName(s, aname);
         if (idx == -1)
         {
-            string aname1 = jobName + flag_d + "_" + slotName + "_" + "01";
+            string aname1 = jobName + teamMark + "_" + slotName + "_" + "01";
             idx = FindSkinIdxByName(s, aname1);
         }
         
@@ -872,7 +871,7 @@ public class GUnit : GActor
     public void SetSlotByJob(string jobName, string slotName, int team, bool showError = true)
     {
         // Team 0 uses the unmarked skin names, and other teams use the "D" variants.
-        string flag_d = gd.team == 0 ? string.Empty : "D";
+        string teamMark = gd.team == 0 ? string.Empty : "D";
         if (jobName.StartsWith("2", StringComparison.Ordinal))
         {
             // Replace removes every "2" in the name, not only the leading one.
@@ -891,11 +890,11 @@ public class GUnit : GActor
 
         int idx = -1;
         // Lookup order: team-marked _01, team-marked bare, unmarked _01, unmarked bare.
-        string aname = jobName + flag_d + "_" + slotName + "_" + "01";
+        string aname = jobName + teamMark + "_" + slotName + "_" + "01";
         idx = FindSkinIdxByName(s, aname);
         if (idx == -1)
         {
-            string aname1 = jobName + flag_d + "_" + slotName;
+            string aname1 = jobName + teamMark + "_" + slotName;
             idx = FindSkinIdxByName(s, aname1);
         }
 
@@ -1459,9 +1458,9 @@ public class GUnit : GActor
             atkRangeScale = 1;
         }
         
-        float atkRange = aiData.atkRange * atkRangeScale;
+        float scaledAtkRange = aiData.atkRange * atkRangeScale;
 
-        return aiData.disY < shootRangeY && aiData.disX <= atkRange;
+        return aiData.disY < shootRangeY && aiData.disX <= scaledAtkRange;
     }
     
     
@@ -1530,7 +1529,7 @@ public class GUnit : GActor
     
     protected virtual void AI_防御检测()
     {
-        bool old = aiData.isBlocking;
+        bool wasBlocking = aiData.isBlocking;
         aiData.isBlocking = false;
         if (aiData.aiMode == GBattle.AIMode.无意义 || sm.curState == AIState.攻击)
         {
@@ -1596,12 +1595,12 @@ public class GUnit : GActor
         }
         // The need-action flag makes AI_思考 replay the standing or moving animation when the guard
         // changes.
-        aiData.needBlockAction = old != aiData.isBlocking;
+        aiData.needBlockAction = wasBlocking != aiData.isBlocking;
     }
 
     protected void AI_拉弓检测()
     {
-        bool old = aiData.isDrawing;
+        bool wasDrawing = aiData.isDrawing;
         if (!aiData.fallBack)
         {
             // The bow stays drawn while there is a living target. Falling back always lowers it.
@@ -1612,7 +1611,7 @@ public class GUnit : GActor
             aiData.isDrawing = false;
         }
 
-        aiData.needDrawAction = old != aiData.isDrawing;
+        aiData.needDrawAction = wasDrawing != aiData.isDrawing;
     }
 
     protected virtual GUnit AI_近战搜索目标()
@@ -1764,12 +1763,12 @@ public class GUnit : GActor
         return target;
     }
 
-    protected bool IsInBattleArea(GameObject obj)
+    protected bool IsInBattleArea(GameObject go)
     {
         float deltaSafe = safeDistance + 0.5f;
         // The battle area extends 3.5 beyond each tower.
-        return obj.transform.localPosition.x > GBattle.instance.TowerL.transform.localPosition.x - deltaSafe &&
-               obj.transform.localPosition.x <
+        return go.transform.localPosition.x > GBattle.instance.TowerL.transform.localPosition.x - deltaSafe &&
+               go.transform.localPosition.x <
                GBattle.instance.TowerR.transform.localPosition.x + deltaSafe;
     }
     

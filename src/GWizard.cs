@@ -43,9 +43,9 @@ public class GWizard : GUnit
         aiData.animDeath_SpearR = "Magikill-Death-HeadshotForward-Spear";
 
 
-        float r = UnityEngine.Random.Range(0, 100);
-        if (r < 33) aiData.animWin = "Magikill-Cheering1";
-        else if (r < 66) aiData.animWin = "Magikill-Cheering2";
+        float roll = UnityEngine.Random.Range(0, 100);
+        if (roll < 33) aiData.animWin = "Magikill-Cheering1";
+        else if (roll < 66) aiData.animWin = "Magikill-Cheering2";
         else aiData.animWin = "Magikill-Cheering3";
 
         aiData.canBlock = false;
@@ -96,8 +96,7 @@ public class GWizard : GUnit
     protected virtual void Hit_技能()
     {
         aiData.sklCD = gd.sklCD;
-        var psd = GetSummonSD();
-        GUnit gUnit = GBattle.instance.CreateUnit(psd, gd.team, null);
+        GUnit gUnit = GBattle.instance.CreateUnit(GetSummonSD(), gd.team, null);
         gUnit.transform.localPosition = transform.localPosition + (gd.team == 0 ? Vector3.right * 1.5f : Vector3.left * 1.5f);
         gUnit.SyncZ();
         sumList.Add(gUnit);
@@ -107,9 +106,9 @@ public class GWizard : GUnit
     protected virtual void Hit_攻击()
     {
         // Blast hits at most three enemies.
-        int trigger = 3;
+        int hitsLeft = 3;
         // Default blast point is five units ahead when no enemy is close.
-        Vector3 t = transform.localPosition + (IsFlipX() ? Vector3.left * 5 : Vector3.right * 5);
+        Vector3 blastCenter = transform.localPosition + (IsFlipX() ? Vector3.left * 5 : Vector3.right * 5);
         float disTarget = 5;
         for (int i = 0; i < GBattle.instance.units.Count; i++)
         {
@@ -121,34 +120,34 @@ public class GWizard : GUnit
             {
                 // The last enemy within five units in list order becomes the centre, not the
                 // nearest one.
-                t = unit.transform.localPosition;
+                blastCenter = unit.transform.localPosition;
             }
             if (unit is GRoadblock)
             {
                 // Roadblocks pull the blast's height to the wizard's own row.
-                t.y = transform.localPosition.y;
+                blastCenter.y = transform.localPosition.y;
             }
         }
-        GSpritesData.CreateEff(4, transform.parent, t);
+        GSpritesData.CreateEff(4, transform.parent, blastCenter);
 
         for (int i = 0; i < GBattle.instance.units.Count; i++)
         {
             GUnit unit = GBattle.instance.units[i];
             if (unit.IsDead()) continue;
             if (unit.gd.team == gd.team) continue;
-            float dis = Vector3.Distance(t, unit.transform.localPosition);
+            float dis = Vector3.Distance(blastCenter, unit.transform.localPosition);
             // Enemies more than three units from the blast centre are unaffected.
             if (dis > 3) continue;
             // Knockback points away from the wizard with length 2.
-            Vector3 v = (unit.transform.position - transform.position).normalized * 2;
-            unit.BeStrikeFly(v, 0);
+            Vector3 knockback = (unit.transform.position - transform.position).normalized * 2;
+            unit.BeStrikeFly(knockback, 0);
             unit.Behurt(this, gd.atk, transform.localPosition, IsFlipX());
             if (unit.IsDead() && IsControlByUser())
             {
                 GAchievement.FireAchievement(GAchievement.成就.巫师首胜);
             }
-            trigger--;
-            if (trigger <= 0) break;
+            hitsLeft--;
+            if (hitsLeft <= 0) break;
         }
     }
 
@@ -183,10 +182,10 @@ public class GWizard : GUnit
 
     public void UpdateUserSkill()
     {
-        bool b = CanCastSkillNoTarget();
+        bool canSummon = CanCastSkillNoTarget();
         // The block button is reused here to show whether a summon is currently allowed.
-        userInterface.btnBlock.GetComponent<Button>().enabled = b;
-        userInterface.btnBlock.GetComponent<Image>().color = b ? Color.white : Color.white * 0.5f;
+        userInterface.btnBlock.GetComponent<Button>().enabled = canSummon;
+        userInterface.btnBlock.GetComponent<Image>().color = canSummon ? Color.white : Color.white * 0.5f;
 
         aiData.atkTarget = null;
         for (int j = 0; j < GBattle.instance.units.Count; j++)
@@ -215,8 +214,7 @@ public class GWizard : GUnit
         lockUserControl = true;
         aiData.isBlocking = false;
         aiData.atkCD = gd.atkCD;
-        string anim = anim_Atk1;
-        PlayAnim(anim, gd.atkSpd, -1, 0.2f);
+        PlayAnim(anim_Atk1, gd.atkSpd, -1, 0.2f);
         sm.ChangeState(AIState.攻击);
     }
 

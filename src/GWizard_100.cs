@@ -31,8 +31,7 @@ public class GWizard_100 : GWizard
     protected override void Hit_技能()
     {
         aiData.sklCD = gd.sklCD;
-        var psd = GetSummonSD();
-        GUnit gUnit = GBattle.instance.CreateUnit(psd, gd.team, null);
+        GUnit gUnit = GBattle.instance.CreateUnit(GetSummonSD(), gd.team, null);
         gUnit.transform.localPosition = transform.localPosition + (gd.team == 0 ? Vector3.right * 1.5f : Vector3.left * 1.5f);
         gUnit.SyncZ();
         sumList.Add(gUnit);
@@ -43,10 +42,10 @@ public class GWizard_100 : GWizard
     {
         Debug.Log("普攻");
         // The orb is launched one unit ahead of the wizard and carries the current target.
-        Vector3 t = transform.localPosition + (IsFlipX() ? Vector3.left : Vector3.right) * 1;
+        Vector3 launchPos = transform.localPosition + (IsFlipX() ? Vector3.left : Vector3.right) * 1;
 
-        GuangQiu guangQiu = Instantiate(guangqiu, transform.parent);
-        guangQiu.SetInit(IsControlByUser(),gd.atk, gd.team, transform.localPosition.y, t, gd.sd.dmgRateForStatus,
+        GuangQiu orb = Instantiate(guangqiu, transform.parent);
+        orb.SetInit(IsControlByUser(),gd.atk, gd.team, transform.localPosition.y, launchPos, gd.sd.dmgRateForStatus,
             IsFlipX(), aiData.atkTarget);
     }
    

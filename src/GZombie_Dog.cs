@@ -66,12 +66,12 @@ public class GZombie_Dog : GUnit
             return null;
         }
 
-        GUnit u = null;
+        GUnit target = null;
         Vector3 selfP = transform.localPosition;
         float minDistance = 0f;
-        for (int line = 0; line < GBattle.instance.units.Count; line++)
+        for (int i = 0; i < GBattle.instance.units.Count; i++)
         {
-            GUnit enemy = GBattle.instance.units[line];
+            GUnit enemy = GBattle.instance.units[i];
             if (!IsInBattleArea(enemy.gameObject)) //如果目标位置 不在战斗区域 不攻击
             {
                 continue;
@@ -123,18 +123,18 @@ public class GZombie_Dog : GUnit
                 d -= 10f;
             }
 
-            if (d < minDistance || u == null)
+            if (d < minDistance || target == null)
             {
-                u = enemy;
+                target = enemy;
                 minDistance = d;
             }
         }
 
-        if (u == null)
+        if (target == null)
         {
-            for (int line = 0; line < GBattle.instance.units.Count; line++)
+            for (int i = 0; i < GBattle.instance.units.Count; i++)
             {
-                GUnit enemy = GBattle.instance.units[line];
+                GUnit enemy = GBattle.instance.units[i];
                 if (!IsInBattleArea(enemy.gameObject)) //如果目标位置 不在战斗区域 不攻击
                 {
                     continue;
@@ -155,22 +155,22 @@ public class GZombie_Dog : GUnit
 
                     d += Mathf.Abs(enemyP.y - selfP.y) * 1;
    
-                    // minDistance still holds 0 from the first pass, which is fine only because u
-                    // is null here, so the first miner found is taken.
-                    if (d < minDistance || u == null)
+                    // minDistance still holds 0 from the first pass, which is fine only because
+                    // target is null here, so the first miner found is taken.
+                    if (d < minDistance || target == null)
                     {
-                        u = enemy;
+                        target = enemy;
                         minDistance = d;
                     }
                 }
             }
         }
 
-        if (u == null)
+        if (target == null)
         {
-            for (int line = 0; line < GBattle.instance.units.Count; line++)
+            for (int i = 0; i < GBattle.instance.units.Count; i++)
             {
-                GUnit enemy = GBattle.instance.units[line];
+                GUnit enemy = GBattle.instance.units[i];
                 if (!IsInBattleArea(enemy.gameObject)) //如果目标位置 不在战斗区域 不攻击
                 {
                     continue;
@@ -191,16 +191,16 @@ public class GZombie_Dog : GUnit
 
                     d += Mathf.Abs(enemyP.y - selfP.y) * 1;
 
-                    if (d < minDistance || u == null)
+                    if (d < minDistance || target == null)
                     {
-                        u = enemy;
+                        target = enemy;
                         minDistance = d;
                     }
                 }
             }
         }
 
-        return u;
+        return target;
     }
 
 

@@ -71,11 +71,11 @@ public class GZombie_Poison : GUnit
         {
             return;
         }
-        float newX = IsFlipX() == aiData.atkTarget.IsFlipX() ? 提前量 * 0.5f : 提前量;
+        float leadDivisor = IsFlipX() == aiData.atkTarget.IsFlipX() ? 提前量 * 0.5f : 提前量;
         // prevPos minus the current position points back along the target's last movement, and
         // that is fed into the lead as it stands.
         Vector3 dir = aiData.atkTarget.prevPos - aiData.atkTarget.transform.localPosition;
-        Vector3 addDir = dir.normalized * Mathf.Abs(transform.localPosition.x - aiData.atkTarget.transform.localPosition.x) / newX;
+        Vector3 addDir = dir.normalized * Mathf.Abs(transform.localPosition.x - aiData.atkTarget.transform.localPosition.x) / leadDivisor;
 
         float addx = addDir.x;
         // Within 5 units on x no lead is applied.

@@ -8,7 +8,7 @@ public class GuangQiu : GActor
     public int team;
     public float launchY;
     float maxH = 0.1f;
-    GUnit adktarget;
+    GUnit atkTarget;
     public Vector3 startPos;
     bool isflipx;//是否向右发出
     public float dmgForStatus;
@@ -18,7 +18,7 @@ public class GuangQiu : GActor
     /// Setting _dt to 0 starts flight; before SetInit is called _dt is -1 and Update does nothing.
     /// </summary>
     public void SetInit(bool isUserControl, float dmg, int team, float launchY, Vector3 startPos, float dmgForStatus, bool IsFlipX,
-                        GUnit adktarget)
+                        GUnit atkTarget)
     {
         this.dmg = dmg;
         this.team = team;
@@ -29,7 +29,7 @@ public class GuangQiu : GActor
         _dt = 0;
         this.isUserControl = isUserControl;
         isflipx = IsFlipX;
-        this.adktarget = adktarget;
+        this.atkTarget = atkTarget;
     }
 
 
@@ -39,13 +39,13 @@ public class GuangQiu : GActor
         {
             _dt += Time.deltaTime;
             // isflipx sends the orb toward negative x at mSpeed units per second.
-            int p = 1;
+            int dirX = 1;
             if (isflipx)
             {
-                p = -1;
+                dirX = -1;
             }
 
-            transform.localPosition += new Vector3(Time.deltaTime * mSpeed * p, 0, 0);
+            transform.localPosition += new Vector3(Time.deltaTime * mSpeed * dirX, 0, 0);
             CheckHit();
         }
     }
@@ -56,7 +56,7 @@ public class GuangQiu : GActor
     /// </summary>
     public void CheckHit()
     {
-        float mind = 9999f;
+        float minDis = 9999f;
         GUnit hited = null;
         for (int i = 0; i < GBattle.instance.units.Count; i++)
         {
@@ -66,10 +66,10 @@ public class GuangQiu : GActor
                 float d = Vector3.Distance(u.transform.localPosition, transform.localPosition);
                 // The hited == null check lets the first candidate win even if it is farther away
                 // than the 9999 start value.
-                if (hited == null || d < mind)
+                if (hited == null || d < minDis)
                 {
                     hited = u;
-                    mind = d;
+                    minDis = d;
                 }
             }
         }
