@@ -27,7 +27,7 @@ public class GArrow : GActor
     /// <summary>
     /// Peak height per unit of horizontal distance on long shots in mode 1.
     /// </summary>
-    float maxH = 0.1f;   //在较近的射击目标情况下，最大高度
+    float maxH = 0.1f;   //在较远的射击目标情况下，最大高度
     private bool isUserControl;
     public bool hasPoison;
     public bool mushHeadShot;

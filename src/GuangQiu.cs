@@ -10,7 +10,7 @@ public class GuangQiu : GActor
     float maxH = 0.1f;
     GUnit atkTarget;
     public Vector3 startPos;
-    bool isflipx;//是否向右发出
+    bool isflipx;//是否向左发出
     public float dmgForStatus;
     bool isUserControl;//是否受用户控制
 
