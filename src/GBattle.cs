@@ -401,13 +401,13 @@ public partial class GBattle : MonoBehaviour
                             if (instance.GetItemDuration((int)物品.鼓舞士气) > 0 && team == 0)
                             {
                                 gdTeam.buildDt /= 2;
-                                gdTeam.buildDt /= MainData.ChangeCreateSpeed(0, 0, mode);
+                                gdTeam.buildDt /= MainData.GetHeadBonus(0, 0, mode);
                             }
                             else
                             {
                                 if (team == 1)
                                 {
-                                    gdTeam.buildDt /= MainData.ChangeCreateSpeed(1, 0, mode);
+                                    gdTeam.buildDt /= MainData.GetHeadBonus(1, 0, mode);
                                 }
                             }
                         }
@@ -477,13 +477,13 @@ public partial class GBattle : MonoBehaviour
             if (instance.GetItemDuration((int)物品.鼓舞士气) > 0 && teamId == 0)
             {
                 gdTeam.buildDt /= 2;
-                gdTeam.buildDt /= MainData.ChangeCreateSpeed(0, 0, mode);
+                gdTeam.buildDt /= MainData.GetHeadBonus(0, 0, mode);
             }
             else
             {
                 if (teamId == 1)
                 {
-                    gdTeam.buildDt /= MainData.ChangeCreateSpeed(1, 0, mode);
+                    gdTeam.buildDt /= MainData.GetHeadBonus(1, 0, mode);
                 }
             }
         }
@@ -503,7 +503,7 @@ public partial class GBattle : MonoBehaviour
             if (instance.GetItemDuration((int)物品.鼓舞士气) > 0)
             {
                 team.buildDt /= 2;
-                team.buildDt /= MainData.ChangeCreateSpeed(0, 0, mode);
+                team.buildDt /= MainData.GetHeadBonus(0, 0, mode);
             }
         }
     }

@@ -9,23 +9,23 @@ using UnityEngine;
 /// </summary>
 public static class Lng
 {
-    public static string _prevLang;
+    public static string _curLang;
 
     static Dictionary<string, string> _en;
 
     public static void SetLanguage(string lang)
     {
-        _prevLang = lang;
+        _curLang = lang;
     }
 
-    public static string GetPrevLang()
+    public static string GetCurLang()
     {
-        return _prevLang;
+        return _curLang;
     }
 
     public static string GetText(string key)
     {
-        if (_prevLang != "en" || key == null)
+        if (_curLang != "en" || key == null)
         {
             return key;
         }

@@ -44,7 +44,7 @@ public class MainData
 		TextAsset asset = null;
 
 		string lang = UIManager.GetLng();
-		Lng._prevLang = lang;
+		Lng._curLang = lang;
 		switch (lang)
 		{
 			case "en":
@@ -57,7 +57,7 @@ public class MainData
 		// Throws if the resource is missing, because asset stays null and asset.text is read.
 		allSeeds = JsonConvert.DeserializeObject<SD_AllSeeds>(asset.text);
 		Debug.Log("读取"+ lang + "种子成功 版本号:" + allSeeds.version+" 创建时间:"+ allSeeds.createTime);
-	    Lng.SetLanguage(Lng._prevLang);
+	    Lng.SetLanguage(Lng._curLang);
 	}
 
 	/// <summary>
@@ -591,7 +591,7 @@ public class MainData
     }
 
     //获取锦标赛头像皮肤加成
-    public static float ChangeCreateSpeed(int team,int type, GMode mode)
+    public static float GetHeadBonus(int team,int type, GMode mode)
     {
         float bonus = 1;
         if(mode==GMode.锦标赛)

@@ -196,12 +196,12 @@ public class ShiZhongJian : UIBase
                 UIWinView.Instance.gettime = battle.passTime;
                 UIWinView.Instance.Show(null, null, null, this);
                 SaveTimeshizhongjian();
-            },MainData.role.shizhongjian.curSceneId, 4);
+            },MainData.role.shizhongjian.curSceneId, (int)MainData.GMode.石中剑);
         }
         else
         {
             UIMatch_WinView.rewardRMB = reward;
-            UIAwardBox.Instance.ShowNoUI(MainData.role.shizhongjian.curSceneId, 4);
+            UIAwardBox.Instance.ShowNoUI(MainData.role.shizhongjian.curSceneId, (int)MainData.GMode.石中剑);
             winView.SetGo();
             winView.gameObject.SetActive(true);
             winView.UpdateTime(battle.passTime);

@@ -52,7 +52,7 @@ public class UIAwardBox : MonoBehaviour
         // Looks the panel up among all loaded objects, including inactive ones, on first access;
         // the win image sprite is picked by language only at that moment.
         get { if (null == _instance) { _instance = Resources.FindObjectsOfTypeAll(typeof(UIAwardBox))[0] as UIAwardBox;
-                string lang = Lng._prevLang;
+                string lang = Lng._curLang;
                 if (lang == "en")
                 {
                     _instance.winImg.sprite = Resources.Load<Sprite>("LangImage/胜利_en");
@@ -102,19 +102,19 @@ public class UIAwardBox : MonoBehaviour
         modeType = mode;
         switch (modeType)
         {
-            case 1:
+            case (int)MainData.GMode.故事:
                 sc = MainData.allSeeds.scenes[LevelId];
                 awardstr = sc.Awardid;
                 break;
-            case 2:
+            case (int)MainData.GMode.锦标赛:
                 sc = MainData.allSeeds.matchScenes[LevelId];
                 awardstr = sc.Awardid;
                 break;
-            case 3:
+            case (int)MainData.GMode.无尽:
                 sc = MainData.allSeeds.endlessScenes[LevelId];
                 awardstr = sc.Awardid;
                 break;
-            case 4:
+            case (int)MainData.GMode.石中剑:
                 sc = MainData.allSeeds.OtherScenes[LevelId];
                 awardstr = sc.Awardid;
                 break;
@@ -187,19 +187,19 @@ public class UIAwardBox : MonoBehaviour
         modeType = mode;
         switch (modeType)
         {
-            case 1:
+            case (int)MainData.GMode.故事:
                 sc = MainData.allSeeds.scenes[LevelId];
                 awardstr = sc.Awardid;
                 break;
-            case 2:
+            case (int)MainData.GMode.锦标赛:
                 sc = MainData.allSeeds.matchScenes[LevelId];
                 awardstr = sc.Awardid;
                 break;
-            case 3:
+            case (int)MainData.GMode.无尽:
                 sc = MainData.allSeeds.endlessScenes[LevelId];
                 awardstr = sc.Awardid;
                 break;
-            case 4:
+            case (int)MainData.GMode.石中剑:
                 sc = MainData.allSeeds.OtherScenes[LevelId];
                 awardstr = sc.Awardid;
                 break;

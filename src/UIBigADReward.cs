@@ -39,7 +39,7 @@ public class UIBigADReward : UIBase
         btnOK.SetActive(false);
         titleX.gameObject.SetActive(false);
         selectImg.enabled = false;
-        string lang = Lng._prevLang;
+        string lang = Lng._curLang;
         if (lang == "en")
         {
             btnAD.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/开奖_en");

@@ -34,7 +34,7 @@ public class UIEndless : UIBase
         }
 
         // Only English gets its own fail image; every other language uses the default one.
-        string lang = Lng._prevLang;
+        string lang = Lng._curLang;
         if(lang == "en")
         {
             FailImg.sprite = Resources.Load<Sprite>("LangImage/bgFail_en");
@@ -246,11 +246,11 @@ public class UIEndless : UIBase
                  UIWinView.Instance.Show(null, null, this, null);
              },
              battle.gd.sd.id,
-             3);
+             (int)MainData.GMode.无尽);
             }
             else
             {
-                UIAwardBox.Instance.ShowNoUI(battle.gd.sd.id, 3);
+                UIAwardBox.Instance.ShowNoUI(battle.gd.sd.id, (int)MainData.GMode.无尽);
 
                 winView.SetGo();
                 winView.gameObject.SetActive(true);

@@ -25,7 +25,7 @@ public class UILuckyWheel : UIBase
     private void Start()
     {
         sliderWidth = imgSlider.rectTransform.sizeDelta.x;
-        string lang = Lng._prevLang;
+        string lang = Lng._curLang;
         if (lang == "en")
         {
             bgImg.sprite = Resources.Load<Sprite>("LangImage/zhuanpan_en");

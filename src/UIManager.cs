@@ -180,7 +180,7 @@ public class UIManager : MonoBehaviour
     }
     /// <summary>
     /// A saved "GameLng" choice takes priority; otherwise any Chinese system language maps to "cn"
-    /// and every other language to "en". The result is also stored in Lng._prevLang.
+    /// and every other language to "en". The result is also stored in Lng._curLang.
     /// </summary>
     public static string GetLng()
     {
@@ -189,19 +189,19 @@ public class UIManager : MonoBehaviour
         Debug.Log("语言"+Lang);
         if (!string.IsNullOrEmpty(Lang))
         {
-            Lng._prevLang = Lang;
+            Lng._curLang = Lang;
         }
         else
         {
             if (Application.systemLanguage != SystemLanguage.Chinese
                 && Application.systemLanguage != SystemLanguage.ChineseSimplified
                 && Application.systemLanguage != SystemLanguage.ChineseTraditional)
-                Lng._prevLang = "en";
+                Lng._curLang = "en";
             else
-                Lng._prevLang = "cn";
+                Lng._curLang = "cn";
         }
 
-        return Lng._prevLang;
+        return Lng._curLang;
     }
 
 }

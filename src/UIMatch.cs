@@ -56,7 +56,7 @@ public class UIMatch : UIBase
         
         GAudio.PlayBGM(5);
         
-        if (Lng._prevLang == "en")
+        if (Lng._curLang == "en")
         {
             FailImg.sprite = Resources.Load<Sprite>("LangImage/bgFail_en");
             
@@ -273,11 +273,11 @@ public class UIMatch : UIBase
                         null,
                         this,
                         null,null);
-                },MainData.role.match.currentStep,2);
+                },MainData.role.match.currentStep,(int)MainData.GMode.锦标赛);
             }
             else
             {
-                UIAwardBox.Instance.ShowNoUI(MainData.role.match.currentStep,2);
+                UIAwardBox.Instance.ShowNoUI(MainData.role.match.currentStep,(int)MainData.GMode.锦标赛);
                 winView.SetGo();
                 winView.gameObject.SetActive(true);
                 winView.UpdateTime(passTime);

@@ -33,7 +33,7 @@ public class UIMatch_WinView : MonoBehaviour
     private void Start()
     {
         sliderWidth = imgSlider.rectTransform.sizeDelta.x;
-        if (Lng._prevLang == "en")
+        if (Lng._curLang == "en")
         {
             winImg.sprite = Resources.Load<Sprite>("LangImage/胜利_en");
             btnDouble.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/g-28_en");

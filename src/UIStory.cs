@@ -61,7 +61,7 @@ public class UIStory : UIBase
     void Start()
     {
         //解决英文适配问题
-        if (Lng._prevLang == "en")
+        if (Lng._curLang == "en")
         {
             winImg.sprite = Resources.Load<Sprite>("LangImage/胜利_en");
             FailImg.sprite = Resources.Load<Sprite>("LangImage/bgFail_en");
@@ -511,11 +511,11 @@ public class UIStory : UIBase
                  UIWinView.Instance.rewardRMB = rewardRMB;
                  UIWinView.Instance.gettime = battle.passTime;
                  UIWinView.Instance.Show(this, null, null, null);
-             }, selIdx, 1);
+             }, selIdx, (int)MainData.GMode.故事);
         }
         else
         {
-            UIAwardBox.Instance.ShowNoUI(selIdx, 1);
+            UIAwardBox.Instance.ShowNoUI(selIdx, (int)MainData.GMode.故事);
             winView.SetActive(true);
             UpdateADReward();
             if (MainData.role.bigRewardRate < 1)

@@ -56,7 +56,7 @@ public class UIWinView : MonoBehaviour
 
 
 
-    public void Show(UIStory owner0, UIMatch owner1, UIEndless owner2, ShiZhongJian owner3)
+    public void Show(UIStory storyOwner, UIMatch matchOwner, UIEndless endlessOwner, ShiZhongJian shiZhongJianOwner)
     {
         // Icons added here are destroyed in BtnOKClicked, so each Show starts from an empty list.
         for (int i = 0; i < UIAwardBox.Instance.allawardList.Count; i++)
@@ -66,7 +66,7 @@ public class UIWinView : MonoBehaviour
             newcell.GetComponent<RewardIcon>().SetData(strid);
         }
 
-        if (Lng._prevLang == "en")
+        if (Lng._curLang == "en")
         {
             btnDouble.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/g-28_en");
             btnBigReward.GetComponent<Button>().image.sprite = Resources.Load<Sprite>("LangImage/g-32_en");
@@ -79,10 +79,10 @@ public class UIWinView : MonoBehaviour
         unlockTx.text = string.Empty;
         SetGo();
         gameObject.SetActive(true);
-        this.storyOwner = owner0;
-        this.matchOwner = owner1;
-        this.endlessOwner = owner2;
-        this.shiZhongJianOwner = owner3;
+        this.storyOwner = storyOwner;
+        this.matchOwner = matchOwner;
+        this.endlessOwner = endlessOwner;
+        this.shiZhongJianOwner = shiZhongJianOwner;
         txtWin.text = winText;
         adRate = 1;
         txtTime.text = Lng.GetText("战斗耗时：") + GameUtil.FormatTimeHHMMSS((int)gettime);
@@ -97,7 +97,7 @@ public class UIWinView : MonoBehaviour
         }
         // With no story, match or endless owner the default SD_Scene is compared.
         var sceneData = new SD_Scene();
-        if (owner0 != null)
+        if (storyOwner != null)
         {
             // Story and endless scene ids start at 1, while match.currentStep is used as the index
             // directly.
@@ -105,13 +105,13 @@ public class UIWinView : MonoBehaviour
             Debug.Log("通关用时" + gettime + "------" + sceneData.costTime);
             Debug.Log("通关杀敌" + MainData.role.battleKillNum + "------" + sceneData.killNum);
         }
-        else if (owner1 != null)
+        else if (matchOwner != null)
         {
             sceneData = (MainData.allSeeds.scenes[MainData.role.match.currentStep]);
             Debug.Log("通关用时" + gettime + "------" + sceneData.costTime);
             Debug.Log("通关杀敌" + MainData.role.battleKillNum + "------" + sceneData.killNum);
         }
-        else if (owner2 != null)
+        else if (endlessOwner != null)
         {
             sceneData = (MainData.allSeeds.scenes[MainData.role.endless.curSceneId - 1]);
             Debug.Log("通关用时" + gettime + "------" + sceneData.costTime);

@@ -156,7 +156,7 @@ namespace UnityEngine.UI{
 				srcText = text;
 			}
 
-			prevLng = Lng.GetPrevLang();
+			prevLng = Lng.GetCurLang();
 			text = Lng.GetText(srcText);
 			base.Start();
 		}
@@ -166,8 +166,8 @@ namespace UnityEngine.UI{
 		/// </summary>
 		void LateUpdate(){
 			// 处理页面运行中的语言变化
-			if( Lng.GetPrevLang() != prevLng && Application.isPlaying ){
-				prevLng = Lng.GetPrevLang();
+			if( Lng.GetCurLang() != prevLng && Application.isPlaying ){
+				prevLng = Lng.GetCurLang();
 				text = Lng.GetText(srcText);
 			}
 		}

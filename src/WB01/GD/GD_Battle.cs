@@ -158,11 +158,11 @@ namespace WB01.GD{
 			team0.team = 0;
 			team0.JobLvUp = MainData.role.match.JobLvUp;		//玩家基地所有等级提升
 			team0.gold = sd.startGold + (int)MainData.GetConstructionUnit(5);
-            // ChangeCreateSpeed adds mode bonuses. The first argument is the side (0 player, 1
+            // GetHeadBonus adds mode bonuses. The first argument is the side (0 player, 1
             // enemy) and the second the stat (2 gold, 1 population).
-            team0.gold+=(int)MainData.ChangeCreateSpeed(0,2,MainData.GMode.锦标赛);
+            team0.gold+=(int)MainData.GetHeadBonus(0,2,MainData.GMode.锦标赛);
 			team0.maxPeople = 40 + (int)MainData.GetConstructionUnit(1);
-			team0.maxPeople += (int)MainData.ChangeCreateSpeed(0,1,MainData.GMode.锦标赛);
+			team0.maxPeople += (int)MainData.GetHeadBonus(0,1,MainData.GMode.锦标赛);
 			team0.curPeople = 0;
 			team0.buildTimeRate = 1f/sd.ourBuildCostTime;
 
@@ -170,9 +170,9 @@ namespace WB01.GD{
 			team1.team = 0;
 			team1.JobLvUp = new Dictionary<int, int>();
 			team1.gold = sd.enemyGold;					
-			team1.gold += (int)MainData.ChangeCreateSpeed(1,2,MainData.GMode.锦标赛);
+			team1.gold += (int)MainData.GetHeadBonus(1,2,MainData.GMode.锦标赛);
             team1.maxPeople = 40;
-			team1.maxPeople += (int)MainData.ChangeCreateSpeed(1,1,MainData.GMode.锦标赛);
+			team1.maxPeople += (int)MainData.GetHeadBonus(1,1,MainData.GMode.锦标赛);
 			team1.curPeople = 0;
             team1.buildTimeRate = 1f / sd.enemyBuildCostTime;
 
